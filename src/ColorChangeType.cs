@@ -1,0 +1,9 @@
+/// <summary>
+/// The colours the developer panel can override; the values index its colour buttons and toggles.
+/// </summary>
+public enum ColorChangeType
+{
+    BGColor,
+    BallColor,
+    RoadColor
+}

@@ -1,0 +1,64 @@
+using System;
+using UnityEngine;
+
+namespace GarnoNo.Economy
+{
+    /// <summary>
+    /// The player's state of one upgradeable item: its level, saved in PlayerPrefs under the
+    /// setup's Key, from 0 up to Setup.MaxLevel.
+    /// </summary>
+    [Serializable]
+    public class UpgradeableItem<T> where T : UpgradeableItemSetup
+    {
+        public T Setup;
+
+        private string SaveKey
+        {
+            get { return "UpgradeLevel_" + Setup.Key; }
+        }
+
+        public int CurrentLevel
+        {
+            get { return Mathf.Clamp(PlayerPrefs.GetInt(SaveKey, 0), 0, Setup.MaxLevel); }
+            set { PlayerPrefs.SetInt(SaveKey, Mathf.Clamp(value, 0, Setup.MaxLevel)); }
+        }
+
+        /// <summary>
+        /// Brings a saved level that no longer fits the setup (levels were removed) back in range.
+        /// </summary>
+        public void Init()
+        {
+            if (string.IsNullOrEmpty(Setup.Key))
+                Debug.LogError("UpgradeableItem: the setup has no Key, so its level is saved under a shared key");
+
+            int saved = PlayerPrefs.GetInt(SaveKey, 0);
+            if (saved != CurrentLevel)
+                CurrentLevel = saved;
+        }
+
+        public bool IsCompleted()
+        {
+            return CurrentLevel >= Setup.MaxLevel;
+        }
+
+        /// <summary>
+        /// The price of the next level; 0 once completed.
+        /// </summary>
+        public double GetCurrentPrice()
+        {
+            return IsCompleted() ? 0 : Setup.Prices[CurrentLevel];
+        }
+
+        /// <summary>
+        /// Raises the level by one, unless completed; true when it did. Paying is the caller's.
+        /// </summary>
+        public bool Upgrade()
+        {
+            if (IsCompleted())
+                return false;
+
+            CurrentLevel++;
+            return true;
+        }
+    }
+}

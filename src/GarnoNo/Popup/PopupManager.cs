@@ -1,0 +1,106 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GarnoNo.Popup
+{
+    /// <summary>
+    /// Shows popups over the screen and over each other, the newest on top.
+    /// </summary>
+    public class PopupManager : MonoSingleton<PopupManager>
+    {
+        /// <summary>
+        /// Where popups are put (the popup canvas), set by the scene. When it is not set a popup
+        /// stays where it is.
+        /// </summary>
+        public Transform PopupRoot;
+
+        public float ShowAnimationTime = 0.2f;
+
+        private static readonly List<PopupBase> openPopups = new List<PopupBase>();
+
+        /// <summary>
+        /// Some popup shown through Show is on screen (active and not closed).
+        /// </summary>
+        public static bool IsAnyPopupOpen
+        {
+            get
+            {
+                openPopups.RemoveAll(p => p == null || p.IsClosed);
+                foreach (var popup in openPopups)
+                {
+                    if (popup.gameObject.activeInHierarchy)
+                        return true;
+                }
+
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Puts the popup last under PopupRoot (over the others) and switches it on, after delay
+        /// seconds of real time when delay is above 0 (it is kept off meanwhile). animate: it
+        /// pops in, its scale easing from 0.8 to 1 over ShowAnimationTime.
+        /// </summary>
+        public void Show(PopupBase popup, float delay = 0f, bool animate = true)
+        {
+            if (popup == null)
+                return;
+
+            if (PopupRoot != null)
+                popup.transform.SetParent(PopupRoot, false);
+            popup.transform.SetAsLastSibling();
+
+            openPopups.Remove(popup);
+            openPopups.Add(popup);
+
+            if (delay > 0f)
+            {
+                popup.gameObject.SetActive(false);
+                StartCoroutine(ShowAfter(popup, delay, animate));
+            }
+            else
+            {
+                Open(popup, animate);
+            }
+        }
+
+        private IEnumerator ShowAfter(PopupBase popup, float delay, bool animate)
+        {
+            yield return new WaitForSecondsRealtime(delay);
+            if (popup != null && !popup.IsClosed)
+                Open(popup, animate);
+        }
+
+        private void Open(PopupBase popup, bool animate)
+        {
+            popup.transform.SetAsLastSibling();
+            popup.gameObject.SetActive(true);
+            if (animate && ShowAnimationTime > 0f)
+                StartCoroutine(PopIn(popup));
+        }
+
+        private IEnumerator PopIn(PopupBase popup)
+        {
+            var scale = popup.transform.localScale;
+            float timer = 0f;
+            while (timer < ShowAnimationTime)
+            {
+                if (popup == null)
+                    yield break;
+
+                popup.transform.localScale = scale * Ease.EaseOutBack(0.8f, 1f, timer / ShowAnimationTime);
+                yield return null;
+                timer += Time.unscaledDeltaTime;
+            }
+
+            if (popup != null)
+                popup.transform.localScale = scale;
+        }
+
+        internal static void Forget(PopupBase popup)
+        {
+            openPopups.Remove(popup);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace GarnoNo
+{
+    /// <summary>
+    /// A serializable list wrapper (the Inspector draws it as a reorderable list). Subclass it with
+    /// a concrete T to use it as a serialized field.
+    /// </summary>
+    [Serializable]
+    public class ReorderableList<T> : IEnumerable<T>
+    {
+        public List<T> List = new List<T>();
+
+        public T this[int index]
+        {
+            get { return List[index]; }
+            set { List[index] = value; }
+        }
+
+        public int Count
+        {
+            get { return List.Count; }
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return List.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// Inspector hint for a ReorderableList field: its header and whether elements can be added,
+    /// removed and dragged. No effect at run time.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class ReorderableAttribute : Attribute
+    {
+        public string Header;
+        public bool Add;
+        public bool Remove;
+        public bool Draggable;
+
+        public ReorderableAttribute(string header = null, bool add = true, bool remove = true, bool draggable = true)
+        {
+            Header = header;
+            Add = add;
+            Remove = remove;
+            Draggable = draggable;
+        }
+    }
+}

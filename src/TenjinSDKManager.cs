@@ -1,0 +1,29 @@
+using GarnoNo;
+using UnityEngine;
+
+/// <summary>
+/// Holds the Tenjin SDK instance and connects it at start and on every return to the app. Kept
+/// across scene loads.
+/// </summary>
+public class TenjinSDKManager : MonoSingleton<TenjinSDKManager>
+{
+    [SerializeField] private string apiKey = "YOUR_TENJIN_API_KEY";
+
+    public BaseTenjin BaseTenjin { get; private set; }
+
+    public override void Init()
+    {
+        base.Init();
+        DontDestroyOnLoad(gameObject);
+        BaseTenjin = Tenjin.Tenjin.getInstance(apiKey);
+        BaseTenjin.Connect();
+    }
+
+    private void OnApplicationPause(bool pause)
+    {
+        if (!pause)
+        {
+            BaseTenjin.Connect();
+        }
+    }
+}

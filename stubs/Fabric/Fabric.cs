@@ -1,0 +1,25 @@
+// Stand-in for Fabric (namespaces Fabric.Runtime and Fabric.Crashlytics; no crash reporting here):
+// prints what it is told.
+using UnityEngine;
+
+namespace Fabric.Runtime
+{
+    public static class Fabric
+    {
+        public static void Initialize()
+        {
+            Debug.Log("fabric: initialized");
+        }
+    }
+}
+
+namespace Fabric.Crashlytics
+{
+    public static class Crashlytics
+    {
+        public static void Log(string message)
+        {
+            Debug.Log("crashlytics: " + message);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in for Unity's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms; no game
+// service here): sign-in succeeds on a later frame; ReportScore keeps the best score per
+// leaderboard (static, cleared on Engine.Reset); ShowLeaderboardUI prints the boards and their
+// best scores. Social.Active is the Play Games stand-in (its Activate sets it too).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        string userName { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ShowLeaderboardUI();
+    }
+
+    /// <summary>
+    /// The stand-in's game service: who is signed in and the best score posted per leaderboard.
+    /// </summary>
+    internal static class StandInGameService
+    {
+        internal static bool SignedIn;
+        internal static readonly Dictionary<string, long> BestScores = new Dictionary<string, long>();
+
+        static StandInGameService()
+        {
+            Engine.OnReset += () =>
+            {
+                SignedIn = false;
+                BestScores.Clear();
+            };
+        }
+
+        internal static void Authenticate(Action<bool> callback)
+        {
+            SdkCallbackPump.Later(() =>
+            {
+                SignedIn = true;
+                Debug.Log("social: signed in");
+                if (callback != null)
+                    callback(true);
+            });
+        }
+
+        internal static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            var ok = SignedIn && !string.IsNullOrEmpty(board);
+            if (ok)
+            {
+                long best;
+                if (!BestScores.TryGetValue(board, out best) || score > best)
+                    BestScores[board] = score;
+                Debug.Log("social: score " + score + " on " + board + ", best " + BestScores[board]);
+            }
+            else
+            {
+                Debug.Log("social: score " + score + " not posted (" + (SignedIn ? "no leaderboard" : "not signed in") + ")");
+            }
+
+            if (callback != null)
+                SdkCallbackPump.Later(() => callback(ok));
+        }
+
+        internal static void ShowLeaderboardUI(string board)
+        {
+            var boards = board == null ? BestScores.Keys.OrderBy(k => k, StringComparer.Ordinal).ToList() : new List<string> { board };
+            if (boards.Count == 0)
+            {
+                Debug.Log("social: leaderboards: none posted");
+                return;
+            }
+            foreach (var b in boards)
+            {
+                long best;
+                Debug.Log(BestScores.TryGetValue(b, out best)
+                    ? "social: leaderboard " + b + " best " + best
+                    : "social: leaderboard " + b + " no score");
+            }
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.SocialPlatforms;
+
+    public static class Social
+    {
+        private static ISocialPlatform active;
+
+        static Social()
+        {
+            Engine.OnReset += () => active = null;
+        }
+
+        public static ISocialPlatform Active
+        {
+            get { return active ?? (active = PlayGamesPlatform.Instance); }
+            set { active = value; }
+        }
+
+        public static ILocalUser localUser => Active.localUser;
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Active.ReportScore(score, board, callback);
+        }
+
+        public static void ShowLeaderboardUI()
+        {
+            Active.ShowLeaderboardUI();
+        }
+    }
+}

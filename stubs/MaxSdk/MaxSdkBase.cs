@@ -1,0 +1,45 @@
+// Stand-in for AppLovin MAX's MaxSdkBase (no ad network here): the nested types the game uses.
+public abstract class MaxSdkBase
+{
+    public enum ConsentDialogState
+    {
+        Unknown,
+        Applies,
+        DoesNotApply
+    }
+
+    public enum BannerPosition
+    {
+        TopLeft,
+        TopCenter,
+        TopRight,
+        Centered,
+        CenterLeft,
+        CenterRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+
+    public class SdkConfiguration
+    {
+        public bool IsSuccessfullyInitialized;
+        public ConsentDialogState ConsentDialogState;
+    }
+
+    public struct Reward
+    {
+        public string Label;
+        public int Amount;
+
+        public bool IsValid()
+        {
+            return !string.IsNullOrEmpty(Label) && Amount > 0;
+        }
+
+        public override string ToString()
+        {
+            return "Reward: " + Amount + " " + Label;
+        }
+    }
+}

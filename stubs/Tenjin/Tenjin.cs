@@ -1,0 +1,64 @@
+// Stand-in for the Tenjin SDK (no attribution server here): BaseTenjin (global, as in the SDK) and
+// Tenjin.Tenjin.getInstance(apiKey) (the class sits in the namespace Tenjin that the game imports,
+// so code outside it names it Tenjin.Tenjin). Prints connect, opt-in/out and transactions.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BaseTenjin
+{
+    public string apiKey { get; private set; }
+
+    internal BaseTenjin(string apiKey)
+    {
+        this.apiKey = apiKey;
+    }
+
+    public void Connect()
+    {
+        Debug.Log("tenjin: connect");
+    }
+
+    public void OptIn()
+    {
+        Debug.Log("tenjin: opt-in");
+    }
+
+    public void OptOut()
+    {
+        Debug.Log("tenjin: opt-out");
+    }
+
+    public void Transaction(string productId, string currencyCode, int quantity, double unitPrice,
+        string transactionId, string receipt, string signature = null)
+    {
+        Debug.Log("tenjin: transaction " + productId + " " + currencyCode + " " + quantity + " " + unitPrice +
+                  (string.IsNullOrEmpty(receipt) ? " (no receipt)" : " (with receipt)"));
+    }
+}
+
+namespace Tenjin
+{
+    public static class Tenjin
+    {
+        private static readonly Dictionary<string, BaseTenjin> instances = new Dictionary<string, BaseTenjin>();
+
+        static Tenjin()
+        {
+            Engine.OnReset += () => instances.Clear();
+        }
+
+        /// <summary>
+        /// One instance per API key, as the SDK keeps them.
+        /// </summary>
+        public static BaseTenjin getInstance(string apiKey)
+        {
+            BaseTenjin instance;
+            if (!instances.TryGetValue(apiKey ?? "", out instance))
+            {
+                instance = new BaseTenjin(apiKey);
+                instances[apiKey ?? ""] = instance;
+            }
+            return instance;
+        }
+    }
+}
