@@ -27,8 +27,6 @@ public class BallType : ScriptableObject
                 (SJUserDataManager.Instance.SelectedBall == -1 && UnlockType == UnlockType.FirstGiven))
                 return MarketState.Selected;
 
-            // IsUnlocked always returns true, so every ball that is not selected reports Unlocked,
-            // and the switch below is never reached.
             if (IsUnlocked)
                 return MarketState.Unlocked;
 
@@ -64,7 +62,7 @@ public class BallType : ScriptableObject
 
     public bool IsUnlocked
     {
-        get { return true; }
+        get { return UnlockType == UnlockType.FirstGiven || PlayerPrefs.GetInt(unlockedKey, 0) == 1; }
     }
 
     public bool CanAfford

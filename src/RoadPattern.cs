@@ -59,8 +59,7 @@ public class RoadPattern : ScriptableObject
     {
         get
         {
-            // Always true, so State never reaches the unlock-type switch below.
-            return true;
+            return UnlockType == UnlockType.None || PlayerPrefs.GetInt(unlockedKey, 0) == 1;
         }
     }
 

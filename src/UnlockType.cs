@@ -6,8 +6,8 @@
 public enum UnlockType
 {
     FirstGiven,
-    Default,
-    None,
+    Default = FirstGiven,
+    None = FirstGiven,
     Ruby,
     Video,
     FollowBelvotec,
