@@ -1,6 +1,4 @@
-/// <summary>
-/// The colours the developer panel can override; the values index its colour buttons and toggles.
-/// </summary>
+// The colours the developer panel can override; the values index its colour buttons and toggles.
 public enum ColorChangeType
 {
     BGColor,

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// A small banner outside of play that opens the consent dialog. It shows only while the ad SDK is
-/// initialised and reports that the consent dialog applies, and hides while a game is played.
-/// </summary>
+// A small banner outside of play that opens the consent dialog. It shows only while the ad SDK is
+// initialised and reports that the consent dialog applies, and hides while a game is played.
 public class ConsentBannerHandler : MonoBehaviour
 {
     [SerializeField] private GameObject banner;

@@ -2,10 +2,8 @@ using System;
 using GarnoNo;
 using UnityEngine;
 
-/// <summary>
-/// The consent dialog and the player's saved answers for ads and analytics. Kept across scene
-/// loads. Answering saves both answers, hides the dialog and raises ConsentCheckListener.
-/// </summary>
+// The consent dialog and the player's saved answers for ads and analytics. Kept across scene
+// loads. Answering saves both answers, hides the dialog and raises ConsentCheckListener.
 public class CustomConsentDialogManager : MonoSingleton<CustomConsentDialogManager>
 {
     private const string AdsConsentKey = "ConsentAds";
@@ -13,14 +11,9 @@ public class CustomConsentDialogManager : MonoSingleton<CustomConsentDialogManag
 
     [SerializeField] private GameObject dialog;
 
-    /// <summary>
-    /// Lets the player close the dialog without answering; hidden when an answer is required.
-    /// </summary>
+    // Lets the player close the dialog without answering; hidden when an answer is required.
     [SerializeField] private GameObject closeButton;
 
-    /// <summary>
-    /// Raised after each answer.
-    /// </summary>
     public event Action ConsentCheckListener;
 
     public override void Init()
@@ -29,39 +22,23 @@ public class CustomConsentDialogManager : MonoSingleton<CustomConsentDialogManag
         DontDestroyOnLoad(gameObject);
     }
 
-    public bool HasAnswered
-    {
-        get { return PlayerPrefs.HasKey(AdsConsentKey); }
-    }
-
-    /// <summary>
-    /// The player's answer for ads. Before any answer this is true: it is read only where the dialog
-    /// does not apply or the SDK already holds consent.
-    /// </summary>
+    // The player's answer for ads. Before any answer this is true: it is read only where the dialog
+    // does not apply or the SDK already holds consent.
     public bool AdsConsent
     {
         get { return PlayerPrefs.GetInt(AdsConsentKey, 1) == 1; }
         private set { PlayerPrefs.SetInt(AdsConsentKey, value ? 1 : 0); }
     }
 
-    /// <summary>
-    /// The player's answer for analytics; true before any answer, as AdsConsent.
-    /// </summary>
+    // The player's answer for analytics; true before any answer, as AdsConsent.
     public bool AnalyticsConsent
     {
         get { return PlayerPrefs.GetInt(AnalyticsConsentKey, 1) == 1; }
         private set { PlayerPrefs.SetInt(AnalyticsConsentKey, value ? 1 : 0); }
     }
 
-    public bool IsDialogShown
-    {
-        get { return dialog != null && dialog.activeSelf; }
-    }
-
-    /// <summary>
-    /// With isAnswerRequired (the SDK asks on start) the dialog has no close button, so the player
-    /// must answer; from the settings it can be closed.
-    /// </summary>
+    // With isAnswerRequired (the SDK asks on start) the dialog has no close button, so the player
+    // must answer; from the settings it can be closed.
     public void ShowConsentDialog(bool isAnswerRequired)
     {
         Debug.Log("consent dialog shown");
@@ -77,17 +54,11 @@ public class CustomConsentDialogManager : MonoSingleton<CustomConsentDialogManag
         }
     }
 
-    /// <summary>
-    /// Agrees to both ads and analytics.
-    /// </summary>
     public void Accept()
     {
         SetConsent(true, true);
     }
 
-    /// <summary>
-    /// Refuses both ads and analytics.
-    /// </summary>
     public void Decline()
     {
         SetConsent(false, false);
@@ -107,9 +78,6 @@ public class CustomConsentDialogManager : MonoSingleton<CustomConsentDialogManag
         }
     }
 
-    /// <summary>
-    /// Closes the dialog without answering.
-    /// </summary>
     public void CloseDialog()
     {
         HideDialog();

@@ -1,7 +1,5 @@
-/// <summary>
-/// Index into GameDifficultyHandler's difficulty list, so the list must hold one entry per value in
-/// this order.
-/// </summary>
+// Index into GameDifficultyHandler's difficulty list, so the list must hold one entry per value in
+// this order.
 public enum DifficultyTypes
 {
     Ring,

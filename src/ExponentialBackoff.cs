@@ -3,10 +3,8 @@ using System.Collections;
 using GarnoNo;
 using UnityEngine;
 
-/// <summary>
-/// Retries with a growing delay. Each backoff runs its waits as coroutines on this object, which is
-/// kept across scene loads so a pending retry survives a reload.
-/// </summary>
+// Retries with a growing delay. Each backoff runs its waits as coroutines on this object, which is
+// kept across scene loads so a pending retry survives a reload.
 public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
 {
     public override void Init()
@@ -15,9 +13,7 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
         DontDestroyOnLoad(gameObject);
     }
 
-    /// <summary>
-    /// A backoff for action; the delay starts at firstDelay seconds and doubles up to maxDelay.
-    /// </summary>
+    // A backoff for action; the delay starts at firstDelay seconds and doubles up to maxDelay.
     public static ExpBackoff CreateExpBackoff(Action action, string name, float firstDelay = 2f,
         float maxDelay = 64f)
     {
@@ -43,20 +39,10 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
             NextDelay = firstDelay;
         }
 
-        /// <summary>
-        /// The delay the next Start waits, in seconds.
-        /// </summary>
         public float NextDelay { get; private set; }
 
-        public bool IsPending
-        {
-            get { return pending != null; }
-        }
-
-        /// <summary>
-        /// Runs the action after the current delay and doubles the delay for the next Start, up to
-        /// the cap. A Start while a run is still waiting does nothing.
-        /// </summary>
+        // Runs the action after the current delay and doubles the delay for the next Start, up to
+        // the cap. A Start while a run is still waiting does nothing.
         public void Start()
         {
             // A runner destroyed with its scene took the waiting run with it.
@@ -73,9 +59,6 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
             pending = runner.StartCoroutine(RunAfter(delay));
         }
 
-        /// <summary>
-        /// Cancels a waiting run and goes back to the first delay.
-        /// </summary>
         public void Reset()
         {
             if (pending != null && runner != null)

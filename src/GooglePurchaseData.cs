@@ -3,25 +3,18 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.Purchasing;
 
-/// <summary>
-/// The Google Play part of a Unity IAP receipt: the receipt's Payload holds Google's purchase json
-/// and its signature. A missing or unreadable receipt leaves the texts empty and every json field
-/// null.
-/// </summary>
+// The Google Play part of a Unity IAP receipt: the receipt's Payload holds Google's purchase json
+// and its signature. A missing or unreadable receipt leaves the texts empty and every json field
+// null.
 public class GooglePurchaseData
 {
-    /// <summary>
-    /// Google's purchase json as text.
-    /// </summary>
     public string inAppPurchaseData = string.Empty;
 
     public string inAppDataSignature = string.Empty;
 
     public GooglePurchaseJson json = new GooglePurchaseJson();
 
-    /// <summary>
-    /// The fields of Google's purchase json, each as text (true/false for booleans).
-    /// </summary>
+    // The fields of Google's purchase json, each as text (true/false for booleans).
     public class GooglePurchaseJson
     {
         public string autoRenewing;

@@ -1,6 +1,4 @@
-/// <summary>
-/// What a shop item shows: already selected, unlocked (tap to select), or how it can be unlocked.
-/// </summary>
+// What a shop item shows: already selected, unlocked (tap to select), or how it can be unlocked.
 public enum MarketState
 {
     Selected,

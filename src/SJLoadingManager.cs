@@ -1,9 +1,7 @@
 using GarnoNo;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Loads scenes for the game; a reload rebuilds everything not kept across loads.
-/// </summary>
+// Loads scenes for the game; a reload rebuilds everything not kept across loads.
 public class SJLoadingManager : MonoSingleton<SJLoadingManager>
 {
     public void LoadScene(string sceneName)

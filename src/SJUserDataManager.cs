@@ -3,11 +3,9 @@ using System.Globalization;
 using GarnoNo;
 using UnityEngine;
 
-/// <summary>
-/// The player's progress and the developer overrides, saved in PlayerPrefs. The level-up flag and
-/// the downloaded background live only in memory; the object is kept across scene loads so they
-/// survive a reload.
-/// </summary>
+// The player's progress and the developer overrides, saved in PlayerPrefs. The level-up flag and
+// the downloaded background live only in memory; the object is kept across scene loads so they
+// survive a reload.
 public class SJUserDataManager : MonoSingleton<SJUserDataManager>
 {
     private const string RoadLevelKey = "RoadLevel";
@@ -32,32 +30,21 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
         DontDestroyOnLoad(gameObject);
     }
 
-    /// <summary>
-    /// Zero-based road the player is on.
-    /// </summary>
     public int RoadLevel
     {
         get { return PlayerPrefs.GetInt(RoadLevelKey, 0); }
         set { PlayerPrefs.SetInt(RoadLevelKey, value); }
     }
 
-    /// <summary>
-    /// Score carried into the next road; reset to 0 when a run fails.
-    /// </summary>
+    // Score carried into the next road; reset to 0 when a run fails.
     public int CurrentScore
     {
         get { return PlayerPrefs.GetInt(CurrentScoreKey, 0); }
         set { PlayerPrefs.SetInt(CurrentScoreKey, value); }
     }
 
-    /// <summary>
-    /// Raised with the new amount whenever Currency changes.
-    /// </summary>
     public event Action<double> OnCurrencyUpdate;
 
-    /// <summary>
-    /// Gems.
-    /// </summary>
     public float Currency
     {
         get { return PlayerPrefs.GetFloat(CurrencyKey, 0f); }
@@ -73,18 +60,14 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
         }
     }
 
-    /// <summary>
-    /// Id of the selected ball; -1 while none has been chosen (the free ball is used).
-    /// </summary>
+    // Id of the selected ball; -1 while none has been chosen (the free ball is used).
     public int SelectedBall
     {
         get { return PlayerPrefs.GetInt(SelectedBallKey, -1); }
         set { PlayerPrefs.SetInt(SelectedBallKey, value); }
     }
 
-    /// <summary>
-    /// Id of the selected road pattern; -1 while none has been chosen (the free pattern is used).
-    /// </summary>
+    // Id of the selected road pattern; -1 while none has been chosen (the free pattern is used).
     public int SelectedRoad
     {
         get { return PlayerPrefs.GetInt(SelectedRoadKey, -1); }
@@ -97,9 +80,7 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
         set { SetBool(IsLevelOverrideKey, value); }
     }
 
-    /// <summary>
-    /// One-based road to start on while IsLevelOverride is set; -1 means no override.
-    /// </summary>
+    // One-based road to start on while IsLevelOverride is set; -1 means no override.
     public int LevelOverride
     {
         get { return PlayerPrefs.GetInt(LevelOverrideKey, -1); }
@@ -148,24 +129,17 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
         set { SetBool(IsBGTextureOverrideKey, value); }
     }
 
-    /// <summary>
-    /// URL of the background image; empty when none is set.
-    /// </summary>
     public string BGTextureOverride
     {
         get { return PlayerPrefs.GetString(BGTextureOverrideKey, string.Empty); }
         set { PlayerPrefs.SetString(BGTextureOverrideKey, value ?? string.Empty); }
     }
 
-    /// <summary>
-    /// Set when a road is finished or a bonus stage levels up; kept in memory only.
-    /// </summary>
+    // Set when a road is finished or a bonus stage levels up; kept in memory only.
     public bool IsLevelUp { get; set; }
 
-    /// <summary>
-    /// Whether DownloadedBGSprite holds the background image, so a reload need not download it
-    /// again; kept in memory only.
-    /// </summary>
+    // Whether DownloadedBGSprite holds the background image, so a reload need not download it
+    // again; kept in memory only.
     public bool IsBGTextureOverrideDownloaded { get; set; }
 
     public Sprite DownloadedBGSprite { get; set; }
@@ -180,9 +154,7 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
         PlayerPrefs.SetInt(key, value ? 1 : 0);
     }
 
-    /// <summary>
-    /// Colours are saved as "r;g;b;a"; nothing saved, or text that does not parse, reads as white.
-    /// </summary>
+    // Colours are saved as "r;g;b;a"; nothing saved, or text that does not parse, reads as white.
     private static Color GetColor(string key)
     {
         var parts = PlayerPrefs.GetString(key, string.Empty).Split(';');

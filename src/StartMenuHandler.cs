@@ -2,10 +2,8 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// The start menu: high score and road number; fades out when the game starts. The CanvasGroup it
-/// fades is on its own object, which is deactivated once the fade ends.
-/// </summary>
+// The start menu: high score and road number; fades out when the game starts. The CanvasGroup it
+// fades is on its own object, which is deactivated once the fade ends.
 public class StartMenuHandler : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI highScoreText;
@@ -27,9 +25,7 @@ public class StartMenuHandler : MonoBehaviour
         set { highScoreText.text = value; }
     }
 
-    /// <summary>
-    /// Takes the zero-based road level and shows it one-based, e.g. 0 shows "Road 1".
-    /// </summary>
+    // Takes the zero-based road level and shows it one-based, e.g. 0 shows "Road 1".
     public void UpdateRoadText(int level)
     {
         roadText.text = string.Format("Road {0}", level + 1);

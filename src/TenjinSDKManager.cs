@@ -1,10 +1,8 @@
 using GarnoNo;
 using UnityEngine;
 
-/// <summary>
-/// Holds the Tenjin SDK instance and connects it at start and on every return to the app. Kept
-/// across scene loads.
-/// </summary>
+// Holds the Tenjin SDK instance and connects it at start and on every return to the app. Kept
+// across scene loads.
 public class TenjinSDKManager : MonoSingleton<TenjinSDKManager>
 {
     [SerializeField] private string apiKey = "YOUR_TENJIN_API_KEY";

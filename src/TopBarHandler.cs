@@ -3,11 +3,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The in-game top bar: score, the current and next road with the progress bar between them, the
-/// "Perfect" text with the points of the last perfect, and the tutorial bar shown after a continue.
-/// The CanvasGroup it fades is on its own object, which is deactivated once a closing fade ends.
-/// </summary>
+// The in-game top bar: score, the current and next road with the progress bar between them, the
+// "Perfect" text with the points of the last perfect, and the tutorial bar shown after a continue.
+// The CanvasGroup it fades is on its own object, which is deactivated once a closing fade ends.
 public class TopBarHandler : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI scoreText;
@@ -18,9 +16,6 @@ public class TopBarHandler : MonoBehaviour
     [SerializeField] private Image currentRoadImage;
     [SerializeField] private Image nextRoadImage;
 
-    /// <summary>
-    /// A filled image; its fillAmount shows the road's progress.
-    /// </summary>
     [SerializeField] private Image barFill;
 
     [SerializeField] private TextMeshProUGUI perfectText;
@@ -29,17 +24,13 @@ public class TopBarHandler : MonoBehaviour
 
     [SerializeField] private GameObject tutorialsBar;
 
-    /// <summary>
-    /// Words for the perfect streak: the first for one perfect in a row, the next for two, and the
-    /// last for every longer streak.
-    /// </summary>
+    // Words for the perfect streak: the first for one perfect in a row, the next for two, and the
+    // last for every longer streak.
     [SerializeField] private string[] perfectWords = { "Perfect!", "Great!", "Amazing!" };
 
     [SerializeField] private float fadeTime = 0.3f;
 
-    /// <summary>
-    /// How long the perfect text and points stay before they fade out.
-    /// </summary>
+    // How long the perfect text and points stay before they fade out.
     [SerializeField] private float perfectShowTime = 0.6f;
 
     private CanvasGroup _canvasGroup;
@@ -55,9 +46,6 @@ public class TopBarHandler : MonoBehaviour
 
     private float barT;
 
-    /// <summary>
-    /// Progress through the road, 0 to 1.
-    /// </summary>
     public float BarT
     {
         get { return barT; }
@@ -78,9 +66,7 @@ public class TopBarHandler : MonoBehaviour
         scoreText.text = score.ToString();
     }
 
-    /// <summary>
-    /// Takes the one-based road number; the next road shows one more.
-    /// </summary>
+    // Takes the one-based road number; the next road shows one more.
     public void UpdateRoad(int road)
     {
         currentRoadText.text = road.ToString();
@@ -97,9 +83,6 @@ public class TopBarHandler : MonoBehaviour
         perfectParticle.Play();
     }
 
-    /// <summary>
-    /// Picks the word for the current perfect streak.
-    /// </summary>
     public void PerfectTextChange()
     {
         var streak = GameManager.Instance.perfectPoints;
@@ -127,18 +110,13 @@ public class TopBarHandler : MonoBehaviour
         pointsRoutine = StartCoroutine(AppearRoutine(pointsText));
     }
 
-    /// <summary>
-    /// The current road's circle takes the from colour and the next road's the to colour.
-    /// </summary>
+    // The current road's circle takes the from colour and the next road's the to colour.
     public void ChangeTopMenuColor(Color from, Color to)
     {
         currentRoadImage.color = from;
         nextRoadImage.color = to;
     }
 
-    /// <summary>
-    /// The progress bar is filled in the ball's colour.
-    /// </summary>
     public void ChangeTopMenuBallColor(Color color)
     {
         barFill.color = color;
@@ -165,10 +143,8 @@ public class TopBarHandler : MonoBehaviour
         canvasRoutine = StartCoroutine(FadeRoutine(0f));
     }
 
-    /// <summary>
-    /// Shows the bar again (after a continue); with showTutorial the tutorial bar is shown until
-    /// HideTutorialsBar.
-    /// </summary>
+    // Shows the bar again (after a continue); with showTutorial the tutorial bar is shown until
+    // HideTutorialsBar.
     public void CanvasOpening(bool showTutorial)
     {
         gameObject.SetActive(true);

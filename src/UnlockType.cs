@@ -1,8 +1,6 @@
-/// <summary>
-/// How a ball or road pattern is unlocked in the shop. FirstGiven, Default and None all name the
-/// free item that needs no unlock; Ruby items are bought with gems, Video items by watching
-/// rewarded ads and the Follow items by following an account.
-/// </summary>
+// How a ball or road pattern is unlocked in the shop. FirstGiven, Default and None all name the
+// free item that needs no unlock; Ruby items are bought with gems, Video items by watching
+// rewarded ads and the Follow items by following an account.
 public enum UnlockType
 {
     FirstGiven,

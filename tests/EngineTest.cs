@@ -26,7 +26,7 @@ public abstract class EngineTest : IDisposable
         }
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Engine.Reset();
         File.Delete(prefsFile);

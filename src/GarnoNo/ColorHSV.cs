@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// A colour as hue, saturation, value and alpha, each 0 to 1. The hue may be moved out of
-    /// 0..1; it wraps when turned into a Color.
-    /// </summary>
+    // A colour as hue, saturation, value and alpha, each 0 to 1. The hue may be moved out of
+    // 0..1; it wraps when turned into a Color.
     [Serializable]
     public struct ColorHSV
     {
@@ -76,11 +74,9 @@ namespace GarnoNo
             return new ColorHSV(color);
         }
 
-        /// <summary>
-        /// Interpolates each component; the hue goes the shorter way round the circle. A black or
-        /// grey end has no hue of its own, so the other end's hue (and, for black, saturation) is
-        /// used.
-        /// </summary>
+        // Interpolates each component; the hue goes the shorter way round the circle. A black or
+        // grey end has no hue of its own, so the other end's hue (and, for black, saturation) is
+        // used.
         public static ColorHSV Lerp(ColorHSV from, ColorHSV to, float t)
         {
             float hue;

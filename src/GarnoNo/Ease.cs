@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// Robert Penner's easing equations as (from, to, t), t from 0 to 1 (not clamped).
-    /// </summary>
+    // Robert Penner's easing equations as (from, to, t), t from 0 to 1 (not clamped).
     public static class Ease
     {
         private const float BackOvershoot = 1.70158f;
@@ -46,11 +44,6 @@ namespace GarnoNo
             return from + (to - from) * (t * t * ((BackOvershoot + 1) * t + BackOvershoot) + 1);
         }
 
-        public static Vector3 Linear(Vector3 from, Vector3 to, float t)
-        {
-            return from + (to - from) * Linear(0f, 1f, t);
-        }
-
         public static Vector3 EaseInSine(Vector3 from, Vector3 to, float t)
         {
             return from + (to - from) * EaseInSine(0f, 1f, t);
@@ -59,26 +52,6 @@ namespace GarnoNo
         public static Vector3 EaseOutSine(Vector3 from, Vector3 to, float t)
         {
             return from + (to - from) * EaseOutSine(0f, 1f, t);
-        }
-
-        public static Vector3 EaseInOutSine(Vector3 from, Vector3 to, float t)
-        {
-            return from + (to - from) * EaseInOutSine(0f, 1f, t);
-        }
-
-        public static Vector3 EaseInExpo(Vector3 from, Vector3 to, float t)
-        {
-            return from + (to - from) * EaseInExpo(0f, 1f, t);
-        }
-
-        public static Vector3 EaseInBack(Vector3 from, Vector3 to, float t)
-        {
-            return from + (to - from) * EaseInBack(0f, 1f, t);
-        }
-
-        public static Vector3 EaseOutBack(Vector3 from, Vector3 to, float t)
-        {
-            return from + (to - from) * EaseOutBack(0f, 1f, t);
         }
     }
 }

@@ -7,9 +7,6 @@ namespace GarnoNo
 {
     public static class Extensions
     {
-        /// <summary>
-        /// 0xRRGGBBAA to a Color.
-        /// </summary>
         public static Color ToColor(this uint rgba)
         {
             return new Color(
@@ -24,9 +21,7 @@ namespace GarnoNo
             return new Color(color.r, color.g, color.b, alpha);
         }
 
-        /// <summary>
-        /// A random element (UnityEngine.Random); default for an empty or missing list.
-        /// </summary>
+        // A random element (UnityEngine.Random); default for an empty or missing list.
         public static T GetRandom<T>(this IList<T> list)
         {
             if (list == null || list.Count == 0)
@@ -36,11 +31,9 @@ namespace GarnoNo
 
         private static readonly string[] NumberSuffixes = { "", "K", "M", "B", "T" };
 
-        /// <summary>
-        /// Short form of a number: 950 -> "950", 1500 -> "1.5K", 2000000 -> "2M", 1250000000 ->
-        /// "1.2B". One decimal at most, cut off rather than rounded, so 999999 is "999.9K", never
-        /// "1000K".
-        /// </summary>
+        // Short form of a number: 950 -> "950", 1500 -> "1.5K", 2000000 -> "2M", 1250000000 ->
+        // "1.2B". One decimal at most, cut off rather than rounded, so 999999 is "999.9K", never
+        // "1000K".
         public static string AbbrivateNum(this double number)
         {
             double value = Math.Abs(number);

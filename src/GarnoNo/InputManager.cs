@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// The game's reading of the pointer (the mouse stands for the touch).
-    /// </summary>
+    // The game's reading of the pointer (the mouse stands for the touch).
     public static class InputManager
     {
         private static int sampledFrame = -1;
@@ -13,20 +11,16 @@ namespace GarnoNo
         private static bool sampledHeld;
         private static Vector3 dragDelta;
 
-        /// <summary>
-        /// The screen was pressed this frame. A press while a popup is open lands on the popup,
-        /// not on the screen, so it does not count.
-        /// </summary>
+        // The screen was pressed this frame. A press while a popup is open lands on the popup,
+        // not on the screen, so it does not count.
         public static bool ScreenTouchDown
         {
             get { return Input.GetMouseButtonDown(0) && !PopupManager.IsAnyPopupOpen; }
         }
 
-        /// <summary>
-        /// Pointer movement this frame, in pixels, while the pointer is held; zero on the frame of
-        /// the press and when not held. The previous position is the one seen by the last frame's
-        /// read, so read it every frame (as an Update does).
-        /// </summary>
+        // Pointer movement this frame, in pixels, while the pointer is held; zero on the frame of
+        // the press and when not held. The previous position is the one seen by the last frame's
+        // read, so read it every frame (as an Update does).
         public static Vector3 DragDelta
         {
             get

@@ -2,12 +2,10 @@ using UnityEngine;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// One live instance of T, reached through Instance. Instance is the live one, else the one in
-    /// the scene, else a new object with T added. Init runs once per instance, from Awake or from
-    /// the first Instance access, whichever comes first (a subclass that declares its own Awake
-    /// hides this one, so Instance calls Init too).
-    /// </summary>
+    // One live instance of T, reached through Instance. Instance is the live one, else the one in
+    // the scene, else a new object with T added. Init runs once per instance, from Awake or from
+    // the first Instance access, whichever comes first (a subclass that declares its own Awake
+    // hides this one, so Instance calls Init too).
     public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
     {
         private static T instance;

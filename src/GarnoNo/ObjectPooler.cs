@@ -3,20 +3,16 @@ using UnityEngine;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// Pool of PoolableObjects made from the Prefabs list. An inactive pooled object is free.
-    /// </summary>
+    // Pool of PoolableObjects made from the Prefabs list. An inactive pooled object is free.
     public class ObjectPooler : MonoSingleton<ObjectPooler>
     {
         public List<PoolableObject> Prefabs = new List<PoolableObject>();
 
         private readonly List<PoolableObject> pooledObjects = new List<PoolableObject>();
 
-        /// <summary>
-        /// A free pooled T, or else a new clone of the first prefab that is a T, made under the
-        /// pooler. It is activated and its Init is called. Null (with an error) when no prefab is
-        /// a T.
-        /// </summary>
+        // A free pooled T, or else a new clone of the first prefab that is a T, made under the
+        // pooler. It is activated and its Init is called. Null (with an error) when no prefab is
+        // a T.
         public T GetPooledObject<T>() where T : PoolableObject
         {
             // Destroyed objects (a scene object that was reparented away) are dropped.

@@ -1,9 +1,7 @@
 namespace GarnoNo
 {
-    /// <summary>
-    /// An object that ObjectPooler hands out and takes back. Init runs each time it is taken from
-    /// the pool (after it is activated); Deactivate cleans it up and returns it to the pool.
-    /// </summary>
+    // An object that ObjectPooler hands out and takes back. Init runs each time it is taken from
+    // the pool (after it is activated); Deactivate cleans it up and returns it to the pool.
     public class PoolableObject : RGMonoBehaviour
     {
         public virtual void Init()
@@ -14,10 +12,8 @@ namespace GarnoNo
         {
         }
 
-        /// <summary>
-        /// CleanUp runs while the object is still active, then the object is switched off, which
-        /// marks it free for the pool. The parent is left as it is.
-        /// </summary>
+        // CleanUp runs while the object is still active, then the object is switched off, which
+        // marks it free for the pool. The parent is left as it is.
         public virtual void Deactivate()
         {
             CleanUp();

@@ -4,9 +4,7 @@ using UnityEngine.UI;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// MonoBehaviour with cached accessors for the components that sit on its own object.
-    /// </summary>
+    // MonoBehaviour with cached accessors for the components that sit on its own object.
     public class RGMonoBehaviour : MonoBehaviour
     {
         [NonSerialized] private Image cachedImage;

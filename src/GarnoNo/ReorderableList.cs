@@ -4,10 +4,8 @@ using System.Collections.Generic;
 
 namespace GarnoNo
 {
-    /// <summary>
-    /// A serializable list wrapper (the Inspector draws it as a reorderable list). Subclass it with
-    /// a concrete T to use it as a serialized field.
-    /// </summary>
+    // A serializable list wrapper (the Inspector draws it as a reorderable list). Subclass it with
+    // a concrete T to use it as a serialized field.
     [Serializable]
     public class ReorderableList<T> : IEnumerable<T>
     {
@@ -17,11 +15,6 @@ namespace GarnoNo
         {
             get { return List[index]; }
             set { List[index] = value; }
-        }
-
-        public int Count
-        {
-            get { return List.Count; }
         }
 
         public IEnumerator<T> GetEnumerator()
@@ -35,10 +28,8 @@ namespace GarnoNo
         }
     }
 
-    /// <summary>
-    /// Inspector hint for a ReorderableList field: its header and whether elements can be added,
-    /// removed and dragged. No effect at run time.
-    /// </summary>
+    // Inspector hint for a ReorderableList field: its header and whether elements can be added,
+    // removed and dragged. No effect at run time.
     [AttributeUsage(AttributeTargets.Field)]
     public class ReorderableAttribute : Attribute
     {

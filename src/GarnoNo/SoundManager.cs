@@ -24,17 +24,12 @@ namespace GarnoNo
         BullseyeMenu
     }
 
-    /// <summary>
-    /// Plays the game's sounds. There is no audio device here, so a play is one printed line:
-    /// "sound {type} {pitch}".
-    /// </summary>
+    // Plays the game's sounds. There is no audio device here, so a play is one printed line:
+    // "sound {type} {pitch}".
     public static class SoundManager
     {
         private const string MuteKey = "SoundManagerMute";
 
-        /// <summary>
-        /// Saved; while set, PlaySound plays nothing.
-        /// </summary>
         public static bool Mute
         {
             get { return PlayerPrefs.GetInt(MuteKey, 0) == 1; }

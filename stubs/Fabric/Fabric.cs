@@ -1,5 +1,4 @@
-// Stand-in for Fabric (namespaces Fabric.Runtime and Fabric.Crashlytics; no crash reporting here):
-// prints what it is told.
+// Stand-in for Fabric (Fabric.Runtime and Fabric.Crashlytics; no crash reporting here): prints what it is told.
 using UnityEngine;
 
 namespace Fabric.Runtime
@@ -17,9 +16,5 @@ namespace Fabric.Crashlytics
 {
     public static class Crashlytics
     {
-        public static void Log(string message)
-        {
-            Debug.Log("crashlytics: " + message);
-        }
     }
 }

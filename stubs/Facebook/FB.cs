@@ -1,45 +1,42 @@
-// Stand-in for the Facebook SDK (namespace Facebook.Unity; no Facebook here): Init succeeds and
-// calls back on a later frame; ActivateApp is printed. No Facebook UI ever covers the game, so the
-// hide-Unity callback is never called.
+// Stand-in for the Facebook SDK (Facebook.Unity; no Facebook here): Init succeeds and calls back on a later frame; ActivateApp is printed.
 using UnityEngine;
 
-namespace Facebook.Unity
+namespace Facebook.Unity;
+
+public delegate void InitDelegate();
+
+public delegate void HideUnityDelegate(bool isUnityShown);
+
+public static class FB
 {
-    public delegate void InitDelegate();
+    private static bool isInitialized;
 
-    public delegate void HideUnityDelegate(bool isUnityShown);
-
-    public static class FB
+    static FB()
     {
-        private static bool isInitialized;
+        Engine.OnReset += () => isInitialized = false;
+    }
 
-        static FB()
+    public static bool IsInitialized => isInitialized;
+
+    public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null,
+        string authResponse = null)
+    {
+        SdkCallbackPump.Later(() =>
         {
-            Engine.OnReset += () => isInitialized = false;
-        }
+            isInitialized = true;
+            Debug.Log("facebook: initialized");
+            if (onInitComplete != null)
+                onInitComplete();
+        });
+    }
 
-        public static bool IsInitialized => isInitialized;
-
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null,
-            string authResponse = null)
+    public static void ActivateApp()
+    {
+        if (!isInitialized)
         {
-            SdkCallbackPump.Later(() =>
-            {
-                isInitialized = true;
-                Debug.Log("facebook: initialized");
-                if (onInitComplete != null)
-                    onInitComplete();
-            });
+            Debug.LogError("facebook: ActivateApp before Init");
+            return;
         }
-
-        public static void ActivateApp()
-        {
-            if (!isInitialized)
-            {
-                Debug.LogError("facebook: ActivateApp before Init");
-                return;
-            }
-            Debug.Log("facebook: app activated");
-        }
+        Debug.Log("facebook: app activated");
     }
 }

@@ -1,30 +1,16 @@
-// Stand-in for Firebase's FirebaseApp (namespace Firebase; no Google services here): the
-// dependency check always finds what it needs.
+// Stand-in for Firebase's FirebaseApp (namespace Firebase; no Google services here): the dependency check always succeeds.
 using System.Threading.Tasks;
 
-namespace Firebase
-{
-    public enum DependencyStatus
-    {
-        Available,
-        UnavailableDisabled,
-        UnavailableInvalid,
-        UnavilableMissing,
-        UnavailablePermission,
-        UnavailableUpdaterequired,
-        UnavailableUpdating,
-        UnavailableOther
-    }
+namespace Firebase;
 
-    public sealed class FirebaseApp
+public enum DependencyStatus
+{
+    Available    }
+
+public sealed class FirebaseApp
+{
+    public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
     {
-        /// <summary>
-        /// Already complete. A caller's ContinueWith still runs on a thread-pool thread, as with
-        /// the real SDK.
-        /// </summary>
-        public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
-        {
-            return Task.FromResult(DependencyStatus.Available);
-        }
+        return Task.FromResult(DependencyStatus.Available);
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for Google Play Games (namespaces GooglePlayGames and GooglePlayGames.BasicApi; no Play
-// services here): the configuration builder, InitializeInstance, Activate (makes it Social.Active)
-// and the leaderboard UI, which prints the best score kept by the Social stand-in.
+// Stand-in for Google Play Games (no Play services here): Activate makes it Social.Active; the leaderboard UI prints the Social stand-in's best scores.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -29,10 +27,6 @@ namespace GooglePlayGames
         {
             StandInGameService.Authenticate(callback);
         }
-
-        public bool authenticated => StandInGameService.SignedIn;
-
-        public string userName => StandInGameService.SignedIn ? "Player" : "";
     }
 
     public class PlayGamesPlatform : ISocialPlatform
@@ -71,11 +65,6 @@ namespace GooglePlayGames
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             StandInGameService.ReportScore(score, board, callback);
-        }
-
-        public void ShowLeaderboardUI()
-        {
-            StandInGameService.ShowLeaderboardUI(null);
         }
 
         public void ShowLeaderboardUI(string leaderboardId)

@@ -1,7 +1,4 @@
-// Stand-in for Unity's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms; no game
-// service here): sign-in succeeds on a later frame; ReportScore keeps the best score per
-// leaderboard (static, cleared on Engine.Reset); ShowLeaderboardUI prints the boards and their
-// best scores. Social.Active is the Play Games stand-in (its Activate sets it too).
+// Stand-in for Unity's Social API (no game service here): sign-in succeeds on a later frame; ReportScore keeps the best score per leaderboard.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,20 +9,14 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
-        string userName { get; }
     }
 
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
-        void ShowLeaderboardUI();
     }
 
-    /// <summary>
-    /// The stand-in's game service: who is signed in and the best score posted per leaderboard.
-    /// </summary>
     internal static class StandInGameService
     {
         internal static bool SignedIn;
@@ -113,11 +104,6 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             Active.ReportScore(score, board, callback);
-        }
-
-        public static void ShowLeaderboardUI()
-        {
-            Active.ShowLeaderboardUI();
         }
     }
 }

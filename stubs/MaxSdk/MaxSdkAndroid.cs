@@ -1,17 +1,10 @@
-// Stand-in for AppLovin MAX's MaxSdkAndroid (no ad network here): the static SDK calls the game
-// makes (through MaxSdk or directly). Every answer comes on a later frame through MaxSdkCallbacks:
-// loads fill unless MaxSdk.FailLoads is set; a shown interstitial is shown, then hidden; a shown
-// rewarded ad pays its reward, then is hidden. The consent dialog applies until consent is set;
-// the answer is kept in PlayerPrefs.
+// Stand-in for AppLovin MAX's MaxSdkAndroid (no ad network here): answers on a later frame; loads fill unless MaxSdk.FailLoads; consent kept in PlayerPrefs.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class MaxSdkAndroid : MaxSdkBase
 {
-    /// <summary>
-    /// Stand-in switch, not MAX's: while true, every interstitial and rewarded load answers with
-    /// a load failure (no fill) instead of an ad. Cleared on Engine.Reset.
-    /// </summary>
+    // Stand-in only: while true, interstitial and rewarded loads fail (no fill). Cleared on Engine.Reset.
     public static bool FailLoads;
 
     private const string ConsentKey = "MaxSdkStandIn.HasUserConsent";
@@ -81,8 +74,6 @@ public class MaxSdkAndroid : MaxSdkBase
         return PlayerPrefs.GetInt(ConsentKey, -1) == 1;
     }
 
-    // Banners
-
     public static void CreateBanner(string adUnitIdentifier, BannerPosition bannerPosition)
     {
         banners.Add(adUnitIdentifier);
@@ -95,19 +86,11 @@ public class MaxSdkAndroid : MaxSdkBase
             Debug.Log("ads: banner shown");
     }
 
-    public static void HideBanner(string adUnitIdentifier)
-    {
-        if (banners.Contains(adUnitIdentifier))
-            Debug.Log("ads: banner hidden");
-    }
-
     public static void DestroyBanner(string adUnitIdentifier)
     {
         if (banners.Remove(adUnitIdentifier))
             Debug.Log("ads: banner destroyed");
     }
-
-    // Interstitials
 
     public static void LoadInterstitial(string adUnitIdentifier)
     {
@@ -132,8 +115,6 @@ public class MaxSdkAndroid : MaxSdkBase
             MaxSdkCallbacks.RaiseInterstitialHidden(adUnitIdentifier);
         });
     }
-
-    // Rewarded ads
 
     public static void LoadRewardedAd(string adUnitIdentifier)
     {
@@ -161,9 +142,6 @@ public class MaxSdkAndroid : MaxSdkBase
         });
     }
 
-    /// <summary>
-    /// A load already under way for the unit is not started again; its answer serves both calls.
-    /// </summary>
     private static void Load(string kind, string adUnitIdentifier, System.Action<string> loaded,
         System.Action<string, int> failed)
     {

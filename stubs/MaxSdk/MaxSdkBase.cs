@@ -10,16 +10,7 @@ public abstract class MaxSdkBase
 
     public enum BannerPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        CenterLeft,
-        CenterRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
-    }
+        BottomCenter    }
 
     public class SdkConfiguration
     {
@@ -31,11 +22,6 @@ public abstract class MaxSdkBase
     {
         public string Label;
         public int Amount;
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(Label) && Amount > 0;
-        }
 
         public override string ToString()
         {

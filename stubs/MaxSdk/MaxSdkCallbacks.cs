@@ -1,5 +1,4 @@
-// Stand-in for AppLovin MAX's MaxSdkCallbacks (no ad network here): the static events the game
-// subscribes to, with the old int error codes; raised by the MaxSdk stand-in on a later frame.
+// Stand-in for AppLovin MAX's MaxSdkCallbacks (no ad network here): the static events, raised by the MaxSdk stand-in on a later frame.
 using System;
 using UnityEngine;
 

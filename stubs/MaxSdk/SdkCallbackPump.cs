@@ -1,7 +1,4 @@
-// Stand-in helper for the SDK stand-ins (no SDK here): the real SDKs answer later, from their own
-// threads; here every answer is queued and raised on a later frame by a hidden MonoBehaviour, so a
-// caller that subscribes after its call still hears the answer. Used by MaxSdk, Purchasing,
-// Facebook and the Social/Play Games stand-ins.
+// Stand-in helper for the SDK stand-ins: answers are queued and raised on a later frame by a hidden MonoBehaviour, so late subscribers still hear them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,9 +25,6 @@ internal static class SdkCallbackPump
         runner = null;
     }
 
-    /// <summary>
-    /// Runs the action on the next frame (never inside the caller's call).
-    /// </summary>
     public static void Later(Action action)
     {
         queue.Add(new Pending { Frame = Time.frameCount, Action = action });

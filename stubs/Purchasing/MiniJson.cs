@@ -1,58 +1,55 @@
-// Stand-in for Unity IAP's MiniJson (UnityEngine.Purchasing): decodes JSON text into
-// Dictionary<string, object>, List<object>, string, long, double, bool or null (System.Text.Json
-// underneath); text that is not JSON decodes to null.
+// Stand-in for Unity IAP's MiniJson: decodes JSON into Dictionary<string, object>, List<object>, string, long, double, bool or null (null when not JSON).
 using System.Collections.Generic;
 using System.Text.Json;
 
-namespace UnityEngine.Purchasing
+namespace UnityEngine.Purchasing;
+
+public static class MiniJson
 {
-    public static class MiniJson
+    public static object JsonDecode(string json)
     {
-        public static object JsonDecode(string json)
+        if (json == null)
+            return null;
+        try
         {
-            if (json == null)
-                return null;
-            try
+            using (var doc = JsonDocument.Parse(json))
             {
-                using (var doc = JsonDocument.Parse(json))
-                {
-                    return Convert(doc.RootElement);
-                }
-            }
-            catch (JsonException)
-            {
-                return null;
+                return Convert(doc.RootElement);
             }
         }
-
-        private static object Convert(JsonElement e)
+        catch (JsonException)
         {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    var dict = new Dictionary<string, object>();
-                    foreach (var p in e.EnumerateObject())
-                        dict[p.Name] = Convert(p.Value);
-                    return dict;
-                case JsonValueKind.Array:
-                    var list = new List<object>();
-                    foreach (var item in e.EnumerateArray())
-                        list.Add(Convert(item));
-                    return list;
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    long l;
-                    if (e.TryGetInt64(out l))
-                        return l;
-                    return e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return null;
+        }
+    }
+
+    private static object Convert(JsonElement e)
+    {
+        switch (e.ValueKind)
+        {
+            case JsonValueKind.Object:
+                var dict = new Dictionary<string, object>();
+                foreach (var p in e.EnumerateObject())
+                    dict[p.Name] = Convert(p.Value);
+                return dict;
+            case JsonValueKind.Array:
+                var list = new List<object>();
+                foreach (var item in e.EnumerateArray())
+                    list.Add(Convert(item));
+                return list;
+            case JsonValueKind.String:
+                return e.GetString();
+            case JsonValueKind.Number:
+                long l;
+                if (e.TryGetInt64(out l))
+                    return l;
+                return e.GetDouble();
+            case JsonValueKind.True:
+                return true;
+            case JsonValueKind.False:
+                return false;
+            default:
+                return null;
         }
     }
 }

@@ -4,82 +4,70 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-namespace TMPro
+namespace TMPro;
+
+public class TMP_InputField : Selectable
 {
-    public class TMP_InputField : Selectable
+    [Serializable]
+    public class OnChangeEvent : UnityEvent<string>
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
+    }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
+    [Serializable]
+    public class SubmitEvent : UnityEvent<string>
+    {
+    }
 
-        [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] protected TMP_Text m_TextComponent;
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+    [SerializeField] protected string m_Text = string.Empty;
+    [SerializeField] protected TMP_Text m_TextComponent;
+    [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+    [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public string text
-        {
-            get { return m_Text; }
-            set { SetText(value, true); }
-        }
+    public string text
+    {
+        get { return m_Text; }
+        set { SetText(value, true); }
+    }
 
-        public TMP_Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; }
-        }
+    public OnChangeEvent onValueChanged
+    {
+        get { return m_OnValueChanged ??= new OnChangeEvent(); }
+        set { m_OnValueChanged = value; }
+    }
 
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged ??= new OnChangeEvent(); }
-            set { m_OnValueChanged = value; }
-        }
+    public SubmitEvent onEndEdit
+    {
+        get { return m_OnEndEdit ??= new SubmitEvent(); }
+        set { m_OnEndEdit = value; }
+    }
 
-        public SubmitEvent onEndEdit
+    private void SetText(string value, bool sendCallback)
+    {
+        value ??= string.Empty;
+        if (m_Text == value)
         {
-            get { return m_OnEndEdit ??= new SubmitEvent(); }
-            set { m_OnEndEdit = value; }
+            return;
         }
+        m_Text = value;
+        if (m_TextComponent != null)
+        {
+            m_TextComponent.text = value;
+        }
+        if (sendCallback)
+        {
+            onValueChanged.Invoke(m_Text);
+        }
+    }
 
-        public void SetTextWithoutNotify(string input)
+    // Stand-in only (not Unity's): what typing into the field and leaving it does, for the
+    // player's `send`: sets the text (raising onValueChanged) and raises onEndEdit.
+    public void EndEdit(string input)
+    {
+        if (!IsActive() || !IsInteractable())
         {
-            SetText(input, false);
+            return;
         }
-
-        private void SetText(string value, bool sendCallback)
-        {
-            value ??= string.Empty;
-            if (m_Text == value)
-            {
-                return;
-            }
-            m_Text = value;
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = value;
-            }
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(m_Text);
-            }
-        }
-
-        // Stand-in only (not Unity's): what typing into the field and leaving it does, for the
-        // player's `send`: sets the text (raising onValueChanged) and raises onEndEdit.
-        public void EndEdit(string input)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            text = input;
-            onEndEdit.Invoke(m_Text);
-        }
+        text = input;
+        onEndEdit.Invoke(m_Text);
     }
 }

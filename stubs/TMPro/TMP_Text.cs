@@ -2,43 +2,30 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace TMPro
+namespace TMPro;
+
+public abstract class TMP_Text : MaskableGraphic
 {
-    public abstract class TMP_Text : MaskableGraphic
+    [SerializeField] protected string m_text = string.Empty;
+
+    public virtual string text
     {
-        [SerializeField] protected string m_text = string.Empty;
-        [SerializeField] protected float m_fontSize = 36;
-
-        public virtual string text
-        {
-            get { return m_text; }
-            set { m_text = value; }
-        }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                var c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
+        get { return m_text; }
+        set { m_text = value; }
     }
 
-    public class TextMeshProUGUI : TMP_Text
+    public float alpha
     {
+        get { return color.a; }
+        set
+        {
+            var c = color;
+            c.a = value;
+            color = c;
+        }
     }
+}
+
+public class TextMeshProUGUI : TMP_Text
+{
 }

@@ -1,6 +1,4 @@
-// Stand-in for the Tenjin SDK (no attribution server here): BaseTenjin (global, as in the SDK) and
-// Tenjin.Tenjin.getInstance(apiKey) (the class sits in the namespace Tenjin that the game imports,
-// so code outside it names it Tenjin.Tenjin). Prints connect, opt-in/out and transactions.
+// Stand-in for the Tenjin SDK (no attribution server here): BaseTenjin (global, as in the SDK) and Tenjin.Tenjin.getInstance(apiKey); prints what it is told.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -47,9 +45,6 @@ namespace Tenjin
             Engine.OnReset += () => instances.Clear();
         }
 
-        /// <summary>
-        /// One instance per API key, as the SDK keeps them.
-        /// </summary>
         public static BaseTenjin getInstance(string apiKey)
         {
             BaseTenjin instance;

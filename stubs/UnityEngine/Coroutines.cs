@@ -3,428 +3,405 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class YieldInstruction
 {
-    public class YieldInstruction
+}
+
+public sealed class Coroutine : YieldInstruction
+{
+    internal MonoBehaviour owner;
+    internal IEnumerator root;
+    internal string methodName;
+    internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+    internal bool done;
+    internal Coroutines.Wait wait;
+    internal int waitFrame;
+    internal double waitUntil;
+    internal Coroutine waitFor;
+    internal AsyncOperation waitAsync;
+    internal List<Coroutine> waiters;
+
+    internal Coroutine()
     {
     }
+}
 
-    public sealed class Coroutine : YieldInstruction
+public sealed class WaitForSeconds : YieldInstruction
+{
+    internal readonly float seconds;
+
+    public WaitForSeconds(float seconds)
     {
-        internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal bool done;
-        internal Coroutines.Wait wait;
-        internal int waitFrame;
-        internal double waitUntil;
-        internal Coroutine waitFor;
-        internal AsyncOperation waitAsync;
-        internal List<Coroutine> waiters;
+        this.seconds = seconds;
+    }
+}
 
-        internal Coroutine()
-        {
-        }
+public sealed class WaitForEndOfFrame : YieldInstruction
+{
+}
+
+public abstract class CustomYieldInstruction : IEnumerator
+{
+    public abstract bool keepWaiting { get; }
+
+    public object Current
+    {
+        get { return null; }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public bool MoveNext()
     {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        return keepWaiting;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public virtual void Reset()
     {
     }
+}
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
+public sealed class WaitUntil : CustomYieldInstruction
+{
+    readonly Func<bool> predicate;
+
+    public WaitUntil(Func<bool> predicate)
     {
+        this.predicate = predicate;
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public override bool keepWaiting
     {
-        public abstract bool keepWaiting { get; }
+        get { return !predicate(); }
+    }
+}
 
-        public object Current
-        {
-            get { return null; }
-        }
+public sealed class WaitWhile : CustomYieldInstruction
+{
+    readonly Func<bool> predicate;
 
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
+    public override bool keepWaiting
+    {
+        get { return predicate(); }
+    }
+}
 
-        public virtual void Reset()
-        {
-        }
+public class WaitForSecondsRealtime : CustomYieldInstruction
+{
+    float until = -1f;
+
+    public float waitTime { get; set; }
+
+    public WaitForSecondsRealtime(float time)
+    {
+        waitTime = time;
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
+    public override bool keepWaiting
     {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
+        get
         {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1f;
-
-        public float waitTime { get; set; }
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public override bool keepWaiting
-        {
-            get
+            if (until < 0f)
             {
-                if (until < 0f)
-                {
-                    until = Time.unscaledTime + waitTime;
-                }
-                if (Time.unscaledTime < until)
-                {
-                    return true;
-                }
-                until = -1f;
-                return false;
+                until = Time.unscaledTime + waitTime;
             }
-        }
-
-        public override void Reset()
-        {
+            if (Time.unscaledTime < until)
+            {
+                return true;
+            }
             until = -1f;
+            return false;
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public override void Reset()
     {
-        public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
+        until = -1f;
+    }
+}
 
-        internal void Complete()
-        {
-            isDone = true;
-            progress = 1f;
-            completed?.Invoke(this);
-        }
+public class AsyncOperation : YieldInstruction
+{
+    public bool isDone { get; internal set; }
+    public float progress { get; internal set; }
+    public bool allowSceneActivation { get; set; } = true;
+    public event Action<AsyncOperation> completed;
+
+    internal void Complete()
+    {
+        isDone = true;
+        progress = 1f;
+        completed?.Invoke(this);
+    }
+}
+
+internal static class Coroutines
+{
+    internal enum Wait
+    {
+        Frame,
+        Seconds,
+        EndOfFrame,
+        Routine,
+        Async,
     }
 
-    internal static class Coroutines
+    static readonly List<Coroutine> all = new List<Coroutine>();
+    static bool inEndOfFramePhase;
+
+    internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
     {
-        internal enum Wait
+        if (owner.isDestroyed || !owner.gameObjectRef.activeInHierarchy)
         {
-            Frame,
-            Seconds,
-            EndOfFrame,
-            Routine,
-            Async,
+            Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+            return null;
         }
+        var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+        co.stack.Push(routine);
+        all.Add(co);
+        Advance(co);
+        return co;
+    }
 
-        static readonly List<Coroutine> all = new List<Coroutine>();
-        static bool inEndOfFramePhase;
-
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+    internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
+    {
+        foreach (var co in all.ToArray())
         {
-            if (owner.isDestroyed || !owner.gameObjectRef.activeInHierarchy)
+            if (!co.done && ReferenceEquals(co.owner, owner) && match(co))
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
-                return null;
-            }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
-            co.stack.Push(routine);
-            all.Add(co);
-            Advance(co);
-            return co;
-        }
-
-        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
-        {
-            foreach (var co in all.ToArray())
-            {
-                if (!co.done && ReferenceEquals(co.owner, owner) && match(co))
-                {
-                    co.done = true;
-                    co.stack.Clear();
-                }
-            }
-            all.RemoveAll(c => c.done);
-        }
-
-        internal static void Clear()
-        {
-            all.Clear();
-            inEndOfFramePhase = false;
-        }
-
-        static bool OwnerAlive(Coroutine co)
-        {
-            return !co.owner.isDestroyed && co.owner.gameObjectRef.activeInHierarchy;
-        }
-
-        // Runs the routine until it yields something to wait for, or ends.
-        static void Advance(Coroutine co)
-        {
-            while (!co.done)
-            {
-                if (!OwnerAlive(co))
-                {
-                    Finish(co);
-                    return;
-                }
-                var top = co.stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                    Finish(co);
-                    return;
-                }
-                if (co.done)
-                {
-                    return;
-                }
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0)
-                    {
-                        Finish(co);
-                        return;
-                    }
-                    continue;
-                }
-                var y = top.Current;
-                co.waitFrame = Time.frameCount;
-                switch (y)
-                {
-                    case null:
-                        co.wait = Wait.Frame;
-                        return;
-                    case WaitForSeconds ws:
-                        co.wait = Wait.Seconds;
-                        co.waitUntil = Time.timeD + ws.seconds;
-                        return;
-                    case WaitForEndOfFrame _:
-                        co.wait = Wait.EndOfFrame;
-                        if (inEndOfFramePhase)
-                        {
-                            co.waitFrame = Time.frameCount + 1;
-                        }
-                        else
-                        {
-                            co.waitFrame = Time.frameCount;
-                        }
-                        return;
-                    case Coroutine other:
-                        if (other.done)
-                        {
-                            continue;
-                        }
-                        co.wait = Wait.Routine;
-                        co.waitFor = other;
-                        (other.waiters ??= new List<Coroutine>()).Add(co);
-                        return;
-                    case AsyncOperation op:
-                        if (op.isDone)
-                        {
-                            continue;
-                        }
-                        co.wait = Wait.Async;
-                        co.waitAsync = op;
-                        return;
-                    case IEnumerator nested:
-                        co.stack.Push(nested);
-                        continue;
-                    default:
-                        co.wait = Wait.Frame;
-                        return;
-                }
+                co.done = true;
+                co.stack.Clear();
             }
         }
+        all.RemoveAll(c => c.done);
+    }
 
-        static void Finish(Coroutine co)
+    internal static void Clear()
+    {
+        all.Clear();
+        inEndOfFramePhase = false;
+    }
+
+    static bool OwnerAlive(Coroutine co)
+    {
+        return !co.owner.isDestroyed && co.owner.gameObjectRef.activeInHierarchy;
+    }
+
+    // Runs the routine until it yields something to wait for, or ends.
+    static void Advance(Coroutine co)
+    {
+        while (!co.done)
         {
+            if (!OwnerAlive(co))
+            {
+                Finish(co);
+                return;
+            }
+            var top = co.stack.Peek();
+            bool moved;
+            try
+            {
+                moved = top.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Engine.ReportException(e);
+                Finish(co);
+                return;
+            }
             if (co.done)
             {
                 return;
             }
-            co.done = true;
-            co.stack.Clear();
-            if (co.waiters != null)
+            if (!moved)
             {
-                var waiters = co.waiters;
-                co.waiters = null;
-                foreach (var w in waiters)
-                {
-                    if (!w.done && w.wait == Wait.Routine && ReferenceEquals(w.waitFor, co))
-                    {
-                        w.waitFor = null;
-                        Advance(w);
-                    }
-                }
-            }
-        }
-
-        // The coroutine step after Update (endOfFrame = false) and the one at the end of the frame.
-        internal static void Step(bool endOfFrame)
-        {
-            inEndOfFramePhase = endOfFrame;
-            foreach (var co in all.ToArray())
-            {
-                if (co.done)
-                {
-                    continue;
-                }
-                if (!OwnerAlive(co))
+                co.stack.Pop();
+                if (co.stack.Count == 0)
                 {
                     Finish(co);
-                    continue;
+                    return;
                 }
-                bool ready;
-                switch (co.wait)
-                {
-                    case Wait.Frame:
-                        ready = !endOfFrame && Time.frameCount > co.waitFrame;
-                        break;
-                    case Wait.Seconds:
-                        ready = !endOfFrame && Time.frameCount > co.waitFrame && Time.Reached(co.waitUntil);
-                        break;
-                    case Wait.EndOfFrame:
-                        ready = endOfFrame && Time.frameCount >= co.waitFrame;
-                        break;
-                    case Wait.Async:
-                        ready = !endOfFrame && co.waitAsync.isDone;
-                        break;
-                    default:
-                        ready = co.waitFor == null || co.waitFor.done;
-                        break;
-                }
-                if (ready)
-                {
-                    Advance(co);
-                }
+                continue;
             }
-            all.RemoveAll(c => c.done);
-            inEndOfFramePhase = false;
+            var y = top.Current;
+            co.waitFrame = Time.frameCount;
+            switch (y)
+            {
+                case null:
+                    co.wait = Wait.Frame;
+                    return;
+                case WaitForSeconds ws:
+                    co.wait = Wait.Seconds;
+                    co.waitUntil = Time.timeD + ws.seconds;
+                    return;
+                case WaitForEndOfFrame _:
+                    co.wait = Wait.EndOfFrame;
+                    if (inEndOfFramePhase)
+                    {
+                        co.waitFrame = Time.frameCount + 1;
+                    }
+                    else
+                    {
+                        co.waitFrame = Time.frameCount;
+                    }
+                    return;
+                case Coroutine other:
+                    if (other.done)
+                    {
+                        continue;
+                    }
+                    co.wait = Wait.Routine;
+                    co.waitFor = other;
+                    (other.waiters ??= new List<Coroutine>()).Add(co);
+                    return;
+                case AsyncOperation op:
+                    if (op.isDone)
+                    {
+                        continue;
+                    }
+                    co.wait = Wait.Async;
+                    co.waitAsync = op;
+                    return;
+                case IEnumerator nested:
+                    co.stack.Push(nested);
+                    continue;
+                default:
+                    co.wait = Wait.Frame;
+                    return;
+            }
         }
     }
 
-    internal static class Invokes
+    static void Finish(Coroutine co)
     {
-        sealed class Call
+        if (co.done)
         {
-            public MonoBehaviour owner;
-            public string name;
-            public double due;
-            public float repeat;
-            public bool cancelled;
+            return;
         }
-
-        static readonly List<Call> calls = new List<Call>();
-
-        internal static void Add(MonoBehaviour owner, string name, float delay, float repeat)
+        co.done = true;
+        co.stack.Clear();
+        if (co.waiters != null)
         {
-            calls.Add(new Call { owner = owner, name = name, due = Time.timeD + delay, repeat = repeat });
-        }
-
-        internal static void Cancel(MonoBehaviour owner, string name)
-        {
-            foreach (var c in calls)
+            var waiters = co.waiters;
+            co.waiters = null;
+            foreach (var w in waiters)
             {
-                if (ReferenceEquals(c.owner, owner) && (name == null || c.name == name))
+                if (!w.done && w.wait == Wait.Routine && ReferenceEquals(w.waitFor, co))
                 {
-                    c.cancelled = true;
+                    w.waitFor = null;
+                    Advance(w);
                 }
             }
-            calls.RemoveAll(c => c.cancelled);
         }
+    }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
+    // The coroutine step after Update (endOfFrame = false) and the one at the end of the frame.
+    internal static void Step(bool endOfFrame)
+    {
+        inEndOfFramePhase = endOfFrame;
+        foreach (var co in all.ToArray())
         {
-            foreach (var c in calls)
+            if (co.done)
             {
-                if (!c.cancelled && ReferenceEquals(c.owner, owner) && (name == null || c.name == name))
-                {
-                    return true;
-                }
+                continue;
             }
-            return false;
-        }
-
-        internal static void Clear()
-        {
-            calls.Clear();
-        }
-
-        // Invokes keep running while the behaviour is disabled or its object inactive (as Unity's do); they end with it.
-        internal static void Step()
-        {
-            foreach (var c in calls.ToArray())
+            if (!OwnerAlive(co))
             {
-                if (c.cancelled)
-                {
-                    continue;
-                }
-                if (c.owner.isDestroyed)
-                {
-                    c.cancelled = true;
-                    continue;
-                }
-                if (!Time.Reached(c.due))
-                {
-                    continue;
-                }
-                if (c.repeat > 0f)
-                {
-                    c.due += c.repeat;
-                }
-                else
-                {
-                    c.cancelled = true;
-                }
-                Messages.Call(c.owner, c.name);
+                Finish(co);
+                continue;
             }
-            calls.RemoveAll(c => c.cancelled);
+            bool ready;
+            switch (co.wait)
+            {
+                case Wait.Frame:
+                    ready = !endOfFrame && Time.frameCount > co.waitFrame;
+                    break;
+                case Wait.Seconds:
+                    ready = !endOfFrame && Time.frameCount > co.waitFrame && Time.Reached(co.waitUntil);
+                    break;
+                case Wait.EndOfFrame:
+                    ready = endOfFrame && Time.frameCount >= co.waitFrame;
+                    break;
+                case Wait.Async:
+                    ready = !endOfFrame && co.waitAsync.isDone;
+                    break;
+                default:
+                    ready = co.waitFor == null || co.waitFor.done;
+                    break;
+            }
+            if (ready)
+            {
+                Advance(co);
+            }
         }
+        all.RemoveAll(c => c.done);
+        inEndOfFramePhase = false;
+    }
+}
+
+internal static class Invokes
+{
+    sealed class Call
+    {
+        public MonoBehaviour owner;
+        public string name;
+        public double due;
+        public float repeat;
+        public bool cancelled;
+    }
+
+    static readonly List<Call> calls = new List<Call>();
+
+    internal static void Add(MonoBehaviour owner, string name, float delay, float repeat)
+    {
+        calls.Add(new Call { owner = owner, name = name, due = Time.timeD + delay, repeat = repeat });
+    }
+
+    internal static void Cancel(MonoBehaviour owner, string name)
+    {
+        foreach (var c in calls)
+        {
+            if (ReferenceEquals(c.owner, owner) && (name == null || c.name == name))
+            {
+                c.cancelled = true;
+            }
+        }
+        calls.RemoveAll(c => c.cancelled);
+    }
+
+    internal static void Clear()
+    {
+        calls.Clear();
+    }
+
+    // Invokes keep running while the behaviour is disabled or its object inactive (as Unity's do); they end with it.
+    internal static void Step()
+    {
+        foreach (var c in calls.ToArray())
+        {
+            if (c.cancelled)
+            {
+                continue;
+            }
+            if (c.owner.isDestroyed)
+            {
+                c.cancelled = true;
+                continue;
+            }
+            if (!Time.Reached(c.due))
+            {
+                continue;
+            }
+            if (c.repeat > 0f)
+            {
+                c.due += c.repeat;
+            }
+            else
+            {
+                c.cancelled = true;
+            }
+            Messages.Call(c.owner, c.name);
+        }
+        calls.RemoveAll(c => c.cancelled);
     }
 }

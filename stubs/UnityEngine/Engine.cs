@@ -2,361 +2,342 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Engine
 {
-    public static class Engine
+    static readonly List<GameObject> gameObjects = new List<GameObject>();
+    static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+    static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
+    static bool inFrame;
+
+    // Raised by Reset so that other stand-ins can clear their static state.
+    public static event Action OnReset;
+
+    // Exceptions thrown by game code inside messages, coroutines and Invokes (logged as Unity does; kept for tests).
+    public static readonly List<Exception> Exceptions = new List<Exception>();
+
+    // When true, such exceptions are rethrown instead of only logged.
+    public static bool RethrowExceptions { get; set; }
+
+    public static bool InFrame
     {
-        static readonly List<GameObject> gameObjects = new List<GameObject>();
-        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
-        static bool inFrame;
+        get { return inFrame; }
+    }
 
-        // Raised by Reset so that other stand-ins can clear their static state.
-        public static event Action OnReset;
-
-        // Exceptions thrown by game code inside messages, coroutines and Invokes (logged as Unity does; kept for tests).
-        public static readonly List<Exception> Exceptions = new List<Exception>();
-
-        // When true, such exceptions are rethrown instead of only logged.
-        public static bool RethrowExceptions { get; set; }
-
-        public static bool InFrame
+    // The live root GameObjects, in creation order.
+    public static IReadOnlyList<GameObject> Roots
+    {
+        get
         {
-            get { return inFrame; }
+            var list = new List<GameObject>();
+            foreach (var go in gameObjects)
+            {
+                if (!go.isDestroyed && go.transformRef.parentRef == null)
+                {
+                    list.Add(go);
+                }
+            }
+            return list;
         }
+    }
 
-        // The live root GameObjects, in creation order.
-        public static IReadOnlyList<GameObject> Roots
+    // Runs one frame of dt seconds (unscaled).
+    public static void Frame(float dt)
+    {
+        if (inFrame)
         {
-            get
-            {
-                var list = new List<GameObject>();
-                foreach (var go in gameObjects)
-                {
-                    if (!go.isDestroyed && go.transformRef.parentRef == null)
-                    {
-                        list.Add(go);
-                    }
-                }
-                return list;
-            }
+            throw new InvalidOperationException("Engine.Frame called inside a frame");
         }
-
-        // Runs one frame of dt seconds (unscaled).
-        public static void Frame(float dt)
+        inFrame = true;
+        try
         {
-            if (inFrame)
-            {
-                throw new InvalidOperationException("Engine.Frame called inside a frame");
-            }
-            inFrame = true;
-            try
-            {
-                Time.Advance(dt);
-                Compact();
-                Triggers.Step();
-                RunStarts();
-                foreach (var mb in behaviours.ToArray())
-                {
-                    if (mb.live && mb.started && !mb.isDestroyed)
-                    {
-                        Messages.Call(mb, "Update");
-                    }
-                }
-                Invokes.Step();
-                Coroutines.Step(false);
-                foreach (var mb in behaviours.ToArray())
-                {
-                    if (mb.live && mb.started && !mb.isDestroyed)
-                    {
-                        Messages.Call(mb, "LateUpdate");
-                    }
-                }
-                Coroutines.Step(true);
-                ProcessDestroys();
-                WWW.PollAll();
-            }
-            finally
-            {
-                inFrame = false;
-            }
-            SceneManagement.SceneManager.ProcessPending();
-            Input.EndFrame();
-        }
-
-        static void RunStarts()
-        {
-            for (int pass = 0; pass < 100; pass++)
-            {
-                bool any = false;
-                foreach (var mb in behaviours.ToArray())
-                {
-                    if (mb.live && !mb.started && !mb.isDestroyed)
-                    {
-                        mb.started = true;
-                        any = true;
-                        Messages.Call(mb, "Start");
-                    }
-                }
-                if (!any)
-                {
-                    return;
-                }
-            }
-        }
-
-        // Sends OnApplicationPause(paused) to every active behaviour, as the device does when the app goes to the background and back.
-        public static void ApplicationPause(bool paused)
-        {
+            Time.Advance(dt);
+            Compact();
+            Triggers.Step();
+            RunStarts();
             foreach (var mb in behaviours.ToArray())
             {
-                if (mb.live && !mb.isDestroyed)
+                if (mb.live && mb.started && !mb.isDestroyed)
                 {
-                    Messages.SendTo(mb, "OnApplicationPause", paused);
+                    Messages.Call(mb, "Update");
                 }
             }
-        }
-
-        // Destroys every object (kept ones too) and clears all engine and registered stand-in state.
-        public static void Reset()
-        {
-            foreach (var go in Roots)
+            Invokes.Step();
+            Coroutines.Step(false);
+            foreach (var mb in behaviours.ToArray())
             {
-                DestroyNow(go);
+                if (mb.live && mb.started && !mb.isDestroyed)
+                {
+                    Messages.Call(mb, "LateUpdate");
+                }
             }
-            gameObjects.Clear();
-            behaviours.Clear();
-            pendingDestroys.Clear();
-            Coroutines.Clear();
-            Invokes.Clear();
-            Triggers.Clear();
-            WWW.ClearAll();
-            Time.ResetAll();
-            Input.ResetAll();
-            Screen.ResetAll();
-            PlayerPrefs.ForgetLoaded();
-            SceneManagement.SceneManager.ResetState();
+            Coroutines.Step(true);
+            ProcessDestroys();
+            WWW.PollAll();
+        }
+        finally
+        {
             inFrame = false;
-            OnReset?.Invoke();
-            Exceptions.Clear();
         }
+        SceneManagement.SceneManager.ProcessPending();
+        Input.EndFrame();
+    }
 
-        internal static void ReportException(Exception e)
+    static void RunStarts()
+    {
+        for (int pass = 0; pass < 100; pass++)
         {
-            Exceptions.Add(e);
-            if (Exceptions.Count > 1000)
+            bool any = false;
+            foreach (var mb in behaviours.ToArray())
             {
-                Exceptions.RemoveAt(0);
-            }
-            Debug.LogException(e);
-            if (RethrowExceptions)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
-            }
-        }
-
-        // ---- registry ----
-
-        internal static void Register(GameObject go)
-        {
-            gameObjects.Add(go);
-        }
-
-        internal static void RegisterComponent(Component c)
-        {
-            if (c is MonoBehaviour mb)
-            {
-                behaviours.Add(mb);
-            }
-            else if (c is Collider col)
-            {
-                Triggers.Register(col);
-            }
-        }
-
-        internal static IEnumerable<GameObject> AllGameObjects()
-        {
-            foreach (var go in gameObjects.ToArray())
-            {
-                if (!go.isDestroyed)
+                if (mb.live && !mb.started && !mb.isDestroyed)
                 {
-                    yield return go;
+                    mb.started = true;
+                    any = true;
+                    Messages.Call(mb, "Start");
                 }
             }
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (var r in Roots)
-            {
-                if (ReferenceEquals(r, go))
-                {
-                    return i;
-                }
-                i++;
-            }
-            return -1;
-        }
-
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
-        {
-            foreach (var go in AllGameObjects())
-            {
-                if (!includeInactive && !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
-                    continue;
-                }
-                foreach (var c in go.components.ToArray())
-                {
-                    if (!c.isDestroyed && type.IsInstanceOfType(c))
-                    {
-                        yield return c;
-                    }
-                }
-            }
-        }
-
-        static void Compact()
-        {
-            gameObjects.RemoveAll(g => g.isDestroyed);
-            behaviours.RemoveAll(b => b.isDestroyed);
-        }
-
-        // ---- destruction ----
-
-        internal static void ScheduleDestroy(Object obj, float t)
-        {
-            if (!inFrame && t <= 0f)
-            {
-                DestroyNow(obj);
-                return;
-            }
-            pendingDestroys.Add((obj, Time.timeD + t));
-        }
-
-        static void ProcessDestroys()
-        {
-            for (int pass = 0; pass < 10 && pendingDestroys.Count > 0; pass++)
-            {
-                var due = new List<Object>();
-                for (int i = pendingDestroys.Count - 1; i >= 0; i--)
-                {
-                    if (Time.Reached(pendingDestroys[i].due) || pendingDestroys[i].obj.isDestroyed)
-                    {
-                        due.Insert(0, pendingDestroys[i].obj);
-                        pendingDestroys.RemoveAt(i);
-                    }
-                }
-                if (due.Count == 0)
-                {
-                    return;
-                }
-                foreach (var o in due)
-                {
-                    DestroyNow(o);
-                }
-            }
-        }
-
-        internal static void DestroyNow(Object obj)
-        {
-            if (ReferenceEquals(obj, null) || obj.isDestroyed)
+            if (!any)
             {
                 return;
             }
-            if (obj is GameObject go)
+        }
+    }
+
+    // Sends OnApplicationPause(paused) to every active behaviour, as the device does when the app goes to the background and back.
+    public static void ApplicationPause(bool paused)
+    {
+        foreach (var mb in behaviours.ToArray())
+        {
+            if (mb.live && !mb.isDestroyed)
             {
-                DestroyGameObject(go);
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead.");
-            }
-            else if (obj is Component c)
-            {
-                DestroyComponent(c);
-            }
-            else
-            {
-                if (obj is ScriptableObject)
-                {
-                    Messages.CallPlain(obj, "OnDisable");
-                    Messages.CallPlain(obj, "OnDestroy");
-                }
-                obj.DestroyInternal();
+                Messages.SendTo(mb, "OnApplicationPause", paused);
             }
         }
+    }
 
-        static void DestroyComponent(Component c)
+    // Destroys every object (kept ones too) and clears all engine and registered stand-in state.
+    public static void Reset()
+    {
+        foreach (var go in Roots)
         {
-            var go = c.gameObjectRef;
-            if (c is MonoBehaviour mb)
-            {
-                Lifecycle.Deactivate(mb, true);
-                if (mb.awoken)
-                {
-                    Messages.Call(mb, "OnDestroy");
-                }
-                Invokes.Cancel(mb, null);
-            }
-            go.components.Remove(c);
-            c.DestroyInternal();
+            DestroyNow(go);
         }
+        gameObjects.Clear();
+        behaviours.Clear();
+        pendingDestroys.Clear();
+        Coroutines.Clear();
+        Invokes.Clear();
+        Triggers.Clear();
+        WWW.ClearAll();
+        Time.ResetAll();
+        Input.ResetAll();
+        Screen.ResetAll();
+        PlayerPrefs.ForgetLoaded();
+        SceneManagement.SceneManager.ResetState();
+        inFrame = false;
+        OnReset?.Invoke();
+        Exceptions.Clear();
+    }
 
-        static void DestroyGameObject(GameObject go)
+    internal static void ReportException(Exception e)
+    {
+        Exceptions.Add(e);
+        if (Exceptions.Count > 1000)
         {
-            if (go.activeInHierarchy)
+            Exceptions.RemoveAt(0);
+        }
+        Debug.LogException(e);
+        if (RethrowExceptions)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
+        }
+    }
+
+    internal static void Register(GameObject go)
+    {
+        gameObjects.Add(go);
+    }
+
+    internal static void RegisterComponent(Component c)
+    {
+        if (c is MonoBehaviour mb)
+        {
+            behaviours.Add(mb);
+        }
+        else if (c is Collider col)
+        {
+            Triggers.Register(col);
+        }
+    }
+
+    internal static IEnumerable<GameObject> AllGameObjects()
+    {
+        foreach (var go in gameObjects.ToArray())
+        {
+            if (!go.isDestroyed)
             {
-                // OnDisable through the subtree, as when it is deactivated.
-                go.activeSelfFlag = false;
-                Lifecycle.PropagateActive(go, false);
+                yield return go;
             }
-            var all = new List<GameObject>();
-            Collect(go, all);
-            foreach (var g in all)
+        }
+    }
+
+    internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+    {
+        foreach (var go in AllGameObjects())
+        {
+            if (!includeInactive && !go.activeInHierarchy)
             {
-                foreach (var c in g.components.ToArray())
+                continue;
+            }
+            if (type.IsInstanceOfType(go))
+            {
+                yield return go;
+                continue;
+            }
+            foreach (var c in go.components.ToArray())
+            {
+                if (!c.isDestroyed && type.IsInstanceOfType(c))
                 {
-                    if (c is MonoBehaviour mb && !mb.isDestroyed)
+                    yield return c;
+                }
+            }
+        }
+    }
+
+    static void Compact()
+    {
+        gameObjects.RemoveAll(g => g.isDestroyed);
+        behaviours.RemoveAll(b => b.isDestroyed);
+    }
+
+    internal static void ScheduleDestroy(Object obj, float t)
+    {
+        if (!inFrame && t <= 0f)
+        {
+            DestroyNow(obj);
+            return;
+        }
+        pendingDestroys.Add((obj, Time.timeD + t));
+    }
+
+    static void ProcessDestroys()
+    {
+        for (int pass = 0; pass < 10 && pendingDestroys.Count > 0; pass++)
+        {
+            var due = new List<Object>();
+            for (int i = pendingDestroys.Count - 1; i >= 0; i--)
+            {
+                if (Time.Reached(pendingDestroys[i].due) || pendingDestroys[i].obj.isDestroyed)
+                {
+                    due.Insert(0, pendingDestroys[i].obj);
+                    pendingDestroys.RemoveAt(i);
+                }
+            }
+            if (due.Count == 0)
+            {
+                return;
+            }
+            foreach (var o in due)
+            {
+                DestroyNow(o);
+            }
+        }
+    }
+
+    internal static void DestroyNow(Object obj)
+    {
+        if (ReferenceEquals(obj, null) || obj.isDestroyed)
+        {
+            return;
+        }
+        if (obj is GameObject go)
+        {
+            DestroyGameObject(go);
+        }
+        else if (obj is Transform)
+        {
+            Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead.");
+        }
+        else if (obj is Component c)
+        {
+            DestroyComponent(c);
+        }
+        else
+        {
+            if (obj is ScriptableObject)
+            {
+                Messages.CallPlain(obj, "OnDisable");
+                Messages.CallPlain(obj, "OnDestroy");
+            }
+            obj.DestroyInternal();
+        }
+    }
+
+    static void DestroyComponent(Component c)
+    {
+        var go = c.gameObjectRef;
+        if (c is MonoBehaviour mb)
+        {
+            Lifecycle.Deactivate(mb, true);
+            if (mb.awoken)
+            {
+                Messages.Call(mb, "OnDestroy");
+            }
+            Invokes.Cancel(mb, null);
+        }
+        go.components.Remove(c);
+        c.DestroyInternal();
+    }
+
+    static void DestroyGameObject(GameObject go)
+    {
+        if (go.activeInHierarchy)
+        {
+            // OnDisable through the subtree, as when it is deactivated.
+            go.activeSelfFlag = false;
+            Lifecycle.PropagateActive(go, false);
+        }
+        var all = new List<GameObject>();
+        Collect(go, all);
+        foreach (var g in all)
+        {
+            foreach (var c in g.components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.isDestroyed)
+                {
+                    Coroutines.Stop(mb, co => true);
+                    Invokes.Cancel(mb, null);
+                    if (mb.awoken)
                     {
-                        Coroutines.Stop(mb, co => true);
-                        Invokes.Cancel(mb, null);
-                        if (mb.awoken)
-                        {
-                            Messages.Call(mb, "OnDestroy");
-                        }
+                        Messages.Call(mb, "OnDestroy");
                     }
                 }
             }
-            var t = go.transformRef;
-            if (t.parentRef != null)
-            {
-                t.parentRef.children.Remove(t);
-                t.parentRef = null;
-            }
-            foreach (var g in all)
-            {
-                foreach (var c in g.components)
-                {
-                    c.DestroyInternal();
-                }
-                g.DestroyInternal();
-            }
         }
-
-        static void Collect(GameObject go, List<GameObject> into)
+        var t = go.transformRef;
+        if (t.parentRef != null)
         {
-            into.Add(go);
-            foreach (var child in go.transformRef.children.ToArray())
+            t.parentRef.children.Remove(t);
+            t.parentRef = null;
+        }
+        foreach (var g in all)
+        {
+            foreach (var c in g.components)
             {
-                Collect(child.gameObjectRef, into);
+                c.DestroyInternal();
             }
+            g.DestroyInternal();
+        }
+    }
+
+    static void Collect(GameObject go, List<GameObject> into)
+    {
+        into.Add(go);
+        foreach (var child in go.transformRef.children.ToArray())
+        {
+            Collect(child.gameObjectRef, into);
         }
     }
 }

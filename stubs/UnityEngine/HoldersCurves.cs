@@ -1,297 +1,178 @@
 // Stand-in for Unity's Gradient and AnimationCurve (no engine here): plain data that evaluates between keys.
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public enum GradientMode
 {
-    public enum GradientMode
+    Blend = 0,
+}
+
+[Serializable]
+public struct GradientColorKey
+{
+    public Color color;
+    public float time;
+
+    public GradientColorKey(Color col, float time)
     {
-        Blend = 0,
-        Fixed = 1,
+        color = col;
+        this.time = time;
     }
+}
 
-    [Serializable]
-    public struct GradientColorKey
+[Serializable]
+public struct GradientAlphaKey
+{
+    public float alpha;
+    public float time;
+
+    public GradientAlphaKey(float alpha, float time)
     {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color col, float time)
-        {
-            color = col;
-            this.time = time;
-        }
+        this.alpha = alpha;
+        this.time = time;
     }
+}
 
-    [Serializable]
-    public struct GradientAlphaKey
+[Serializable]
+public class Gradient
+{
+    // Keys are kept sorted by time, as Unity keeps them.
+    private GradientColorKey[] m_ColorKeys =
     {
-        public float alpha;
-        public float time;
+        new GradientColorKey(Color.white, 0f),
+        new GradientColorKey(Color.white, 1f)
+    };
 
-        public GradientAlphaKey(float alpha, float time)
-        {
-            this.alpha = alpha;
-            this.time = time;
-        }
-    }
-
-    [Serializable]
-    public class Gradient
+    private GradientAlphaKey[] m_AlphaKeys =
     {
-        // Keys are kept sorted by time, as Unity keeps them.
-        private GradientColorKey[] m_ColorKeys =
-        {
-            new GradientColorKey(Color.white, 0f),
-            new GradientColorKey(Color.white, 1f)
-        };
+        new GradientAlphaKey(1f, 0f),
+        new GradientAlphaKey(1f, 1f)
+    };
 
-        private GradientAlphaKey[] m_AlphaKeys =
-        {
-            new GradientAlphaKey(1f, 0f),
-            new GradientAlphaKey(1f, 1f)
-        };
+    public GradientMode mode = GradientMode.Blend;
 
-        public GradientMode mode = GradientMode.Blend;
-
-        public GradientColorKey[] colorKeys
+    public GradientColorKey[] colorKeys
+    {
+        get { return (GradientColorKey[])m_ColorKeys.Clone(); }
+        set
         {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set
-            {
-                var keys = (GradientColorKey[])(value ?? new GradientColorKey[0]).Clone();
-                Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
-                m_ColorKeys = keys;
-            }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set
-            {
-                var keys = (GradientAlphaKey[])(value ?? new GradientAlphaKey[0]).Clone();
-                Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
-                m_AlphaKeys = keys;
-            }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
-        public Color Evaluate(float time)
-        {
-            Color c = EvaluateColor(time);
-            c.a = EvaluateAlpha(time);
-            return c;
-        }
-
-        private Color EvaluateColor(float time)
-        {
-            var keys = m_ColorKeys;
-            if (keys.Length == 0)
-            {
-                return Color.white;
-            }
-            if (time <= keys[0].time)
-            {
-                return keys[0].color;
-            }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    if (mode == GradientMode.Fixed)
-                    {
-                        return keys[i].color;
-                    }
-                    float span = keys[i].time - keys[i - 1].time;
-                    float t = span > 0f ? (time - keys[i - 1].time) / span : 1f;
-                    return Color.LerpUnclamped(keys[i - 1].color, keys[i].color, t);
-                }
-            }
-            return keys[keys.Length - 1].color;
-        }
-
-        private float EvaluateAlpha(float time)
-        {
-            var keys = m_AlphaKeys;
-            if (keys.Length == 0)
-            {
-                return 1f;
-            }
-            if (time <= keys[0].time)
-            {
-                return keys[0].alpha;
-            }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    if (mode == GradientMode.Fixed)
-                    {
-                        return keys[i].alpha;
-                    }
-                    float span = keys[i].time - keys[i - 1].time;
-                    float t = span > 0f ? (time - keys[i - 1].time) / span : 1f;
-                    return Mathf.LerpUnclamped(keys[i - 1].alpha, keys[i].alpha, t);
-                }
-            }
-            return keys[keys.Length - 1].alpha;
+            var keys = (GradientColorKey[])(value ?? new GradientColorKey[0]).Clone();
+            Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
+            m_ColorKeys = keys;
         }
     }
 
-    [Serializable]
-    public struct Keyframe
+    public GradientAlphaKey[] alphaKeys
     {
-        public float time;
-        public float value;
-        public float inTangent;
-        public float outTangent;
-
-        public Keyframe(float time, float value)
+        get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
+        set
         {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
+            var keys = (GradientAlphaKey[])(value ?? new GradientAlphaKey[0]).Clone();
+            Array.Sort(keys, (p, q) => p.time.CompareTo(q.time));
+            m_AlphaKeys = keys;
         }
     }
 
-    // Evaluates as Unity does for non-weighted keys: a cubic Hermite between neighbouring keys using
-    // their out/in tangents, clamped to the first and last key outside the key range.
-    [Serializable]
-    public class AnimationCurve
+    public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
     {
-        private Keyframe[] m_Keys;
+        this.colorKeys = colorKeys;
+        this.alphaKeys = alphaKeys;
+    }
+}
 
-        public AnimationCurve(params Keyframe[] keys)
+[Serializable]
+public struct Keyframe
+{
+    public float time;
+    public float value;
+    public float inTangent;
+    public float outTangent;
+
+    public Keyframe(float time, float value)
+    {
+        this.time = time;
+        this.value = value;
+        inTangent = 0f;
+        outTangent = 0f;
+    }
+
+    public Keyframe(float time, float value, float inTangent, float outTangent)
+    {
+        this.time = time;
+        this.value = value;
+        this.inTangent = inTangent;
+        this.outTangent = outTangent;
+    }
+}
+
+// Evaluates as Unity does for non-weighted keys: a cubic Hermite between neighbouring keys using
+// their out/in tangents, clamped to the first and last key outside the key range.
+[Serializable]
+public class AnimationCurve
+{
+    private Keyframe[] m_Keys;
+
+    public AnimationCurve(params Keyframe[] keys)
+    {
+        this.keys = keys;
+    }
+
+    public AnimationCurve()
+    {
+        m_Keys = new Keyframe[0];
+    }
+
+    public Keyframe[] keys
+    {
+        get { return (Keyframe[])m_Keys.Clone(); }
+        set
         {
-            this.keys = keys;
+            var k = (Keyframe[])(value ?? new Keyframe[0]).Clone();
+            Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
+            m_Keys = k;
         }
+    }
 
-        public AnimationCurve()
+    public float Evaluate(float time)
+    {
+        var k = m_Keys;
+        if (k.Length == 0)
         {
-            m_Keys = new Keyframe[0];
+            return 0f;
         }
-
-        public Keyframe[] keys
+        if (k.Length == 1 || time <= k[0].time)
         {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set
-            {
-                var k = (Keyframe[])(value ?? new Keyframe[0]).Clone();
-                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
-                m_Keys = k;
-            }
+            return k[0].value;
         }
-
-        public int length { get { return m_Keys.Length; } }
-
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-        public int AddKey(Keyframe key)
+        if (time >= k[k.Length - 1].time)
         {
-            for (int i = 0; i < m_Keys.Length; i++)
-            {
-                if (m_Keys[i].time == key.time)
-                {
-                    return -1;
-                }
-            }
-            var list = new System.Collections.Generic.List<Keyframe>(m_Keys) { key };
-            list.Sort((p, q) => p.time.CompareTo(q.time));
-            m_Keys = list.ToArray();
-            return list.IndexOf(key);
+            return k[k.Length - 1].value;
         }
-
-        public void RemoveKey(int index)
+        int i = 1;
+        while (i < k.Length - 1 && time > k[i].time)
         {
-            var list = new System.Collections.Generic.List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
+            i++;
         }
-
-        public float Evaluate(float time)
+        Keyframe a = k[i - 1];
+        Keyframe b = k[i];
+        float dt = b.time - a.time;
+        if (dt <= 0f)
         {
-            var k = m_Keys;
-            if (k.Length == 0)
-            {
-                return 0f;
-            }
-            if (k.Length == 1 || time <= k[0].time)
-            {
-                return k[0].value;
-            }
-            if (time >= k[k.Length - 1].time)
-            {
-                return k[k.Length - 1].value;
-            }
-            int i = 1;
-            while (i < k.Length - 1 && time > k[i].time)
-            {
-                i++;
-            }
-            Keyframe a = k[i - 1];
-            Keyframe b = k[i];
-            float dt = b.time - a.time;
-            if (dt <= 0f)
-            {
-                return b.value;
-            }
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
-            {
-                // Constant (stepped) tangent: hold the left key's value.
-                return a.value;
-            }
-            float t = (time - a.time) / dt;
-            float t2 = t * t;
-            float t3 = t2 * t;
-            float h00 = 2f * t3 - 3f * t2 + 1f;
-            float h10 = t3 - 2f * t2 + t;
-            float h01 = -2f * t3 + 3f * t2;
-            float h11 = t3 - t2;
-            return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
+            return b.value;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
         {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, tangent),
-                new Keyframe(timeEnd, valueEnd, tangent, 0f));
+            // Constant (stepped) tangent: hold the left key's value.
+            return a.value;
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, 0f),
-                new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
-        }
+        float t = (time - a.time) / dt;
+        float t2 = t * t;
+        float t3 = t2 * t;
+        float h00 = 2f * t3 - 3f * t2 + 1f;
+        float h10 = t3 - 2f * t2 + t;
+        float h01 = -2f * t3 + 3f * t2;
+        float h11 = t3 - t2;
+        return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
     }
 }

@@ -1,615 +1,425 @@
-// Stand-in for Unity's rendering holders (no drawing here): Shader, Material, Texture, Texture2D, Sprite, Mesh,
-// BoneWeight, MeshFilter, Renderer, MeshRenderer, SkinnedMeshRenderer, Camera, RenderSettings and Gizmos keep plain values.
+// Stand-in for Unity's rendering holders (no drawing here): materials, textures, sprites, meshes, renderers, Camera, RenderSettings and Gizmos keep plain values.
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine.Rendering
+namespace UnityEngine;
+
+public sealed class Shader : Object
 {
-    public enum ShadowCastingMode
+    public static Shader Find(string name)
     {
-        Off = 0,
-        On = 1,
-        TwoSided = 2,
-        ShadowsOnly = 3,
+        return new Shader { name = name };
     }
 }
 
-namespace UnityEngine
+public class Material : Object
 {
-    public sealed class Shader : Object
+    // Property values by name; a list (not a dictionary) so that Instantiate copies them.
+    [Serializable]
+    private struct Property
     {
-        public static Shader Find(string name)
+        public string name;
+        public Color color;
+        public Texture texture;
+        public bool hasColor;
+        public bool hasTexture;
+    }
+
+    private List<Property> properties = new List<Property>();
+
+    public Shader shader { get; set; }
+
+    private Material()
+    {
+    }
+
+    public Material(Shader shader)
+    {
+        this.shader = shader;
+        name = shader == null ? "" : shader.name;
+    }
+
+    public Material(Material source)
+    {
+        if (ReferenceEquals(source, null))
         {
-            return new Shader { name = name };
+            return;
+        }
+        shader = source.shader;
+        name = source.name;
+        properties = new List<Property>(source.properties);
+    }
+
+    private int Find(string propertyName)
+    {
+        for (int i = 0; i < properties.Count; i++)
+        {
+            if (properties[i].name == propertyName)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    private Property Get(string propertyName)
+    {
+        int i = Find(propertyName);
+        return i < 0 ? new Property { name = propertyName } : properties[i];
+    }
+
+    private void Put(Property p)
+    {
+        int i = Find(p.name);
+        if (i < 0)
+        {
+            properties.Add(p);
+        }
+        else
+        {
+            properties[i] = p;
         }
     }
 
-    public class Material : Object
+    public Color color
     {
-        // Property values by name; a list (not a dictionary) so that Instantiate copies them.
-        [Serializable]
-        private struct Property
+        get { return GetColor("_Color"); }
+        set { SetColor("_Color", value); }
+    }
+
+    public Texture mainTexture
+    {
+        get { return GetTexture("_MainTex"); }
+        set { SetTexture("_MainTex", value); }
+    }
+
+    public void SetColor(string propertyName, Color value)
+    {
+        var p = Get(propertyName);
+        p.color = value;
+        p.hasColor = true;
+        Put(p);
+    }
+
+    public Color GetColor(string propertyName)
+    {
+        var p = Get(propertyName);
+        return p.hasColor ? p.color : (propertyName == "_Color" ? Color.white : Color.clear);
+    }
+
+    public void SetTexture(string propertyName, Texture value)
+    {
+        var p = Get(propertyName);
+        p.texture = value;
+        p.hasTexture = true;
+        Put(p);
+    }
+
+    public Texture GetTexture(string propertyName)
+    {
+        return Get(propertyName).texture;
+    }
+}
+
+public class Texture : Object
+{
+    internal int widthValue;
+    internal int heightValue;
+
+    public virtual int width
+    {
+        get { return widthValue; }
+        set { widthValue = value; }
+    }
+
+    public virtual int height
+    {
+        get { return heightValue; }
+        set { heightValue = value; }
+    }
+}
+
+public sealed class Texture2D : Texture
+{
+    private Texture2D()
+    {
+    }
+
+    public Texture2D(int width, int height)
+    {
+        widthValue = width;
+        heightValue = height;
+    }
+}
+
+public sealed class Sprite : Object
+{
+    public Texture2D texture { get; private set; }
+    public Rect rect { get; private set; }
+    public Vector2 pivot { get; private set; }
+    public float pixelsPerUnit { get; private set; }
+
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+    {
+        return Create(texture, rect, pivot, 100f);
+    }
+
+    // pivot is given relative to the rect (0..1); Sprite.pivot is in pixels, as in Unity.
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+    {
+        return new Sprite
         {
-            public string name;
-            public Color color;
-            public float number;
-            public Texture texture;
-            public Vector2 scale;
-            public Vector2 offset;
-            public bool hasColor;
-            public bool hasNumber;
-            public bool hasTexture;
-            public bool hasScale;
-            public bool hasOffset;
-        }
+            texture = texture,
+            rect = rect,
+            pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+            pixelsPerUnit = pixelsPerUnit,
+            name = ReferenceEquals(texture, null) ? "" : texture.name
+        };
+    }
+}
 
-        private List<Property> properties = new List<Property>();
+[Serializable]
+public struct BoneWeight
+{
+    public int boneIndex0;
+    public float weight0;
+}
 
-        public Shader shader { get; set; }
+public sealed class Mesh : Object
+{
+    private Vector3[] m_Vertices = new Vector3[0];
+    private Vector3[] m_Normals = new Vector3[0];
+    private Vector2[] m_Uv = new Vector2[0];
+    private int[] m_Triangles = new int[0];
+    private BoneWeight[] m_BoneWeights = new BoneWeight[0];
+    private Matrix4x4[] m_Bindposes = new Matrix4x4[0];
 
-        private Material()
+    public Vector3[] vertices
+    {
+        get { return (Vector3[])m_Vertices.Clone(); }
+        set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
+    }
+
+    public Vector3[] normals
+    {
+        get { return (Vector3[])m_Normals.Clone(); }
+        set { m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
+    }
+
+    public Vector2[] uv
+    {
+        get { return (Vector2[])m_Uv.Clone(); }
+        set { m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
+    }
+
+    public int[] triangles
+    {
+        get { return (int[])m_Triangles.Clone(); }
+        set
         {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            name = shader == null ? "" : shader.name;
-        }
-
-        public Material(Material source)
-        {
-            if (ReferenceEquals(source, null))
+            var tris = value ?? new int[0];
+            foreach (int i in tris)
             {
-                return;
-            }
-            shader = source.shader;
-            name = source.name;
-            properties = new List<Property>(source.properties);
-        }
-
-        private int Find(string propertyName)
-        {
-            for (int i = 0; i < properties.Count; i++)
-            {
-                if (properties[i].name == propertyName)
+                if (i < 0 || i >= m_Vertices.Length)
                 {
-                    return i;
+                    throw new ArgumentException("Mesh.triangles: index " + i + " is out of bounds for " + m_Vertices.Length + " vertices");
                 }
             }
-            return -1;
+            m_Triangles = (int[])tris.Clone();
         }
+    }
 
-        private Property Get(string propertyName)
+    public BoneWeight[] boneWeights
+    {
+        get { return (BoneWeight[])m_BoneWeights.Clone(); }
+        set { m_BoneWeights = (BoneWeight[])(value ?? new BoneWeight[0]).Clone(); }
+    }
+
+    public Matrix4x4[] bindposes
+    {
+        get { return (Matrix4x4[])m_Bindposes.Clone(); }
+        set { m_Bindposes = (Matrix4x4[])(value ?? new Matrix4x4[0]).Clone(); }
+    }
+
+    // The axis-aligned box of the vertices, kept as min and max corners.
+    public Vector3 boundsMin { get; private set; }
+    public Vector3 boundsMax { get; private set; }
+
+    public void RecalculateBounds()
+    {
+        if (m_Vertices.Length == 0)
         {
-            int i = Find(propertyName);
-            return i < 0 ? new Property { name = propertyName } : properties[i];
+            boundsMin = Vector3.zero;
+            boundsMax = Vector3.zero;
+            return;
         }
-
-        private void Put(Property p)
+        Vector3 min = m_Vertices[0];
+        Vector3 max = m_Vertices[0];
+        foreach (var v in m_Vertices)
         {
-            int i = Find(p.name);
-            if (i < 0)
+            min = Vector3.Min(min, v);
+            max = Vector3.Max(max, v);
+        }
+        boundsMin = min;
+        boundsMax = max;
+    }
+
+    // Area-weighted face normals summed per vertex (no welding of split vertices), as Unity does.
+    public void RecalculateNormals()
+    {
+        var normals = new Vector3[m_Vertices.Length];
+        for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
+        {
+            int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
+            Vector3 n = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
+            normals[a] += n;
+            normals[b] += n;
+            normals[c] += n;
+        }
+        for (int i = 0; i < normals.Length; i++)
+        {
+            normals[i] = normals[i].normalized;
+        }
+        m_Normals = normals;
+    }
+}
+
+public sealed class MeshFilter : Component
+{
+    private Mesh m_Mesh;
+
+    public Mesh sharedMesh
+    {
+        get { return m_Mesh; }
+        set { m_Mesh = value; }
+    }
+
+    public Mesh mesh
+    {
+        get { return m_Mesh; }
+        set { m_Mesh = value; }
+    }
+}
+
+public class Renderer : Component
+{
+    private Material[] m_Materials = new Material[0];
+    [NonSerialized] private bool m_OwnsMaterials;
+
+    public bool enabled { get; set; } = true;
+    public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+
+    public Material sharedMaterial
+    {
+        get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+        set
+        {
+            if (m_Materials.Length == 0)
             {
-                properties.Add(p);
+                m_Materials = new Material[1];
             }
             else
             {
-                properties[i] = p;
+                m_Materials = (Material[])m_Materials.Clone();
             }
-        }
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public void SetColor(string propertyName, Color value)
-        {
-            var p = Get(propertyName);
-            p.color = value;
-            p.hasColor = true;
-            Put(p);
-        }
-
-        public Color GetColor(string propertyName)
-        {
-            var p = Get(propertyName);
-            return p.hasColor ? p.color : (propertyName == "_Color" ? Color.white : Color.clear);
-        }
-
-        public void SetFloat(string propertyName, float value)
-        {
-            var p = Get(propertyName);
-            p.number = value;
-            p.hasNumber = true;
-            Put(p);
-        }
-
-        public float GetFloat(string propertyName)
-        {
-            return Get(propertyName).number;
-        }
-
-        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-
-        public void SetTexture(string propertyName, Texture value)
-        {
-            var p = Get(propertyName);
-            p.texture = value;
-            p.hasTexture = true;
-            Put(p);
-        }
-
-        public Texture GetTexture(string propertyName)
-        {
-            return Get(propertyName).texture;
-        }
-
-        public void SetTextureScale(string propertyName, Vector2 value)
-        {
-            var p = Get(propertyName);
-            p.scale = value;
-            p.hasScale = true;
-            Put(p);
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            var p = Get(propertyName);
-            return p.hasScale ? p.scale : Vector2.one;
-        }
-
-        public void SetTextureOffset(string propertyName, Vector2 value)
-        {
-            var p = Get(propertyName);
-            p.offset = value;
-            p.hasOffset = true;
-            Put(p);
-        }
-
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            return Get(propertyName).offset;
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            return Find(propertyName) >= 0;
-        }
-
-        public void EnableKeyword(string keyword)
-        {
-        }
-
-        public void DisableKeyword(string keyword)
-        {
+            m_Materials[0] = value;
+            m_OwnsMaterials = false;
         }
     }
 
-    public class Texture : Object
+    // As in Unity, reading material(s) gives this renderer its own copies of the shared materials.
+    public Material material
     {
-        internal int widthValue;
-        internal int heightValue;
-
-        public virtual int width
+        get
         {
-            get { return widthValue; }
-            set { widthValue = value; }
+            OwnMaterials();
+            return m_Materials.Length > 0 ? m_Materials[0] : null;
         }
-
-        public virtual int height
+        set
         {
-            get { return heightValue; }
-            set { heightValue = value; }
-        }
-    }
-
-    public sealed class Texture2D : Texture
-    {
-        private Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            widthValue = width;
-            heightValue = height;
-        }
-    }
-
-    public sealed class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        // pivot is given relative to the rect (0..1); Sprite.pivot is in pixels, as in Unity.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite
-            {
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
-                name = ReferenceEquals(texture, null) ? "" : texture.name
-            };
-        }
-    }
-
-    [Serializable]
-    public struct BoneWeight
-    {
-        public int boneIndex0;
-        public int boneIndex1;
-        public int boneIndex2;
-        public int boneIndex3;
-        public float weight0;
-        public float weight1;
-        public float weight2;
-        public float weight3;
-    }
-
-    public sealed class Mesh : Object
-    {
-        private Vector3[] m_Vertices = new Vector3[0];
-        private Vector3[] m_Normals = new Vector3[0];
-        private Vector2[] m_Uv = new Vector2[0];
-        private int[] m_Triangles = new int[0];
-        private BoneWeight[] m_BoneWeights = new BoneWeight[0];
-        private Matrix4x4[] m_Bindposes = new Matrix4x4[0];
-        private Color[] m_Colors = new Color[0];
-
-        public Vector3[] vertices
-        {
-            get { return (Vector3[])m_Vertices.Clone(); }
-            set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-        }
-
-        public int vertexCount { get { return m_Vertices.Length; } }
-
-        public Vector3[] normals
-        {
-            get { return (Vector3[])m_Normals.Clone(); }
-            set { m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-        }
-
-        public Vector2[] uv
-        {
-            get { return (Vector2[])m_Uv.Clone(); }
-            set { m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
-        }
-
-        public Color[] colors
-        {
-            get { return (Color[])m_Colors.Clone(); }
-            set { m_Colors = (Color[])(value ?? new Color[0]).Clone(); }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set
-            {
-                var tris = value ?? new int[0];
-                foreach (int i in tris)
-                {
-                    if (i < 0 || i >= m_Vertices.Length)
-                    {
-                        throw new ArgumentException("Mesh.triangles: index " + i + " is out of bounds for " + m_Vertices.Length + " vertices");
-                    }
-                }
-                m_Triangles = (int[])tris.Clone();
-            }
-        }
-
-        public BoneWeight[] boneWeights
-        {
-            get { return (BoneWeight[])m_BoneWeights.Clone(); }
-            set { m_BoneWeights = (BoneWeight[])(value ?? new BoneWeight[0]).Clone(); }
-        }
-
-        public Matrix4x4[] bindposes
-        {
-            get { return (Matrix4x4[])m_Bindposes.Clone(); }
-            set { m_Bindposes = (Matrix4x4[])(value ?? new Matrix4x4[0]).Clone(); }
-        }
-
-        // The axis-aligned box of the vertices, kept as min and max corners.
-        public Vector3 boundsMin { get; private set; }
-        public Vector3 boundsMax { get; private set; }
-
-        public void RecalculateBounds()
-        {
-            if (m_Vertices.Length == 0)
-            {
-                boundsMin = Vector3.zero;
-                boundsMax = Vector3.zero;
-                return;
-            }
-            Vector3 min = m_Vertices[0];
-            Vector3 max = m_Vertices[0];
-            foreach (var v in m_Vertices)
-            {
-                min = Vector3.Min(min, v);
-                max = Vector3.Max(max, v);
-            }
-            boundsMin = min;
-            boundsMax = max;
-        }
-
-        // Area-weighted face normals summed per vertex (no welding of split vertices), as Unity does.
-        public void RecalculateNormals()
-        {
-            var normals = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-                Vector3 n = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                normals[a] += n;
-                normals[b] += n;
-                normals[c] += n;
-            }
-            for (int i = 0; i < normals.Length; i++)
-            {
-                normals[i] = normals[i].normalized;
-            }
-            m_Normals = normals;
-        }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0];
-            m_Normals = new Vector3[0];
-            m_Uv = new Vector2[0];
-            m_Triangles = new int[0];
-            m_BoneWeights = new BoneWeight[0];
-            m_Bindposes = new Matrix4x4[0];
-            m_Colors = new Color[0];
-        }
-    }
-
-    public sealed class MeshFilter : Component
-    {
-        private Mesh m_Mesh;
-
-        public Mesh sharedMesh
-        {
-            get { return m_Mesh; }
-            set { m_Mesh = value; }
-        }
-
-        public Mesh mesh
-        {
-            get { return m_Mesh; }
-            set { m_Mesh = value; }
-        }
-    }
-
-    public class Renderer : Component
-    {
-        private Material[] m_Materials = new Material[0];
-        [NonSerialized] private bool m_OwnsMaterials;
-
-        public bool enabled { get; set; } = true;
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set
-            {
-                if (m_Materials.Length == 0)
-                {
-                    m_Materials = new Material[1];
-                }
-                else
-                {
-                    m_Materials = (Material[])m_Materials.Clone();
-                }
-                m_Materials[0] = value;
-                m_OwnsMaterials = false;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set
-            {
-                m_Materials = (Material[])(value ?? new Material[0]).Clone();
-                m_OwnsMaterials = false;
-            }
-        }
-
-        // As in Unity, reading material(s) gives this renderer its own copies of the shared materials.
-        public Material material
-        {
-            get
-            {
-                OwnMaterials();
-                return m_Materials.Length > 0 ? m_Materials[0] : null;
-            }
-            set
-            {
-                sharedMaterial = value;
-                m_OwnsMaterials = true;
-            }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                OwnMaterials();
-                return (Material[])m_Materials.Clone();
-            }
-            set
-            {
-                sharedMaterials = value;
-                m_OwnsMaterials = true;
-            }
-        }
-
-        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
-
-        private void OwnMaterials()
-        {
-            if (m_OwnsMaterials)
-            {
-                return;
-            }
-            var copies = new Material[m_Materials.Length];
-            for (int i = 0; i < copies.Length; i++)
-            {
-                var m = m_Materials[i];
-                copies[i] = m == null ? null : new Material(m) { name = m.name + " (Instance)" };
-            }
-            m_Materials = copies;
+            sharedMaterial = value;
             m_OwnsMaterials = true;
         }
     }
 
-    public class MeshRenderer : Renderer
+    private void OwnMaterials()
     {
+        if (m_OwnsMaterials)
+        {
+            return;
+        }
+        var copies = new Material[m_Materials.Length];
+        for (int i = 0; i < copies.Length; i++)
+        {
+            var m = m_Materials[i];
+            copies[i] = m == null ? null : new Material(m) { name = m.name + " (Instance)" };
+        }
+        m_Materials = copies;
+        m_OwnsMaterials = true;
+    }
+}
+
+public class MeshRenderer : Renderer
+{
+}
+
+public class SkinnedMeshRenderer : Renderer
+{
+    public Mesh sharedMesh { get; set; }
+    public Transform[] bones { get; set; } = new Transform[0];
+    public Transform rootBone { get; set; }
+}
+
+public enum CameraClearFlags
+{
+    Depth = 3,
+}
+
+public sealed class Camera : Behaviour
+{
+    public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+    public float fieldOfView { get; set; } = 60f;
+}
+
+public enum FogMode
+{
+    ExponentialSquared = 3,
+}
+
+public static class RenderSettings
+{
+    static RenderSettings()
+    {
+        Engine.OnReset += ResetState;
     }
 
-    public class SkinnedMeshRenderer : Renderer
+    public static bool fog { get; set; }
+    public static Color fogColor { get; set; } = DefaultFogColor;
+    public static float fogStartDistance { get; set; }
+    public static float fogEndDistance { get; set; } = 300f;
+    public static float fogDensity { get; set; } = 0.01f;
+    public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+    public static Color ambientLight { get; set; } = DefaultAmbient;
+
+    private static Color DefaultFogColor { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+    private static Color DefaultAmbient { get { return new Color(0.2f, 0.2f, 0.2f, 1f); } }
+
+    private static void ResetState()
     {
-        public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
+        fog = false;
+        fogColor = DefaultFogColor;
+        fogStartDistance = 0f;
+        fogEndDistance = 300f;
+        fogDensity = 0.01f;
+        fogMode = FogMode.ExponentialSquared;
+        ambientLight = DefaultAmbient;
     }
+}
 
-    public enum CameraClearFlags
+// Editor-only drawing in Unity; nothing is drawn here.
+public static class Gizmos
+{
+    public static void DrawLine(Vector3 from, Vector3 to)
     {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
-    }
-
-    public sealed class Camera : Behaviour
-    {
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-
-        // The first enabled, active camera tagged "MainCamera".
-        public static Camera main
-        {
-            get
-            {
-                foreach (var cam in FindObjectsOfType<Camera>())
-                {
-                    if (cam.isActiveAndEnabled && cam.CompareTag("MainCamera"))
-                    {
-                        return cam;
-                    }
-                }
-                return null;
-            }
-        }
-    }
-
-    public enum FogMode
-    {
-        Linear = 1,
-        Exponential = 2,
-        ExponentialSquared = 3,
-    }
-
-    public static class RenderSettings
-    {
-        static RenderSettings()
-        {
-            Engine.OnReset += ResetState;
-        }
-
-        public static bool fog { get; set; }
-        public static Color fogColor { get; set; } = DefaultFogColor;
-        public static float fogStartDistance { get; set; }
-        public static float fogEndDistance { get; set; } = 300f;
-        public static float fogDensity { get; set; } = 0.01f;
-        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-        public static Color ambientLight { get; set; } = DefaultAmbient;
-
-        private static Color DefaultFogColor { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        private static Color DefaultAmbient { get { return new Color(0.2f, 0.2f, 0.2f, 1f); } }
-
-        private static void ResetState()
-        {
-            fog = false;
-            fogColor = DefaultFogColor;
-            fogStartDistance = 0f;
-            fogEndDistance = 300f;
-            fogDensity = 0.01f;
-            fogMode = FogMode.ExponentialSquared;
-            ambientLight = DefaultAmbient;
-        }
-    }
-
-    // Editor-only drawing in Unity; nothing is drawn here.
-    public static class Gizmos
-    {
-        public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-
-        public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawRay(Vector3 from, Vector3 direction)
-        {
-        }
-
-        public static void DrawSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
     }
 }

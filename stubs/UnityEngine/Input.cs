@@ -1,127 +1,68 @@
 // Stand-in for Unity's Input (no engine here): the mouse and keys, set by the player (Input.SetMouse, Input.PressKey); no touches.
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Input
 {
-    public struct Touch
+    static Vector3 mouse = Vector3.zero;
+    static bool held;
+    static bool down;
+    static bool up;
+    static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+    public static Vector3 mousePosition
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
+        get { return mouse; }
     }
 
-    public static class Input
+    public static bool GetMouseButtonDown(int button)
     {
-        static Vector3 mouse = Vector3.zero;
-        static bool held;
-        static bool down;
-        static bool up;
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        return button == 0 && down;
+    }
 
-        public static Vector3 mousePosition
-        {
-            get { return mouse; }
-        }
+    public static bool GetMouseButton(int button)
+    {
+        return button == 0 && (held || down);
+    }
 
-        public static bool multiTouchEnabled { get; set; }
-        public static bool touchSupported
-        {
-            get { return false; }
-        }
-        public static bool mousePresent
-        {
-            get { return true; }
-        }
-        public static int touchCount
-        {
-            get { return 0; }
-        }
-        public static Touch[] touches
-        {
-            get { return new Touch[0]; }
-        }
+    public static bool GetKeyDown(KeyCode key)
+    {
+        return keysDown.Contains(key);
+    }
 
-        public static Touch GetTouch(int index)
+    // Stand-in only: the pointer is at `position` (pixels, origin bottom-left) and held or not; a change makes this frame's down/up.
+    public static void SetMouse(Vector3 position, bool isHeld)
+    {
+        mouse = position;
+        if (isHeld && !held)
         {
-            throw new UnityException("Index out of bounds.");
+            down = true;
         }
+        else if (!isHeld && held)
+        {
+            up = true;
+        }
+        held = isHeld;
+    }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && down;
-        }
+    // Stand-in only: the key is pressed this frame.
+    public static void PressKey(KeyCode key)
+    {
+        keysDown.Add(key);
+    }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && (held || down);
-        }
+    internal static void EndFrame()
+    {
+        down = false;
+        up = false;
+        keysDown.Clear();
+    }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && up;
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return down || keysDown.Count > 0; }
-        }
-
-        public static bool anyKey
-        {
-            get { return held || down || keysDown.Count > 0; }
-        }
-
-        // Stand-in only: the pointer is at `position` (pixels, origin bottom-left) and held or not; a change makes this frame's down/up.
-        public static void SetMouse(Vector3 position, bool isHeld)
-        {
-            mouse = position;
-            if (isHeld && !held)
-            {
-                down = true;
-            }
-            else if (!isHeld && held)
-            {
-                up = true;
-            }
-            held = isHeld;
-        }
-
-        // Stand-in only: the key is pressed this frame.
-        public static void PressKey(KeyCode key)
-        {
-            keysDown.Add(key);
-        }
-
-        internal static void EndFrame()
-        {
-            down = false;
-            up = false;
-            keysDown.Clear();
-        }
-
-        internal static void ResetAll()
-        {
-            EndFrame();
-            held = false;
-            mouse = Vector3.zero;
-        }
+    internal static void ResetAll()
+    {
+        EndFrame();
+        held = false;
+        mouse = Vector3.zero;
     }
 }

@@ -2,345 +2,272 @@
 using System;
 using System.Globalization;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+[Serializable]
+public struct Quaternion : IEquatable<Quaternion>
 {
-    [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public const float kEpsilon = 1e-6f;
+    public float x;
+    public float y;
+    public float z;
+    public float w;
+
+    public Quaternion(float x, float y, float z, float w)
     {
-        public const float kEpsilon = 1e-6f;
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        this.x = x;
+        this.y = y;
+        this.z = z;
+        this.w = w;
+    }
 
-        public Quaternion(float x, float y, float z, float w)
+    public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+    public static Quaternion Normalize(Quaternion q)
+    {
+        float mag = (float)Math.Sqrt(Dot(q, q));
+        if (mag < Mathf.Epsilon)
         {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
+            return identity;
         }
+        return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+    }
 
-        public float this[int index]
+    public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+
+    public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+    {
+        return new Quaternion(
+            lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
+            lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
+            lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
+            lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+    }
+
+    public static Vector3 operator *(Quaternion rotation, Vector3 point)
+    {
+        float x2 = rotation.x * 2f;
+        float y2 = rotation.y * 2f;
+        float z2 = rotation.z * 2f;
+        float xx = rotation.x * x2;
+        float yy = rotation.y * y2;
+        float zz = rotation.z * z2;
+        float xy = rotation.x * y2;
+        float xz = rotation.x * z2;
+        float yz = rotation.y * z2;
+        float wx = rotation.w * x2;
+        float wy = rotation.w * y2;
+        float wz = rotation.w * z2;
+        return new Vector3(
+            (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
+            (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
+            (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
+    }
+
+    public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
+    public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
+
+    public static Quaternion Inverse(Quaternion rotation)
+    {
+        float sq = Dot(rotation, rotation);
+        if (sq < Mathf.Epsilon)
         {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
+            return identity;
         }
+        return new Quaternion(-rotation.x / sq, -rotation.y / sq, -rotation.z / sq, rotation.w / sq);
+    }
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float newX, float newY, float newZ, float newW)
+    public static Quaternion AngleAxis(float angle, Vector3 axis)
+    {
+        Vector3 n = axis.normalized;
+        if (n.sqrMagnitude < Mathf.Epsilon)
         {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
+            return identity;
         }
+        double half = angle * Mathf.Deg2Rad * 0.5;
+        float s = (float)Math.Sin(half);
+        return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+    }
 
-        public Quaternion normalized { get { return Normalize(this); } }
+    // Unity applies the Euler angles in the order Z, then X, then Y (q = qY * qX * qZ).
+    public static Quaternion Euler(float x, float y, float z)
+    {
+        double hx = x * Mathf.Deg2Rad * 0.5;
+        double hy = y * Mathf.Deg2Rad * 0.5;
+        double hz = z * Mathf.Deg2Rad * 0.5;
+        var qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
+        var qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
+        var qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
+        return qy * qx * qz;
+    }
 
-        public void Normalize() { this = Normalize(this); }
+    public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        public static Quaternion Normalize(Quaternion q)
+    public Vector3 eulerAngles
+    {
+        get { return ToEuler(this); }
+        set { this = Euler(value); }
+    }
+
+    private static Vector3 ToEuler(Quaternion q)
+    {
+        q = Normalize(q);
+        // Rotation matrix entries needed for R = Ry * Rx * Rz.
+        float m02 = 2f * (q.x * q.z + q.w * q.y);
+        float m12 = 2f * (q.y * q.z - q.w * q.x);
+        float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
+        float m10 = 2f * (q.x * q.y + q.w * q.z);
+        float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
+        float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
+        float m20 = 2f * (q.x * q.z - q.w * q.y);
+        float ex, ey, ez;
+        float sx = Mathf.Clamp(-m12, -1f, 1f);
+        if (Math.Abs(sx) < 0.9999f)
         {
-            float mag = (float)Math.Sqrt(Dot(q, q));
-            if (mag < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+            ex = (float)Math.Asin(sx);
+            ey = (float)Math.Atan2(m02, m22);
+            ez = (float)Math.Atan2(m10, m11);
         }
-
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-        public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+        else
         {
-            return new Quaternion(
-                lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
-                lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
-                lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
-                lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+            // Gimbal lock: X is +-90 degrees; put the whole turn in Y.
+            ex = sx > 0f ? (float)(Math.PI / 2) : (float)(-Math.PI / 2);
+            ey = (float)Math.Atan2(-m20, m00);
+            ez = 0f;
         }
+        return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
+    }
 
-        public static Vector3 operator *(Quaternion rotation, Vector3 point)
+    private static float WrapDegrees(float angle)
+    {
+        angle %= 360f;
+        if (angle < 0f)
         {
-            float x2 = rotation.x * 2f;
-            float y2 = rotation.y * 2f;
-            float z2 = rotation.z * 2f;
-            float xx = rotation.x * x2;
-            float yy = rotation.y * y2;
-            float zz = rotation.z * z2;
-            float xy = rotation.x * y2;
-            float xz = rotation.x * z2;
-            float yz = rotation.y * z2;
-            float wx = rotation.w * x2;
-            float wy = rotation.w * y2;
-            float wz = rotation.w * z2;
-            return new Vector3(
-                (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
-                (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
-                (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
+            angle += 360f;
         }
-
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
-        public static Quaternion Inverse(Quaternion rotation)
+        if (angle >= 360f)
         {
-            float sq = Dot(rotation, rotation);
-            if (sq < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            return new Quaternion(-rotation.x / sq, -rotation.y / sq, -rotation.z / sq, rotation.w / sq);
+            angle -= 360f;
         }
+        return angle;
+    }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+    public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
+    public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+    {
+        Vector3 zAxis = forward.normalized;
+        if (zAxis.sqrMagnitude < Mathf.Epsilon)
         {
-            Vector3 n = axis.normalized;
-            if (n.sqrMagnitude < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            double half = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+            return identity;
         }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
+        Vector3 xAxis = Vector3.Cross(upwards, zAxis);
+        if (xAxis.sqrMagnitude < 1e-12f)
         {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-            {
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            }
-            angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
+            // Forward parallel to up: turn from forward the shortest way.
+            return FromToRotation(Vector3.forward, zAxis);
         }
+        xAxis = xAxis.normalized;
+        Vector3 yAxis = Vector3.Cross(zAxis, xAxis);
+        return FromBasis(xAxis, yAxis, zAxis);
+    }
 
-        // Unity applies the Euler angles in the order Z, then X, then Y (q = qY * qX * qZ).
-        public static Quaternion Euler(float x, float y, float z)
+    // Quaternion for the rotation matrix whose columns are the given axes.
+    internal static Quaternion FromBasis(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis)
+    {
+        float m00 = xAxis.x, m01 = yAxis.x, m02 = zAxis.x;
+        float m10 = xAxis.y, m11 = yAxis.y, m12 = zAxis.y;
+        float m20 = xAxis.z, m21 = yAxis.z, m22 = zAxis.z;
+        float trace = m00 + m11 + m22;
+        Quaternion q;
+        if (trace > 0f)
         {
-            double hx = x * Mathf.Deg2Rad * 0.5;
-            double hy = y * Mathf.Deg2Rad * 0.5;
-            double hz = z * Mathf.Deg2Rad * 0.5;
-            var qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
-            var qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
-            var qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
-            return qy * qx * qz;
+            float s = (float)Math.Sqrt(trace + 1f) * 2f;
+            q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
         }
-
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-        public Vector3 eulerAngles
+        else if (m00 > m11 && m00 > m22)
         {
-            get { return ToEuler(this); }
-            set { this = Euler(value); }
+            float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+            q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
         }
-
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-
-        private static Vector3 ToEuler(Quaternion q)
+        else if (m11 > m22)
         {
-            q = Normalize(q);
-            // Rotation matrix entries needed for R = Ry * Rx * Rz.
-            float m02 = 2f * (q.x * q.z + q.w * q.y);
-            float m12 = 2f * (q.y * q.z - q.w * q.x);
-            float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-            float m10 = 2f * (q.x * q.y + q.w * q.z);
-            float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-            float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-            float m20 = 2f * (q.x * q.z - q.w * q.y);
-            float ex, ey, ez;
-            float sx = Mathf.Clamp(-m12, -1f, 1f);
-            if (Math.Abs(sx) < 0.9999f)
-            {
-                ex = (float)Math.Asin(sx);
-                ey = (float)Math.Atan2(m02, m22);
-                ez = (float)Math.Atan2(m10, m11);
-            }
-            else
-            {
-                // Gimbal lock: X is +-90 degrees; put the whole turn in Y.
-                ex = sx > 0f ? (float)(Math.PI / 2) : (float)(-Math.PI / 2);
-                ey = (float)Math.Atan2(-m20, m00);
-                ez = 0f;
-            }
-            return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
+            float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+            q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
         }
-
-        private static float WrapDegrees(float angle)
+        else
         {
-            angle %= 360f;
-            if (angle < 0f)
-            {
-                angle += 360f;
-            }
-            if (angle >= 360f)
-            {
-                angle -= 360f;
-            }
-            return angle;
+            float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+            q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
         }
+        return Normalize(q);
+    }
 
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+    public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+    {
+        Vector3 from = fromDirection.normalized;
+        Vector3 to = toDirection.normalized;
+        if (from.sqrMagnitude < Mathf.Epsilon || to.sqrMagnitude < Mathf.Epsilon)
         {
-            Vector3 zAxis = forward.normalized;
-            if (zAxis.sqrMagnitude < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            Vector3 xAxis = Vector3.Cross(upwards, zAxis);
-            if (xAxis.sqrMagnitude < 1e-12f)
-            {
-                // Forward parallel to up: turn from forward the shortest way.
-                return FromToRotation(Vector3.forward, zAxis);
-            }
-            xAxis = xAxis.normalized;
-            Vector3 yAxis = Vector3.Cross(zAxis, xAxis);
-            return FromBasis(xAxis, yAxis, zAxis);
+            return identity;
         }
-
-        // Quaternion for the rotation matrix whose columns are the given axes.
-        internal static Quaternion FromBasis(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis)
+        float dot = Vector3.Dot(from, to);
+        if (dot < -0.999999f)
         {
-            float m00 = xAxis.x, m01 = yAxis.x, m02 = zAxis.x;
-            float m10 = xAxis.y, m11 = yAxis.y, m12 = zAxis.y;
-            float m20 = xAxis.z, m21 = yAxis.z, m22 = zAxis.z;
-            float trace = m00 + m11 + m22;
-            Quaternion q;
-            if (trace > 0f)
+            Vector3 axis = Vector3.Cross(Vector3.right, from);
+            if (axis.sqrMagnitude < 1e-6f)
             {
-                float s = (float)Math.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+                axis = Vector3.Cross(Vector3.up, from);
             }
-            else if (m00 > m11 && m00 > m22)
-            {
-                float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-            }
-            else if (m11 > m22)
-            {
-                float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-            }
-            else
-            {
-                float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-            }
-            return Normalize(q);
+            return AngleAxis(180f, axis);
         }
+        Vector3 c = Vector3.Cross(from, to);
+        return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
+    }
 
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+    public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+    {
+        a = Normalize(a);
+        b = Normalize(b);
+        float dot = Dot(a, b);
+        if (dot < 0f)
         {
-            Vector3 from = fromDirection.normalized;
-            Vector3 to = toDirection.normalized;
-            if (from.sqrMagnitude < Mathf.Epsilon || to.sqrMagnitude < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            float dot = Vector3.Dot(from, to);
-            if (dot < -0.999999f)
-            {
-                Vector3 axis = Vector3.Cross(Vector3.right, from);
-                if (axis.sqrMagnitude < 1e-6f)
-                {
-                    axis = Vector3.Cross(Vector3.up, from);
-                }
-                return AngleAxis(180f, axis);
-            }
-            Vector3 c = Vector3.Cross(from, to);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
+            b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+            dot = -dot;
         }
-
-        public static float Angle(Quaternion a, Quaternion b)
+        if (dot > 0.9995f)
         {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+            return LerpUnclamped(a, b, t);
         }
+        double theta = Math.Acos(Math.Min(dot, 1f));
+        double sinTheta = Math.Sin(theta);
+        float wa = (float)(Math.Sin((1 - t) * theta) / sinTheta);
+        float wb = (float)(Math.Sin(t * theta) / sinTheta);
+        return Normalize(new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
+    }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+    public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+    {
+        if (Dot(a, b) < 0f)
         {
-            a = Normalize(a);
-            b = Normalize(b);
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f)
-            {
-                return LerpUnclamped(a, b, t);
-            }
-            double theta = Math.Acos(Math.Min(dot, 1f));
-            double sinTheta = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1 - t) * theta) / sinTheta);
-            float wb = (float)(Math.Sin(t * theta) / sinTheta);
-            return Normalize(new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
+            b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
         }
+        return Normalize(new Quaternion(
+            a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+    }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
+    public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
+    public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
+    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            return Normalize(new Quaternion(
-                a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-        }
+    public override string ToString() { return ToString("F5"); }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
-        public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
-        public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-        public override string ToString() { return ToString("F5"); }
-
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
-        }
+    public string ToString(string format)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
+            x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
+            z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
     }
 }

@@ -1,114 +1,61 @@
 // Unity's math types, written here for the stand-in: Random (one System.Random; InitState makes it repeatable).
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Random
 {
-    public static class Random
+    private static System.Random rng = new System.Random();
+
+    static Random()
     {
-        private static System.Random rng = new System.Random();
+        // Engine.Reset forgets the seed: the next numbers come from a fresh, unseeded generator.
+        Engine.OnReset += () => rng = new System.Random();
+    }
 
-        static Random()
+    public static void InitState(int seed)
+    {
+        rng = new System.Random(seed);
+    }
+
+    // A float in [0, 1], both ends included, as Unity's Random.value.
+    public static float value
+    {
+        get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); }
+    }
+
+    // Float range: max is inclusive.
+    public static float Range(float minInclusive, float maxInclusive)
+    {
+        return minInclusive + (maxInclusive - minInclusive) * value;
+    }
+
+    // Int range: max is exclusive; equal ends give min; reversed ends give a value in (max, min].
+    public static int Range(int minInclusive, int maxExclusive)
+    {
+        if (minInclusive < maxExclusive)
         {
-            // Engine.Reset forgets the seed: the next numbers come from a fresh, unseeded generator.
-            Engine.OnReset += () => rng = new System.Random();
+            return rng.Next(minInclusive, maxExclusive);
         }
-
-        public static void InitState(int seed)
+        if (minInclusive == maxExclusive)
         {
-            rng = new System.Random(seed);
+            return minInclusive;
         }
+        return minInclusive - rng.Next(0, minInclusive - maxExclusive);
+    }
 
-        // A float in [0, 1], both ends included, as Unity's Random.value.
-        public static float value
+    public static Vector3 insideUnitSphere
+    {
+        get
         {
-            get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); }
-        }
-
-        // Float range: max is inclusive.
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (maxInclusive - minInclusive) * value;
-        }
-
-        // Int range: max is exclusive; equal ends give min; reversed ends give a value in (max, min].
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            if (minInclusive < maxExclusive)
+            while (true)
             {
-                return rng.Next(minInclusive, maxExclusive);
-            }
-            if (minInclusive == maxExclusive)
-            {
-                return minInclusive;
-            }
-            return minInclusive - rng.Next(0, minInclusive - maxExclusive);
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
+                var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                if (v.sqrMagnitude <= 1f)
                 {
-                    var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
+                    return v;
                 }
             }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1e-6f)
-                    {
-                        return v.normalized;
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                var q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                return q.normalized;
-            }
-        }
-
-        public static Color ColorHSV()
-        {
-            return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax,
-            float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            var c = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax), true);
-            c.a = Range(alphaMin, alphaMax);
-            return c;
         }
     }
 }

@@ -2,213 +2,147 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Object
 {
-    public class Object
+    static int nextInstanceId;
+
+    readonly int instanceId = ++nextInstanceId;
+    internal bool isDestroyed;
+    string objectName = "";
+
+    public HideFlags hideFlags { get; set; }
+
+    public virtual string name
     {
-        static int nextInstanceId;
+        get { return objectName; }
+        set { objectName = value ?? ""; }
+    }
 
-        readonly int instanceId = ++nextInstanceId;
-        internal bool isDestroyed;
-        string objectName = "";
+    public int GetInstanceID()
+    {
+        return instanceId;
+    }
 
-        public HideFlags hideFlags { get; set; }
+    public override string ToString()
+    {
+        return isDestroyed ? "null" : name + " (" + GetType().FullName + ")";
+    }
 
-        public virtual string name
+    public override bool Equals(object other)
+    {
+        if (other == null)
         {
-            get { return objectName; }
-            set { objectName = value ?? ""; }
+            return isDestroyed;
         }
+        return ReferenceEquals(this, other);
+    }
 
-        public int GetInstanceID()
+    public override int GetHashCode()
+    {
+        return instanceId;
+    }
+
+    static bool IsNull(Object o)
+    {
+        return ReferenceEquals(o, null) || o.isDestroyed;
+    }
+
+    public static bool operator ==(Object a, Object b)
+    {
+        bool an = IsNull(a);
+        bool bn = IsNull(b);
+        if (an || bn)
         {
-            return instanceId;
+            return an && bn;
         }
+        return ReferenceEquals(a, b);
+    }
 
-        public override string ToString()
+    public static bool operator !=(Object a, Object b)
+    {
+        return !(a == b);
+    }
+
+    public static implicit operator bool(Object o)
+    {
+        return !IsNull(o);
+    }
+
+    public static T Instantiate<T>(T original) where T : Object
+    {
+        return (T)Cloner.Clone(original, null, false, null, null);
+    }
+
+    public static T Instantiate<T>(T original, Transform parent) where T : Object
+    {
+        return (T)Cloner.Clone(original, parent, false, null, null);
+    }
+
+    public static void Destroy(Object obj)
+    {
+        Destroy(obj, 0f);
+    }
+
+    public static void Destroy(Object obj, float t)
+    {
+        if (IsNull(obj))
         {
-            return isDestroyed ? "null" : name + " (" + GetType().FullName + ")";
+            return;
         }
+        Engine.ScheduleDestroy(obj, t);
+    }
 
-        public override bool Equals(object other)
+    // Called by Engine when the object is really destroyed; GameObject and Component override it.
+    internal virtual void DestroyInternal()
+    {
+        isDestroyed = true;
+    }
+
+    public static void DontDestroyOnLoad(Object target)
+    {
+        if (IsNull(target))
         {
-            if (other == null)
-            {
-                return isDestroyed;
-            }
-            return ReferenceEquals(this, other);
+            return;
         }
-
-        public override int GetHashCode()
+        GameObject go = target as GameObject;
+        if (ReferenceEquals(go, null) && target is Component c)
         {
-            return instanceId;
+            go = c.gameObject;
         }
-
-        static bool IsNull(Object o)
+        if (!ReferenceEquals(go, null))
         {
-            return ReferenceEquals(o, null) || o.isDestroyed;
+            go.dontDestroyOnLoad = true;
         }
+    }
 
-        public static bool operator ==(Object a, Object b)
+    public static T FindObjectOfType<T>() where T : Object
+    {
+        return (T)FindObjectOfType(typeof(T), false);
+    }
+
+    public static Object FindObjectOfType(Type type, bool includeInactive)
+    {
+        foreach (var o in Engine.FindAll(type, includeInactive))
         {
-            bool an = IsNull(a);
-            bool bn = IsNull(b);
-            if (an || bn)
-            {
-                return an && bn;
-            }
-            return ReferenceEquals(a, b);
+            return o;
         }
+        return null;
+    }
 
-        public static bool operator !=(Object a, Object b)
+    public static T[] FindObjectsOfType<T>() where T : Object
+    {
+        return FindObjectsOfType<T>(false);
+    }
+
+    public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+    {
+        var list = new List<T>();
+        foreach (var o in Engine.FindAll(typeof(T), includeInactive))
         {
-            return !(a == b);
+            list.Add((T)o);
         }
-
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
-        // ---- Instantiate ----
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, false, position, rotation);
-        }
-
-        // ---- Destroy ----
-
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
-        // Called by Engine when the object is really destroyed; GameObject and Component override it.
-        internal virtual void DestroyInternal()
-        {
-            isDestroyed = true;
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            if (IsNull(target))
-            {
-                return;
-            }
-            GameObject go = target as GameObject;
-            if (ReferenceEquals(go, null) && target is Component c)
-            {
-                go = c.gameObject;
-            }
-            if (!ReferenceEquals(go, null))
-            {
-                go.dontDestroyOnLoad = true;
-            }
-        }
-
-        // ---- Find ----
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), false);
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (var o in Engine.FindAll(type, includeInactive))
-            {
-                return o;
-            }
-            return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return FindObjectsOfType<T>(false);
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            var list = new List<T>();
-            foreach (var o in Engine.FindAll(typeof(T), includeInactive))
-            {
-                list.Add((T)o);
-            }
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindAll(type, false)).ToArray();
-        }
+        return list.ToArray();
     }
 }

@@ -5,202 +5,160 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class PlayerPrefs
 {
-    public class PlayerPrefsException : Exception
+    // Each value keeps its type: 'i' int, 'f' float, 's' string.
+    static Dictionary<string, (char type, string value)> values;
+    static string loadedPath;
+
+    static string FilePath
     {
-        public PlayerPrefsException(string error) : base(error)
+        get
         {
+            var p = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+            return string.IsNullOrEmpty(p) ? Path.Combine(Path.GetTempPath(), "PlayerPrefs.txt") : p;
         }
     }
 
-    public static class PlayerPrefs
+    static Dictionary<string, (char type, string value)> Values
     {
-        // Each value keeps its type: 'i' int, 'f' float, 's' string.
-        static Dictionary<string, (char type, string value)> values;
-        static string loadedPath;
-
-        static string FilePath
+        get
         {
-            get
+            if (values == null)
             {
-                var p = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
-                return string.IsNullOrEmpty(p) ? Path.Combine(Path.GetTempPath(), "PlayerPrefs.txt") : p;
+                Load();
+            }
+            return values;
+        }
+    }
+
+    static string Escape(string s)
+    {
+        var sb = new StringBuilder();
+        foreach (var ch in s)
+        {
+            switch (ch)
+            {
+                case '\\': sb.Append("\\\\"); break;
+                case '\t': sb.Append("\\t"); break;
+                case '\n': sb.Append("\\n"); break;
+                case '\r': sb.Append("\\r"); break;
+                default: sb.Append(ch); break;
             }
         }
+        return sb.ToString();
+    }
 
-        static Dictionary<string, (char type, string value)> Values
+    static string Unescape(string s)
+    {
+        var sb = new StringBuilder();
+        for (int i = 0; i < s.Length; i++)
         {
-            get
+            if (s[i] == '\\' && i + 1 < s.Length)
             {
-                if (values == null)
-                {
-                    Load();
-                }
-                return values;
+                i++;
+                sb.Append(s[i] == 't' ? '\t' : s[i] == 'n' ? '\n' : s[i] == 'r' ? '\r' : s[i]);
+            }
+            else
+            {
+                sb.Append(s[i]);
             }
         }
+        return sb.ToString();
+    }
 
-        static string Escape(string s)
+    static void Load()
+    {
+        values = new Dictionary<string, (char, string)>();
+        loadedPath = FilePath;
+        if (!File.Exists(loadedPath))
         {
-            var sb = new StringBuilder();
-            foreach (var ch in s)
-            {
-                switch (ch)
-                {
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    default: sb.Append(ch); break;
-                }
-            }
-            return sb.ToString();
+            return;
         }
-
-        static string Unescape(string s)
+        foreach (var line in File.ReadAllLines(loadedPath))
         {
-            var sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
+            var parts = line.Split('\t');
+            if (parts.Length == 3 && parts[0].Length == 1)
             {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    i++;
-                    sb.Append(s[i] == 't' ? '\t' : s[i] == 'n' ? '\n' : s[i] == 'r' ? '\r' : s[i]);
-                }
-                else
-                {
-                    sb.Append(s[i]);
-                }
-            }
-            return sb.ToString();
-        }
-
-        static void Load()
-        {
-            values = new Dictionary<string, (char, string)>();
-            loadedPath = FilePath;
-            if (!File.Exists(loadedPath))
-            {
-                return;
-            }
-            foreach (var line in File.ReadAllLines(loadedPath))
-            {
-                var parts = line.Split('\t');
-                if (parts.Length == 3 && parts[0].Length == 1)
-                {
-                    values[Unescape(parts[1])] = (parts[0][0], Unescape(parts[2]));
-                }
+                values[Unescape(parts[1])] = (parts[0][0], Unescape(parts[2]));
             }
         }
+    }
 
-        static void Write()
+    static void Write()
+    {
+        var sb = new StringBuilder();
+        foreach (var kv in Values)
         {
-            var sb = new StringBuilder();
-            foreach (var kv in Values)
-            {
-                sb.Append(kv.Value.type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value.value)).Append('\n');
-            }
-            var dir = Path.GetDirectoryName(Path.GetFullPath(loadedPath));
-            if (!string.IsNullOrEmpty(dir))
-            {
-                Directory.CreateDirectory(dir);
-            }
-            File.WriteAllText(loadedPath, sb.ToString());
+            sb.Append(kv.Value.type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value.value)).Append('\n');
         }
+        var dir = Path.GetDirectoryName(Path.GetFullPath(loadedPath));
+        if (!string.IsNullOrEmpty(dir))
+        {
+            Directory.CreateDirectory(dir);
+        }
+        File.WriteAllText(loadedPath, sb.ToString());
+    }
 
-        static void Set(string key, char type, string value)
-        {
-            Values[key] = (type, value);
-            Write();
-        }
+    static void Set(string key, char type, string value)
+    {
+        Values[key] = (type, value);
+        Write();
+    }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
-        }
+    public static void SetInt(string key, int value)
+    {
+        Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
+    }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-        }
+    public static void SetFloat(string key, float value)
+    {
+        Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
+    }
 
-        public static void SetString(string key, string value)
-        {
-            Set(key, 's', value ?? "");
-        }
+    public static void SetString(string key, string value)
+    {
+        Set(key, 's', value ?? "");
+    }
 
-        public static int GetInt(string key)
+    public static int GetInt(string key, int defaultValue)
+    {
+        if (Values.TryGetValue(key, out var v) && v.type == 'i' && int.TryParse(v.value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var r))
         {
-            return GetInt(key, 0);
+            return r;
         }
+        return defaultValue;
+    }
 
-        public static int GetInt(string key, int defaultValue)
+    public static float GetFloat(string key, float defaultValue)
+    {
+        if (Values.TryGetValue(key, out var v) && v.type == 'f' && float.TryParse(v.value, NumberStyles.Float, CultureInfo.InvariantCulture, out var r))
         {
-            if (Values.TryGetValue(key, out var v) && v.type == 'i' && int.TryParse(v.value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var r))
-            {
-                return r;
-            }
-            return defaultValue;
+            return r;
         }
+        return defaultValue;
+    }
 
-        public static float GetFloat(string key)
+    public static string GetString(string key, string defaultValue)
+    {
+        if (Values.TryGetValue(key, out var v) && v.type == 's')
         {
-            return GetFloat(key, 0f);
+            return v.value;
         }
+        return defaultValue;
+    }
 
-        public static float GetFloat(string key, float defaultValue)
-        {
-            if (Values.TryGetValue(key, out var v) && v.type == 'f' && float.TryParse(v.value, NumberStyles.Float, CultureInfo.InvariantCulture, out var r))
-            {
-                return r;
-            }
-            return defaultValue;
-        }
+    public static bool HasKey(string key)
+    {
+        return Values.ContainsKey(key);
+    }
 
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            if (Values.TryGetValue(key, out var v) && v.type == 's')
-            {
-                return v.value;
-            }
-            return defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Write();
-        }
-
-        public static void Save()
-        {
-            Write();
-        }
-
-        // Stand-in only (used by Engine.Reset): the next access reads the file again.
-        internal static void ForgetLoaded()
-        {
-            values = null;
-            loadedPath = null;
-        }
+    // Stand-in only (used by Engine.Reset): the next access reads the file again.
+    internal static void ForgetLoaded()
+    {
+        values = null;
+        loadedPath = null;
     }
 }

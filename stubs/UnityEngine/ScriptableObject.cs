@@ -1,39 +1,34 @@
 // Stand-in for Unity's ScriptableObject (no engine here): a data object made with CreateInstance, which calls its Awake and OnEnable.
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class ScriptableObject : Object
 {
-    public class ScriptableObject : Object
+    public static T CreateInstance<T>() where T : ScriptableObject
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
+        return (T)CreateInstance(typeof(T));
+    }
 
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            Messages.CallPlain(so, "Awake");
-            Messages.CallPlain(so, "OnEnable");
-            return so;
-        }
+    public static ScriptableObject CreateInstance(Type type)
+    {
+        var so = (ScriptableObject)Activator.CreateInstance(type, true);
+        so.name = "";
+        Messages.CallPlain(so, "Awake");
+        Messages.CallPlain(so, "OnEnable");
+        return so;
+    }
 
-        public static ScriptableObject CreateInstance(string className)
+    public static ScriptableObject CreateInstance(string className)
+    {
+        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
         {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            var t = asm.GetType(className);
+            if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
             {
-                var t = asm.GetType(className);
-                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
-                {
-                    return CreateInstance(t);
-                }
+                return CreateInstance(t);
             }
-            return null;
         }
-
-        public void SetDirty()
-        {
-        }
+        return null;
     }
 }

@@ -3,567 +3,366 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Transform : Component, IEnumerable
 {
-    public class Transform : Component, IEnumerable
+    internal Transform parentRef;
+    internal readonly List<Transform> children = new List<Transform>();
+    Vector3 localPos = Vector3.zero;
+    Quaternion localRot = Quaternion.identity;
+    Vector3 localScl = Vector3.one;
+
+    internal Transform()
     {
-        internal Transform parentRef;
-        internal readonly List<Transform> children = new List<Transform>();
-        Vector3 localPos = Vector3.zero;
-        Quaternion localRot = Quaternion.identity;
-        Vector3 localScl = Vector3.one;
+    }
 
-        internal Transform()
+    public bool hasChanged { get; set; }
+
+    public Vector3 localPosition
+    {
+        get { return localPos; }
+        set { localPos = value; hasChanged = true; }
+    }
+
+    public Quaternion localRotation
+    {
+        get { return localRot; }
+        set { localRot = value; hasChanged = true; }
+    }
+
+    public Vector3 localScale
+    {
+        get { return localScl; }
+        set { localScl = value; hasChanged = true; }
+    }
+
+    public Vector3 localEulerAngles
+    {
+        get { return localRot.eulerAngles; }
+        set { localRotation = Quaternion.Euler(value); }
+    }
+
+    public Vector3 position
+    {
+        get { return parentRef == null ? localPos : parentRef.TransformPoint(localPos); }
+        set { localPosition = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
+    }
+
+    public Quaternion rotation
+    {
+        get { return parentRef == null ? localRot : parentRef.rotation * localRot; }
+        set { localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
+    }
+
+    public Vector3 lossyScale
+    {
+        get { return parentRef == null ? localScl : Vector3.Scale(parentRef.lossyScale, localScl); }
+    }
+
+    public Vector3 right
+    {
+        get { return rotation * Vector3.right; }
+        set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+    }
+
+    public Vector3 up
+    {
+        get { return rotation * Vector3.up; }
+        set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+    }
+
+    public Vector3 forward
+    {
+        get { return rotation * Vector3.forward; }
+        set { rotation = Quaternion.LookRotation(value); }
+    }
+
+    public Matrix4x4 localToWorldMatrix
+    {
+        get
         {
-        }
-
-        public bool hasChanged { get; set; }
-
-        // ---- local values ----
-
-        public Vector3 localPosition
-        {
-            get { return localPos; }
-            set { localPos = value; hasChanged = true; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; hasChanged = true; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return localScl; }
-            set { localScl = value; hasChanged = true; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        // ---- world values ----
-
-        public Vector3 position
-        {
-            get { return parentRef == null ? localPos : parentRef.TransformPoint(localPos); }
-            set { localPosition = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
-        }
-
-        public Quaternion rotation
-        {
-            get { return parentRef == null ? localRot : parentRef.rotation * localRot; }
-            set { localRotation = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return parentRef == null ? localScl : Vector3.Scale(parentRef.lossyScale, localScl); }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                var m = Matrix4x4.TRS(localPos, localRot, localScl);
-                return parentRef == null ? m : parentRef.localToWorldMatrix * m;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
-        // ---- conversions (exact inverses through the chain, no matrix inverse needed) ----
-
-        static Vector3 DivideScale(Vector3 v, Vector3 s)
-        {
-            return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
-        }
-
-        public Vector3 TransformPoint(Vector3 p)
-        {
-            var v = localRot * Vector3.Scale(p, localScl) + localPos;
-            return parentRef == null ? v : parentRef.TransformPoint(v);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            var v = parentRef == null ? p : parentRef.InverseTransformPoint(p);
-            return DivideScale(Quaternion.Inverse(localRot) * (v - localPos), localScl);
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            return rotation * d;
-        }
-
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            var r = localRot * Vector3.Scale(v, localScl);
-            return parentRef == null ? r : parentRef.TransformVector(r);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            var r = parentRef == null ? v : parentRef.InverseTransformVector(v);
-            return DivideScale(Quaternion.Inverse(localRot) * r, localScl);
-        }
-
-        // ---- movement ----
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World)
-            {
-                position += translation;
-            }
-            else
-            {
-                position += TransformDirection(translation);
-            }
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null)
-            {
-                position += relativeTo.TransformDirection(translation);
-            }
-            else
-            {
-                position += translation;
-            }
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRot * q;
-            }
-            else
-            {
-                var r = rotation;
-                rotation = r * (Quaternion.Inverse(r) * q * r);
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRot * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-            }
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var dir = worldPosition - position;
-            if (dir != Vector3.zero)
-            {
-                rotation = Quaternion.LookRotation(dir, worldUp);
-            }
-        }
-
-        // ---- hierarchy ----
-
-        public Transform parent
-        {
-            get { return parentRef; }
-            set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get
-            {
-                var t = this;
-                while (t.parentRef != null)
-                {
-                    t = t.parentRef;
-                }
-                return t;
-            }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            if (index < 0 || index >= children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
-            return children[index];
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
-
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            if (ReferenceEquals(p, null) || p.isDestroyed)
-            {
-                p = null;
-            }
-            if (p == parentRef || isDestroyed)
-            {
-                return;
-            }
-            for (var t = p; t != null; t = t.parentRef)
-            {
-                if (t == this)
-                {
-                    return;
-                }
-            }
-            var go = gameObjectRef;
-            bool wasActive = go.activeInHierarchy;
-            Vector3 wp = Vector3.zero;
-            Quaternion wr = Quaternion.identity;
-            Vector3 ws = Vector3.one;
-            if (worldPositionStays)
-            {
-                wp = position;
-                wr = rotation;
-                ws = lossyScale;
-            }
-            if (parentRef != null)
-            {
-                parentRef.children.Remove(this);
-            }
-            parentRef = p;
-            if (p != null)
-            {
-                p.children.Add(this);
-            }
-            if (worldPositionStays)
-            {
-                localRot = p == null ? wr : Quaternion.Inverse(p.rotation) * wr;
-                localPos = p == null ? wp : p.InverseTransformPoint(wp);
-                localScl = p == null ? ws : DivideScale(ws, p.lossyScale);
-            }
-            hasChanged = true;
-            bool nowActive = go.activeInHierarchy;
-            if (wasActive != nowActive)
-            {
-                Lifecycle.PropagateActive(go, nowActive);
-            }
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentRef)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public Transform Find(string n)
-        {
-            if (n == null)
-            {
-                return null;
-            }
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                Transform found = null;
-                foreach (var c in t.children)
-                {
-                    if (c.gameObjectRef.name == part)
-                    {
-                        found = c;
-                        break;
-                    }
-                }
-                if (found == null)
-                {
-                    return null;
-                }
-                t = found;
-            }
-            return t;
-        }
-
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
-        public int GetSiblingIndex()
-        {
-            if (parentRef != null)
-            {
-                return parentRef.children.IndexOf(this);
-            }
-            return Engine.RootIndex(gameObjectRef);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentRef == null)
-            {
-                return;
-            }
-            var list = parentRef.children;
-            list.Remove(this);
-            index = Math.Max(0, Math.Min(index, list.Count));
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var c in ChildrenSnapshot())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return ChildrenSnapshot().GetEnumerator();
-        }
-
-        internal List<Transform> ChildrenSnapshot()
-        {
-            return new List<Transform>(children);
-        }
-
-        // Copies local values and place in the hierarchy into another transform (used when a RectTransform is added).
-        internal void ReplaceWith(Transform t)
-        {
-            t.localPos = localPos;
-            t.localRot = localRot;
-            t.localScl = localScl;
-            t.gameObjectRef = gameObjectRef;
-            t.parentRef = parentRef;
-            if (parentRef != null)
-            {
-                int i = parentRef.children.IndexOf(this);
-                parentRef.children[i] = t;
-            }
-            t.children.AddRange(children);
-            foreach (var c in children)
-            {
-                c.parentRef = t;
-            }
-            children.Clear();
-            parentRef = null;
-            var go = gameObjectRef;
-            int ci = go.components.IndexOf(this);
-            go.components[ci] = t;
-            go.transformRef = t;
-            isDestroyed = true;
-        }
-
-        internal void CopyLocalFrom(Transform o)
-        {
-            localPos = o.localPos;
-            localRot = o.localRot;
-            localScl = o.localScl;
-        }
-
-        // ---- component searches ----
-
-        public new T GetComponentInChildren<T>(bool includeInactive)
-        {
-            if (!includeInactive && !gameObjectRef.activeInHierarchy)
-            {
-                return default(T);
-            }
-            var c = gameObjectRef.GetComponent<T>();
-            if (c != null)
-            {
-                return c;
-            }
-            foreach (var child in children)
-            {
-                var r = child.GetComponentInChildren<T>(includeInactive);
-                if (r != null)
-                {
-                    return r;
-                }
-            }
-            return default(T);
-        }
-
-        public new T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            CollectInChildren(list, includeInactive);
-            return list.ToArray();
-        }
-
-        void CollectInChildren<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !gameObjectRef.activeInHierarchy)
-            {
-                return;
-            }
-            list.AddRange(gameObjectRef.GetComponents<T>());
-            foreach (var child in children)
-            {
-                child.CollectInChildren(list, includeInactive);
-            }
-        }
-
-        public new T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
-        public new T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (var t = this; t != null; t = t.parentRef)
-            {
-                if (!includeInactive && !t.gameObjectRef.activeInHierarchy)
-                {
-                    continue;
-                }
-                var c = t.gameObjectRef.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default(T);
+            var m = Matrix4x4.TRS(localPos, localRot, localScl);
+            return parentRef == null ? m : parentRef.localToWorldMatrix * m;
         }
     }
 
-    public class UnityException : Exception
+    public Matrix4x4 worldToLocalMatrix
     {
-        public UnityException()
-        {
-        }
+        get { return localToWorldMatrix.inverse; }
+    }
 
-        public UnityException(string message) : base(message)
+    static Vector3 DivideScale(Vector3 v, Vector3 s)
+    {
+        return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
+    }
+
+    public Vector3 TransformPoint(Vector3 p)
+    {
+        var v = localRot * Vector3.Scale(p, localScl) + localPos;
+        return parentRef == null ? v : parentRef.TransformPoint(v);
+    }
+
+    public Vector3 InverseTransformPoint(Vector3 p)
+    {
+        var v = parentRef == null ? p : parentRef.InverseTransformPoint(p);
+        return DivideScale(Quaternion.Inverse(localRot) * (v - localPos), localScl);
+    }
+
+    public Vector3 TransformDirection(Vector3 d)
+    {
+        return rotation * d;
+    }
+
+    public Vector3 TransformVector(Vector3 v)
+    {
+        var r = localRot * Vector3.Scale(v, localScl);
+        return parentRef == null ? r : parentRef.TransformVector(r);
+    }
+
+    public Vector3 InverseTransformVector(Vector3 v)
+    {
+        var r = parentRef == null ? v : parentRef.InverseTransformVector(v);
+        return DivideScale(Quaternion.Inverse(localRot) * r, localScl);
+    }
+
+    public void Translate(Vector3 translation)
+    {
+        Translate(translation, Space.Self);
+    }
+
+    public void Translate(Vector3 translation, Space relativeTo)
+    {
+        if (relativeTo == Space.World)
         {
+            position += translation;
         }
+        else
+        {
+            position += TransformDirection(translation);
+        }
+    }
+
+    public void Translate(float x, float y, float z)
+    {
+        Translate(new Vector3(x, y, z), Space.Self);
+    }
+
+    public void Rotate(Vector3 eulers)
+    {
+        Rotate(eulers, Space.Self);
+    }
+
+    public void Rotate(Vector3 eulers, Space relativeTo)
+    {
+        var q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
+        if (relativeTo == Space.Self)
+        {
+            localRotation = localRot * q;
+        }
+        else
+        {
+            var r = rotation;
+            rotation = r * (Quaternion.Inverse(r) * q * r);
+        }
+    }
+
+    public Transform parent
+    {
+        get { return parentRef; }
+        set { SetParent(value, true); }
+    }
+
+    public void SetParent(Transform p)
+    {
+        SetParent(p, true);
+    }
+
+    public void SetParent(Transform p, bool worldPositionStays)
+    {
+        if (ReferenceEquals(p, null) || p.isDestroyed)
+        {
+            p = null;
+        }
+        if (p == parentRef || isDestroyed)
+        {
+            return;
+        }
+        for (var t = p; t != null; t = t.parentRef)
+        {
+            if (t == this)
+            {
+                return;
+            }
+        }
+        var go = gameObjectRef;
+        bool wasActive = go.activeInHierarchy;
+        Vector3 wp = Vector3.zero;
+        Quaternion wr = Quaternion.identity;
+        Vector3 ws = Vector3.one;
+        if (worldPositionStays)
+        {
+            wp = position;
+            wr = rotation;
+            ws = lossyScale;
+        }
+        if (parentRef != null)
+        {
+            parentRef.children.Remove(this);
+        }
+        parentRef = p;
+        if (p != null)
+        {
+            p.children.Add(this);
+        }
+        if (worldPositionStays)
+        {
+            localRot = p == null ? wr : Quaternion.Inverse(p.rotation) * wr;
+            localPos = p == null ? wp : p.InverseTransformPoint(wp);
+            localScl = p == null ? ws : DivideScale(ws, p.lossyScale);
+        }
+        hasChanged = true;
+        bool nowActive = go.activeInHierarchy;
+        if (wasActive != nowActive)
+        {
+            Lifecycle.PropagateActive(go, nowActive);
+        }
+    }
+
+    public Transform Find(string n)
+    {
+        if (n == null)
+        {
+            return null;
+        }
+        var t = this;
+        foreach (var part in n.Split('/'))
+        {
+            Transform found = null;
+            foreach (var c in t.children)
+            {
+                if (c.gameObjectRef.name == part)
+                {
+                    found = c;
+                    break;
+                }
+            }
+            if (found == null)
+            {
+                return null;
+            }
+            t = found;
+        }
+        return t;
+    }
+
+    public void SetSiblingIndex(int index)
+    {
+        if (parentRef == null)
+        {
+            return;
+        }
+        var list = parentRef.children;
+        list.Remove(this);
+        index = Math.Max(0, Math.Min(index, list.Count));
+        list.Insert(index, this);
+    }
+
+    public void SetAsLastSibling()
+    {
+        SetSiblingIndex(int.MaxValue);
+    }
+
+    public IEnumerator GetEnumerator()
+    {
+        return ChildrenSnapshot().GetEnumerator();
+    }
+
+    internal List<Transform> ChildrenSnapshot()
+    {
+        return new List<Transform>(children);
+    }
+
+    // Copies local values and place in the hierarchy into another transform (used when a RectTransform is added).
+    internal void ReplaceWith(Transform t)
+    {
+        t.localPos = localPos;
+        t.localRot = localRot;
+        t.localScl = localScl;
+        t.gameObjectRef = gameObjectRef;
+        t.parentRef = parentRef;
+        if (parentRef != null)
+        {
+            int i = parentRef.children.IndexOf(this);
+            parentRef.children[i] = t;
+        }
+        t.children.AddRange(children);
+        foreach (var c in children)
+        {
+            c.parentRef = t;
+        }
+        children.Clear();
+        parentRef = null;
+        var go = gameObjectRef;
+        int ci = go.components.IndexOf(this);
+        go.components[ci] = t;
+        go.transformRef = t;
+        isDestroyed = true;
+    }
+
+    internal void CopyLocalFrom(Transform o)
+    {
+        localPos = o.localPos;
+        localRot = o.localRot;
+        localScl = o.localScl;
+    }
+
+    public new T GetComponentInChildren<T>(bool includeInactive)
+    {
+        if (!includeInactive && !gameObjectRef.activeInHierarchy)
+        {
+            return default(T);
+        }
+        var c = gameObjectRef.GetComponent<T>();
+        if (c != null)
+        {
+            return c;
+        }
+        foreach (var child in children)
+        {
+            var r = child.GetComponentInChildren<T>(includeInactive);
+            if (r != null)
+            {
+                return r;
+            }
+        }
+        return default(T);
+    }
+
+    public new T[] GetComponentsInChildren<T>(bool includeInactive)
+    {
+        var list = new List<T>();
+        CollectInChildren(list, includeInactive);
+        return list.ToArray();
+    }
+
+    void CollectInChildren<T>(List<T> list, bool includeInactive)
+    {
+        if (!includeInactive && !gameObjectRef.activeInHierarchy)
+        {
+            return;
+        }
+        list.AddRange(gameObjectRef.GetComponents<T>());
+        foreach (var child in children)
+        {
+            child.CollectInChildren(list, includeInactive);
+        }
+    }
+}
+
+public class UnityException : Exception
+{
+    public UnityException()
+    {
     }
 }

@@ -54,8 +54,6 @@ public class iTween : MonoBehaviour
     private Color[] colors;
     private Vector3[] vector3s;
 
-    // ---- Static API (as the asset's) ----
-
     public static Hashtable Hash(params object[] args)
     {
         if (args.Length % 2 != 0)
@@ -143,17 +141,6 @@ public class iTween : MonoBehaviour
         Launch(target, args);
     }
 
-    public static void StopByName(string name)
-    {
-        foreach (var item in FindObjectsOfType<iTween>())
-        {
-            if (item._name == name)
-            {
-                item.Dispose();
-            }
-        }
-    }
-
     public static void StopByName(GameObject target, string name)
     {
         if (target == null)
@@ -166,18 +153,6 @@ public class iTween : MonoBehaviour
             {
                 item.Dispose();
             }
-        }
-    }
-
-    public static void Stop(GameObject target)
-    {
-        if (target == null)
-        {
-            return;
-        }
-        foreach (var item in target.GetComponents<iTween>())
-        {
-            item.Dispose();
         }
     }
 
@@ -237,8 +212,6 @@ public class iTween : MonoBehaviour
         }
         return result;
     }
-
-    // ---- One tween ----
 
     private void RetrieveArgs(Hashtable args)
     {
@@ -544,8 +517,6 @@ public class iTween : MonoBehaviour
             Dispose();
         }
     }
-
-    // ---- Easing (the asset's formulas) ----
 
     private static EasingFunction EasingFor(EaseType t)
     {

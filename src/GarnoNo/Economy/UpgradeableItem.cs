@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace GarnoNo.Economy
 {
-    /// <summary>
-    /// The player's state of one upgradeable item: its level, saved in PlayerPrefs under the
-    /// setup's Key, from 0 up to Setup.MaxLevel.
-    /// </summary>
+    // The player's state of one upgradeable item: its level, saved in PlayerPrefs under the
+    // setup's Key, from 0 up to Setup.MaxLevel.
     [Serializable]
     public class UpgradeableItem<T> where T : UpgradeableItemSetup
     {
@@ -23,9 +21,7 @@ namespace GarnoNo.Economy
             set { PlayerPrefs.SetInt(SaveKey, Mathf.Clamp(value, 0, Setup.MaxLevel)); }
         }
 
-        /// <summary>
-        /// Brings a saved level that no longer fits the setup (levels were removed) back in range.
-        /// </summary>
+        // Brings a saved level that no longer fits the setup (levels were removed) back in range.
         public void Init()
         {
             if (string.IsNullOrEmpty(Setup.Key))
@@ -41,24 +37,9 @@ namespace GarnoNo.Economy
             return CurrentLevel >= Setup.MaxLevel;
         }
 
-        /// <summary>
-        /// The price of the next level; 0 once completed.
-        /// </summary>
         public double GetCurrentPrice()
         {
             return IsCompleted() ? 0 : Setup.Prices[CurrentLevel];
-        }
-
-        /// <summary>
-        /// Raises the level by one, unless completed; true when it did. Paying is the caller's.
-        /// </summary>
-        public bool Upgrade()
-        {
-            if (IsCompleted())
-                return false;
-
-            CurrentLevel++;
-            return true;
         }
     }
 }

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace GarnoNo.Obsolete
 {
-    /// <summary>
-    /// The player's high score, saved. Kept across scene loads.
-    /// </summary>
     public class RGUserDataManager : MonoSingleton<RGUserDataManager>
     {
         private const string HighScoreKey = "RGUserDataHighScore";
@@ -21,9 +18,7 @@ namespace GarnoNo.Obsolete
             DontDestroyOnLoad(gameObject);
         }
 
-        /// <summary>
-        /// Raises the high score when the score beats it; true when it did.
-        /// </summary>
+        // Raises the high score when the score beats it; true when it did.
         public bool AddNewScore(float score)
         {
             if (score <= HighScore)

@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace GarnoNo.Popup
 {
-    /// <summary>
-    /// A popup shown through PopupManager. Each popup is a fresh clone, so closing it destroys it.
-    /// </summary>
+    // A popup shown through PopupManager. Each popup is a fresh clone, so closing it destroys it.
     public class PopupBase : MonoBehaviour
     {
         public bool IsClosed { get; private set; }
@@ -15,10 +13,8 @@ namespace GarnoNo.Popup
             Close(0f);
         }
 
-        /// <summary>
-        /// Closes after delay seconds of real time (0: at once): the popup leaves the manager's
-        /// open list, is switched off and destroyed.
-        /// </summary>
+        // Closes after delay seconds of real time (0: at once): the popup leaves the manager's
+        // open list, is switched off and destroyed.
         public virtual void Close(float delay)
         {
             if (IsClosed)

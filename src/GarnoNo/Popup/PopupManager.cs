@@ -4,24 +4,18 @@ using UnityEngine;
 
 namespace GarnoNo.Popup
 {
-    /// <summary>
-    /// Shows popups over the screen and over each other, the newest on top.
-    /// </summary>
+    // Shows popups over the screen and over each other, the newest on top.
     public class PopupManager : MonoSingleton<PopupManager>
     {
-        /// <summary>
-        /// Where popups are put (the popup canvas), set by the scene. When it is not set a popup
-        /// stays where it is.
-        /// </summary>
+        // Where popups are put (the popup canvas), set by the scene. When it is not set a popup
+        // stays where it is.
         public Transform PopupRoot;
 
         public float ShowAnimationTime = 0.2f;
 
         private static readonly List<PopupBase> openPopups = new List<PopupBase>();
 
-        /// <summary>
-        /// Some popup shown through Show is on screen (active and not closed).
-        /// </summary>
+        // Some popup shown through Show is on screen (active and not closed).
         public static bool IsAnyPopupOpen
         {
             get
@@ -37,11 +31,9 @@ namespace GarnoNo.Popup
             }
         }
 
-        /// <summary>
-        /// Puts the popup last under PopupRoot (over the others) and switches it on, after delay
-        /// seconds of real time when delay is above 0 (it is kept off meanwhile). animate: it
-        /// pops in, its scale easing from 0.8 to 1 over ShowAnimationTime.
-        /// </summary>
+        // Puts the popup last under PopupRoot (over the others) and switches it on, after delay
+        // seconds of real time when delay is above 0 (it is kept off meanwhile). animate: it
+        // pops in, its scale easing from 0.8 to 1 over ShowAnimationTime.
         public void Show(PopupBase popup, float delay = 0f, bool animate = true)
         {
             if (popup == null)

@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace GarnoNo.Rating
 {
-    /// <summary>
-    /// Asks the player to rate the game. Rate opens the store page (Url) and closes; Later closes.
-    /// </summary>
+    // Asks the player to rate the game. Rate opens the store page (Url) and closes; Later closes.
     public class PopupRating : PopupBase
     {
         public string Url { get; set; }

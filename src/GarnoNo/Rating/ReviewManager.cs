@@ -3,11 +3,9 @@ using UnityEngine;
 
 namespace GarnoNo.Rating
 {
-    /// <summary>
-    /// Shows the rating popup by a saved count of CheckAndShowReviewNag calls: first at the
-    /// ReviewPopupFirstAppearanceWaitCount-th call, then at every ReviewPopupWaitCount-th call after
-    /// it (with 5 and 10: calls 5, 15, 25...).
-    /// </summary>
+    // Shows the rating popup by a saved count of CheckAndShowReviewNag calls: first at the
+    // ReviewPopupFirstAppearanceWaitCount-th call, then at every ReviewPopupWaitCount-th call after
+    // it (with 5 and 10: calls 5, 15, 25...).
     public static class ReviewManager
     {
         private const string CallCountKey = "ReviewManagerCallCount";
@@ -21,10 +19,8 @@ namespace GarnoNo.Rating
             private set { PlayerPrefs.SetInt(CallCountKey, value); }
         }
 
-        /// <summary>
-        /// Counts this call; when it is a showing one, shows a clone of template (its rate button
-        /// opening url) through PopupManager and returns it, else returns null.
-        /// </summary>
+        // Counts this call; when it is a showing one, shows a clone of template (its rate button
+        // opening url) through PopupManager and returns it, else returns null.
         public static PopupRating CheckAndShowReviewNag(PopupRating template, string url)
         {
             int count = CallCount + 1;

@@ -1,22 +1,21 @@
 // Stand-in for Unity's EventSystems handler interfaces (UnityEngine.EventSystems), no engine here.
-namespace UnityEngine.EventSystems
+namespace UnityEngine.EventSystems;
+
+public interface IEventSystemHandler
 {
-    public interface IEventSystemHandler
-    {
-    }
+}
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
+public interface IPointerDownHandler : IEventSystemHandler
+{
+    void OnPointerDown(PointerEventData eventData);
+}
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
+public interface IPointerUpHandler : IEventSystemHandler
+{
+    void OnPointerUp(PointerEventData eventData);
+}
 
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
-    }
+public interface IPointerClickHandler : IEventSystemHandler
+{
+    void OnPointerClick(PointerEventData eventData);
 }

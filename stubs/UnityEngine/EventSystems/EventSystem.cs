@@ -1,43 +1,36 @@
 // Stand-in for Unity's UIBehaviour and EventSystem (UnityEngine.EventSystems), no engine here: no raycasting; the player calls the handlers.
-namespace UnityEngine.EventSystems
+namespace UnityEngine.EventSystems;
+
+public abstract class UIBehaviour : MonoBehaviour
 {
-    public abstract class UIBehaviour : MonoBehaviour
+    public virtual bool IsActive()
     {
-        public virtual bool IsActive()
+        return isActiveAndEnabled;
+    }
+}
+
+public class EventSystem : UIBehaviour
+{
+    private static EventSystem s_Current;
+
+    static EventSystem()
+    {
+        Engine.OnReset += () => s_Current = null;
+    }
+
+    protected virtual void OnEnable()
+    {
+        if (s_Current == null)
         {
-            return isActiveAndEnabled;
+            s_Current = this;
         }
     }
 
-    public class EventSystem : UIBehaviour
+    protected virtual void OnDisable()
     {
-        private static EventSystem s_Current;
-
-        static EventSystem()
+        if (s_Current == this)
         {
-            Engine.OnReset += () => s_Current = null;
-        }
-
-        public static EventSystem current
-        {
-            get { return s_Current != null ? s_Current : null; }
-            set { s_Current = value; }
-        }
-
-        protected virtual void OnEnable()
-        {
-            if (s_Current == null)
-            {
-                s_Current = this;
-            }
-        }
-
-        protected virtual void OnDisable()
-        {
-            if (s_Current == this)
-            {
-                s_Current = null;
-            }
+            s_Current = null;
         }
     }
 }

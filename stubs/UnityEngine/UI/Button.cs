@@ -3,39 +3,38 @@ using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Button : Selectable, IPointerClickHandler
 {
-    public class Button : Selectable, IPointerClickHandler
+    [Serializable]
+    public class ButtonClickedEvent : UnityEvent
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+    }
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+    [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick ??= new ButtonClickedEvent(); }
-            set { m_OnClick = value; }
-        }
+    public ButtonClickedEvent onClick
+    {
+        get { return m_OnClick ??= new ButtonClickedEvent(); }
+        set { m_OnClick = value; }
+    }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+    public virtual void OnPointerClick(PointerEventData eventData)
+    {
+        if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
+            return;
         }
+        Press();
+    }
 
-        private void Press()
+    private void Press()
+    {
+        if (!IsActive() || !IsInteractable())
         {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            onClick.Invoke();
+            return;
         }
+        onClick.Invoke();
     }
 }

@@ -1,35 +1,34 @@
 // Stand-in for Unity's CanvasGroup (namespace UnityEngine), no engine here: alpha and interaction flags as plain data.
-namespace UnityEngine
+namespace UnityEngine;
+
+public sealed class CanvasGroup : Behaviour
 {
-    public sealed class CanvasGroup : Behaviour
+    [SerializeField] private float m_Alpha = 1f;
+    [SerializeField] private bool m_Interactable = true;
+    [SerializeField] private bool m_BlocksRaycasts = true;
+    [SerializeField] private bool m_IgnoreParentGroups;
+
+    public float alpha
     {
-        [SerializeField] private float m_Alpha = 1f;
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
-        [SerializeField] private bool m_IgnoreParentGroups;
+        get { return m_Alpha; }
+        set { m_Alpha = Mathf.Clamp01(value); }
+    }
 
-        public float alpha
-        {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
-        }
+    public bool interactable
+    {
+        get { return m_Interactable; }
+        set { m_Interactable = value; }
+    }
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+    public bool blocksRaycasts
+    {
+        get { return m_BlocksRaycasts; }
+        set { m_BlocksRaycasts = value; }
+    }
 
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
-
-        public bool ignoreParentGroups
-        {
-            get { return m_IgnoreParentGroups; }
-            set { m_IgnoreParentGroups = value; }
-        }
+    public bool ignoreParentGroups
+    {
+        get { return m_IgnoreParentGroups; }
+        set { m_IgnoreParentGroups = value; }
     }
 }

@@ -1,73 +1,40 @@
 // Stand-in for Unity's Image (UnityEngine.UI), no engine here: sprite and fill settings as plain data.
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Image : MaskableGraphic
 {
-    public class Image : MaskableGraphic
+    public enum Type
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
+        Simple,
+        Filled
+    }
 
-        public enum FillMethod
-        {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
-        }
+    [SerializeField] private Sprite m_Sprite;
+    [SerializeField] private Type m_Type = Type.Simple;
+    [SerializeField] private bool m_PreserveAspect;
+    [Range(0, 1)] [SerializeField] private float m_FillAmount = 1.0f;
 
-        [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private bool m_PreserveAspect;
-        [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
-        [Range(0, 1)] [SerializeField] private float m_FillAmount = 1.0f;
-        [SerializeField] private bool m_FillClockwise = true;
-        [SerializeField] private int m_FillOrigin;
+    public Sprite sprite
+    {
+        get { return m_Sprite; }
+        set { m_Sprite = value; }
+    }
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+    public Type type
+    {
+        get { return m_Type; }
+        set { m_Type = value; }
+    }
 
-        public Type type
-        {
-            get { return m_Type; }
-            set { m_Type = value; }
-        }
+    public bool preserveAspect
+    {
+        get { return m_PreserveAspect; }
+        set { m_PreserveAspect = value; }
+    }
 
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
-        }
-
-        public FillMethod fillMethod
-        {
-            get { return m_FillMethod; }
-            set { m_FillMethod = value; }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool fillClockwise
-        {
-            get { return m_FillClockwise; }
-            set { m_FillClockwise = value; }
-        }
-
-        public int fillOrigin
-        {
-            get { return m_FillOrigin; }
-            set { m_FillOrigin = value; }
-        }
+    public float fillAmount
+    {
+        get { return m_FillAmount; }
+        set { m_FillAmount = Mathf.Clamp01(value); }
     }
 }

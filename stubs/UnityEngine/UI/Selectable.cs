@@ -2,71 +2,70 @@
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Selectable : UIBehaviour
 {
-    public class Selectable : UIBehaviour
+    [SerializeField] private bool m_Interactable = true;
+    [SerializeField] private Graphic m_TargetGraphic;
+
+    public bool interactable
     {
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
+        get { return m_Interactable; }
+        set { m_Interactable = value; }
+    }
 
-        public bool interactable
+    // The editor fills the target graphic with the Graphic on the same object when the component
+    // is added; a scene built in code gets the same default here.
+    public Graphic targetGraphic
+    {
+        get
         {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        // The editor fills the target graphic with the Graphic on the same object when the component
-        // is added; a scene built in code gets the same default here.
-        public Graphic targetGraphic
-        {
-            get
+            if (m_TargetGraphic == null)
             {
-                if (m_TargetGraphic == null)
-                {
-                    m_TargetGraphic = GetComponent<Graphic>();
-                }
-                return m_TargetGraphic;
+                m_TargetGraphic = GetComponent<Graphic>();
             }
-            set { m_TargetGraphic = value; }
+            return m_TargetGraphic;
         }
+        set { m_TargetGraphic = value; }
+    }
 
-        public Image image
-        {
-            get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
-        }
+    public Image image
+    {
+        get { return targetGraphic as Image; }
+        set { targetGraphic = value; }
+    }
 
-        // As in Unity: interactable, and no CanvasGroup above it (up to one that ignores its parents)
-        // forbids interaction.
-        public virtual bool IsInteractable()
+    // As in Unity: interactable, and no CanvasGroup above it (up to one that ignores its parents)
+    // forbids interaction.
+    public virtual bool IsInteractable()
+    {
+        if (!m_Interactable)
         {
-            if (!m_Interactable)
-            {
-                return false;
-            }
-            var t = transform;
-            while (t != null)
-            {
-                var groups = t.GetComponents<CanvasGroup>();
-                bool stop = false;
-                foreach (var g in groups)
-                {
-                    if (g.enabled && !g.interactable)
-                    {
-                        return false;
-                    }
-                    if (g.ignoreParentGroups)
-                    {
-                        stop = true;
-                    }
-                }
-                if (stop)
-                {
-                    break;
-                }
-                t = t.parent;
-            }
-            return true;
+            return false;
         }
+        var t = transform;
+        while (t != null)
+        {
+            var groups = t.GetComponents<CanvasGroup>();
+            bool stop = false;
+            foreach (var g in groups)
+            {
+                if (g.enabled && !g.interactable)
+                {
+                    return false;
+                }
+                if (g.ignoreParentGroups)
+                {
+                    stop = true;
+                }
+            }
+            if (stop)
+            {
+                break;
+            }
+            t = t.parent;
+        }
+        return true;
     }
 }

@@ -3,54 +3,48 @@ using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public class Toggle : Selectable, IPointerClickHandler
 {
-    public class Toggle : Selectable, IPointerClickHandler
+    [Serializable]
+    public class ToggleEvent : UnityEvent<bool>
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
+    }
+
+    [SerializeField] private bool m_IsOn;
+
+    public ToggleEvent onValueChanged = new ToggleEvent();
+
+    public bool isOn
+    {
+        get { return m_IsOn; }
+        set { Set(value, true); }
+    }
+
+    private void Set(bool value, bool sendCallback)
+    {
+        if (m_IsOn == value)
         {
+            return;
         }
-
-        [SerializeField] private bool m_IsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public bool isOn
+        m_IsOn = value;
+        if (sendCallback)
         {
-            get { return m_IsOn; }
-            set { Set(value, true); }
+            (onValueChanged ??= new ToggleEvent()).Invoke(m_IsOn);
         }
+    }
 
-        public void SetIsOnWithoutNotify(bool value)
+    public virtual void OnPointerClick(PointerEventData eventData)
+    {
+        if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
         {
-            Set(value, false);
+            return;
         }
-
-        private void Set(bool value, bool sendCallback)
+        if (!IsActive() || !IsInteractable())
         {
-            if (m_IsOn == value)
-            {
-                return;
-            }
-            m_IsOn = value;
-            if (sendCallback)
-            {
-                (onValueChanged ??= new ToggleEvent()).Invoke(m_IsOn);
-            }
+            return;
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            isOn = !isOn;
-        }
+        isOn = !isOn;
     }
 }

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+// A test that runs GameScene through the player's commands and reads what the game printed.
+public abstract class SceneTest : EngineTest
+{
+    private readonly TextWriter console = Console.Out;
+    private readonly StringWriter output = new StringWriter();
+
+    protected SceneTest()
+    {
+        Console.SetOut(output);
+        UnityEngine.Random.InitState(7);
+        GameScene.Register();
+        SceneManager.LoadScene("GameScene");
+    }
+
+    protected string Log
+    {
+        get { return output.ToString(); }
+    }
+
+    /// <summary>Runs player commands and returns what they printed.</summary>
+    protected string Do(params string[] commands)
+    {
+        var start = output.GetStringBuilder().Length;
+        foreach (var command in commands)
+        {
+            Program.Command(command);
+        }
+        return output.ToString().Substring(start);
+    }
+
+    protected static T Find<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>The nearest active ring ahead of the ball, in the ball's frame on the road.</summary>
+    protected static CirclePoolable NextRing(out Vector3 local)
+    {
+        var ball = Find<BallController>();
+        CirclePoolable next = null;
+        local = Vector3.zero;
+        foreach (var ring in Object.FindObjectsOfType<CirclePoolable>())
+        {
+            var p = ball.transform.InverseTransformPoint(ring.CircleRingHandler.transform.position);
+            if (p.z > 0 && (next == null || p.z < local.z))
+            {
+                next = ring;
+                local = p;
+            }
+        }
+        return next;
+    }
+
+    /// <summary>Steers through the next rings, offset sideways from each ring's centre.</summary>
+    protected void PassRings(int count, float offset)
+    {
+        var ball = Find<BallController>();
+        for (var i = 0; i < count && !GameManager.Instance.IsGameOver && !ball.IsDead; i++)
+        {
+            var ring = NextRing(out var local);
+            var pixels = (local.x + offset - GameManager.Instance.BallXPos) / ball.SideForce * Screen.width;
+            Do(FormattableString.Invariant($"drag {pixels}"));
+            for (var frame = 0; frame < 600 && !ball.IsDead; frame++)
+            {
+                Engine.Frame(1f / 60f);
+                if (ball.transform.InverseTransformPoint(ring.CircleRingHandler.transform.position).z < -1)
+                {
+                    break;
+                }
+            }
+        }
+    }
+
+    public override void Dispose()
+    {
+        Console.SetOut(console);
+        base.Dispose();
+    }
+}
