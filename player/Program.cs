@@ -22,6 +22,7 @@ public static class Program
         }
         GameScene.Register();
         // Other scenes named on the command line are registered here (the GarnoNo.Upgrade example: UpgradeExample.Register()).
+        UpgradeExample.Register();
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "GameScene");
 
         string line;
@@ -177,8 +178,8 @@ public static class Program
         {
             return "no ball";
         }
-        // The ball's transform is its frame on the path (forward = along the road, x = sideways, as
-        // BallXPos): each active ring's handler position is put in that frame; ahead means z > 0.
+        // A ring's side offset on the road is its handler's local x (as BallXPos); its distance is
+        // taken in the ball's frame on the path (forward = along the road), ahead meaning z > 0.
         string ring = "no ring ahead";
         float best = float.MaxValue;
         foreach (var c in Object.FindObjectsOfType<CirclePoolable>())
@@ -187,9 +188,16 @@ public static class Program
             if (p.z > 0 && p.z < best)
             {
                 best = p.z;
-                ring = string.Format(Inv, "next ring x={0:0.00} at {1:0.0} m", p.x, p.z);
+                ring = string.Format(Inv, "next ring x={0:0.00} at {1:0.0} m", c.CircleRingHandler.transform.localPosition.x, p.z);
             }
         }
-        return string.Format(Inv, "ball x={0:0.00} {1}", GameManager.Instance.BallXPos, ring);
+        return string.Format(Inv, "ball x={0:0.00} {1}\ncolours bg {2} ball {3} road {4}", GameManager.Instance.BallXPos, ring,
+            Hex(Object.FindObjectOfType<Camera>().backgroundColor), Hex(ball.BallColor), Hex(GameManager.Instance.Settings.DefaultRoadMaterial.color))
+            + "\nskins ball " + Object.FindObjectOfType<BallAnim>().GetComponent<MeshFilter>().sharedMesh?.name + " road " + GameManager.Instance.Settings.DefaultRoadMaterial.mainTexture?.name;
+    }
+
+    static string Hex(Color c)
+    {
+        return string.Format("#{0:X2}{1:X2}{2:X2}", (int)Math.Round(c.r * 255), (int)Math.Round(c.g * 255), (int)Math.Round(c.b * 255));
     }
 }

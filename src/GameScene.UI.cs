@@ -15,7 +15,7 @@ public static partial class GameScene
     {
         var canvas = UI("Canvas", null);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(750, 750f * Screen.height / Screen.width);
-        Set(gm, "bgImage", Img("Background", canvas.transform));
+        Set(gm, "bgImage", Off(Img("Background", canvas.transform)));
         var safe = UI("SafeArea", canvas.transform, typeof(ScreenSizeHandler)).transform;
         Set(safe.GetComponent<ScreenSizeHandler>(), "mainCanvas", canvas.transform);
 
@@ -231,6 +231,7 @@ public static partial class GameScene
         {
             var root = UI(name + "Market", p.transform, typeof(ScrollRect), typeof(ScrollHapticController));
             var content = UI(name + "Content", root.transform);
+            ((RectTransform)content.transform).sizeDelta = new Vector2(700, 1600);
             root.GetComponent<ScrollRect>().content = (RectTransform)content.transform;
             Set(root.GetComponent<ScrollHapticController>(), "scrollRect", root.GetComponent<ScrollRect>());
             Set(p, name.ToLower() == "balls" ? "ballsMarketRoot" : "roadMarketRoot", root);

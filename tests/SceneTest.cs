@@ -10,28 +10,30 @@ public abstract class SceneTest : EngineTest
     private readonly TextWriter console = Console.Out;
     private readonly StringWriter output = new StringWriter();
 
-    protected SceneTest()
+    protected SceneTest(string scene = "GameScene")
     {
         Console.SetOut(output);
         UnityEngine.Random.InitState(7);
         GameScene.Register();
-        SceneManager.LoadScene("GameScene");
+        UpgradeExample.Register();
+        SceneManager.LoadScene(scene);
     }
 
     protected string Log
     {
-        get { return output.ToString(); }
+        // Console.Out is the synchronized writer that SetOut made: locking it keeps out prints from other threads.
+        get { lock (Console.Out) return output.ToString(); }
     }
 
     /// <summary>Runs player commands and returns what they printed.</summary>
     protected string Do(params string[] commands)
     {
-        var start = output.GetStringBuilder().Length;
+        var start = Log.Length;
         foreach (var command in commands)
         {
             Program.Command(command);
         }
-        return output.ToString().Substring(start);
+        return Log.Substring(start);
     }
 
     protected static T Find<T>() where T : Object
@@ -39,7 +41,7 @@ public abstract class SceneTest : EngineTest
         return Object.FindObjectOfType<T>();
     }
 
-    /// <summary>The nearest active ring ahead of the ball, in the ball's frame on the road.</summary>
+    /// <summary>The nearest active ring ahead of the ball: x is its centre's side offset on the road (as BallXPos), z its distance.</summary>
     protected static CirclePoolable NextRing(out Vector3 local)
     {
         var ball = Find<BallController>();
@@ -51,20 +53,25 @@ public abstract class SceneTest : EngineTest
             if (p.z > 0 && (next == null || p.z < local.z))
             {
                 next = ring;
-                local = p;
+                local = new Vector3(ring.CircleRingHandler.transform.localPosition.x, p.y, p.z);
             }
         }
         return next;
     }
 
-    /// <summary>Steers through the next rings, offset sideways from each ring's centre.</summary>
+    /// <summary>Steers through the next rings, offset sideways from each ring's centre towards the road's middle.</summary>
     protected void PassRings(int count, float offset)
     {
         var ball = Find<BallController>();
         for (var i = 0; i < count && !GameManager.Instance.IsGameOver && !ball.IsDead; i++)
         {
             var ring = NextRing(out var local);
-            var pixels = (local.x + offset - GameManager.Instance.BallXPos) / ball.SideForce * Screen.width;
+            if (ring == null)
+            {
+                return;
+            }
+            var target = local.x + (local.x > 0 ? -offset : offset);
+            var pixels = (target - GameManager.Instance.BallXPos) / ball.SideForce * Screen.width;
             Do(FormattableString.Invariant($"drag {pixels}"));
             for (var frame = 0; frame < 600 && !ball.IsDead; frame++)
             {
