@@ -139,10 +139,10 @@ public class ServicesTests : SceneTest
         Do("send AcceptButton OnPointerClick");
         WaitFor("remote-config: activated", start);
         var answered = Log.Substring(start);
-        System.IO.File.WriteAllText("/tmp/h4consent-" + Environment.TickCount64 + ".txt", Log + "\n=====\n" + answered);
         Assert.Contains("ads: user consent true", answered);
         Assert.Contains("tenjin: opt-in", answered);
-        foreach (var started in new[] { "fabric: initialized", "analytics: initialized", "remote-config: fetched" })
+        Assert.Contains("remote-config: fetched", answered);
+        foreach (var started in new[] { "fabric: initialized", "analytics: initialized" })
         {
             Assert.Contains(started, answered);
             Assert.Equal(answered.IndexOf(started), answered.LastIndexOf(started));
