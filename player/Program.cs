@@ -178,22 +178,30 @@ public static class Program
         {
             return "no ball";
         }
-        // A ring's side offset on the road is its handler's local x (as BallXPos); its distance is
-        // taken in the ball's frame on the path (forward = along the road), ahead meaning z > 0.
-        string ring = "no ring ahead";
-        float best = float.MaxValue;
-        foreach (var c in Object.FindObjectsOfType<CirclePoolable>())
-        {
-            var p = ball.transform.InverseTransformPoint(c.CircleRingHandler.transform.position);
-            if (p.z > 0 && p.z < best)
-            {
-                best = p.z;
-                ring = string.Format(Inv, "next ring x={0:0.00} at {1:0.0} m", c.CircleRingHandler.transform.localPosition.x, p.z);
-            }
-        }
+        var next = NextRing(ball, out var local);
+        string ring = next == null ? "no ring ahead" : string.Format(Inv, "next ring x={0:0.00} at {1:0.0} m", local.x, local.z);
         return string.Format(Inv, "ball x={0:0.00} {1}\ncolours bg {2} ball {3} road {4}", GameManager.Instance.BallXPos, ring,
             Hex(Object.FindObjectOfType<Camera>().backgroundColor), Hex(ball.BallColor), Hex(GameManager.Instance.Settings.DefaultRoadMaterial.color))
             + "\nskins ball " + Object.FindObjectOfType<BallAnim>().GetComponent<MeshFilter>().sharedMesh?.name + " road " + GameManager.Instance.Settings.DefaultRoadMaterial.mainTexture?.name;
+    }
+
+    // The nearest active ring ahead of the ball. A ring's side offset on the road (local.x) is its
+    // handler's local x (as BallXPos); its distance (local.z) is taken in the ball's frame on the path
+    // (forward = along the road), ahead meaning z > 0.
+    public static CirclePoolable NextRing(BallController ball, out Vector3 local)
+    {
+        CirclePoolable next = null;
+        local = Vector3.zero;
+        foreach (var c in Object.FindObjectsOfType<CirclePoolable>())
+        {
+            var p = ball.transform.InverseTransformPoint(c.CircleRingHandler.transform.position);
+            if (p.z > 0 && (next == null || p.z < local.z))
+            {
+                next = c;
+                local = new Vector3(c.CircleRingHandler.transform.localPosition.x, p.y, p.z);
+            }
+        }
+        return next;
     }
 
     static string Hex(Color c)

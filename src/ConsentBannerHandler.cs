@@ -17,27 +17,28 @@ public class ConsentBannerHandler : MonoBehaviour
         }
     }
 
+    // The SDK initialises a few frames after the scene starts, so the banner is checked every
+    // frame.
     private void Update()
     {
-        // The SDK initialises a few frames after the scene starts, so the banner is checked every
-        // frame.
-        var show = !isGamePlaying && consentApplies;
-        if (banner.activeSelf != show)
-        {
-            banner.SetActive(show);
-        }
+        Refresh();
     }
 
     public void OnGameStart()
     {
         isGamePlaying = true;
-        banner.SetActive(false);
+        Refresh();
     }
 
     public void OnGameEnd()
     {
         isGamePlaying = false;
-        banner.SetActive(consentApplies);
+        Refresh();
+    }
+
+    private void Refresh()
+    {
+        banner.SetActive(!isGamePlaying && consentApplies);
     }
 
     public void OnBannerTap()

@@ -5,25 +5,9 @@ using UnityEngine;
 
 // The player's progress and the developer overrides, saved in PlayerPrefs. The level-up flag and
 // the downloaded background live only in memory; the object is kept across scene loads so they
-// survive a reload.
+// survive a reload. Each saved value is kept under its property name.
 public class SJUserDataManager : MonoSingleton<SJUserDataManager>
 {
-    private const string RoadLevelKey = "RoadLevel";
-    private const string CurrentScoreKey = "CurrentScore";
-    private const string CurrencyKey = "Currency";
-    private const string SelectedBallKey = "SelectedBall";
-    private const string SelectedRoadKey = "SelectedRoad";
-    private const string IsLevelOverrideKey = "IsLevelOverride";
-    private const string LevelOverrideKey = "LevelOverride";
-    private const string IsBGColorOverrideKey = "IsBGColorOverride";
-    private const string BGColorOverrideKey = "BGColorOverride";
-    private const string IsBallColorOverrideKey = "IsBallColorOverride";
-    private const string BallColorOverrideKey = "BallColorOverride";
-    private const string IsRoadColorOverrideKey = "IsRoadColorOverride";
-    private const string RoadColorOverrideKey = "RoadColorOverride";
-    private const string IsBGTextureOverrideKey = "IsBGTextureOverride";
-    private const string BGTextureOverrideKey = "BGTextureOverride";
-
     public override void Init()
     {
         base.Init();
@@ -32,26 +16,26 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
 
     public int RoadLevel
     {
-        get { return PlayerPrefs.GetInt(RoadLevelKey, 0); }
-        set { PlayerPrefs.SetInt(RoadLevelKey, value); }
+        get { return PlayerPrefs.GetInt(nameof(RoadLevel), 0); }
+        set { PlayerPrefs.SetInt(nameof(RoadLevel), value); }
     }
 
     // Score carried into the next road; reset to 0 when a run fails.
     public int CurrentScore
     {
-        get { return PlayerPrefs.GetInt(CurrentScoreKey, 0); }
-        set { PlayerPrefs.SetInt(CurrentScoreKey, value); }
+        get { return PlayerPrefs.GetInt(nameof(CurrentScore), 0); }
+        set { PlayerPrefs.SetInt(nameof(CurrentScore), value); }
     }
 
     public event Action<double> OnCurrencyUpdate;
 
     public float Currency
     {
-        get { return PlayerPrefs.GetFloat(CurrencyKey, 0f); }
+        get { return PlayerPrefs.GetFloat(nameof(Currency), 0f); }
         set
         {
             var previous = Currency;
-            PlayerPrefs.SetFloat(CurrencyKey, value);
+            PlayerPrefs.SetFloat(nameof(Currency), value);
 
             if (previous != value && OnCurrencyUpdate != null)
             {
@@ -63,76 +47,76 @@ public class SJUserDataManager : MonoSingleton<SJUserDataManager>
     // Id of the selected ball; -1 while none has been chosen (the free ball is used).
     public int SelectedBall
     {
-        get { return PlayerPrefs.GetInt(SelectedBallKey, -1); }
-        set { PlayerPrefs.SetInt(SelectedBallKey, value); }
+        get { return PlayerPrefs.GetInt(nameof(SelectedBall), -1); }
+        set { PlayerPrefs.SetInt(nameof(SelectedBall), value); }
     }
 
     // Id of the selected road pattern; -1 while none has been chosen (the free pattern is used).
     public int SelectedRoad
     {
-        get { return PlayerPrefs.GetInt(SelectedRoadKey, -1); }
-        set { PlayerPrefs.SetInt(SelectedRoadKey, value); }
+        get { return PlayerPrefs.GetInt(nameof(SelectedRoad), -1); }
+        set { PlayerPrefs.SetInt(nameof(SelectedRoad), value); }
     }
 
     public bool IsLevelOverride
     {
-        get { return GetBool(IsLevelOverrideKey); }
-        set { SetBool(IsLevelOverrideKey, value); }
+        get { return GetBool(nameof(IsLevelOverride)); }
+        set { SetBool(nameof(IsLevelOverride), value); }
     }
 
     // One-based road to start on while IsLevelOverride is set; -1 means no override.
     public int LevelOverride
     {
-        get { return PlayerPrefs.GetInt(LevelOverrideKey, -1); }
-        set { PlayerPrefs.SetInt(LevelOverrideKey, value); }
+        get { return PlayerPrefs.GetInt(nameof(LevelOverride), -1); }
+        set { PlayerPrefs.SetInt(nameof(LevelOverride), value); }
     }
 
     public bool IsBGColorOverride
     {
-        get { return GetBool(IsBGColorOverrideKey); }
-        set { SetBool(IsBGColorOverrideKey, value); }
+        get { return GetBool(nameof(IsBGColorOverride)); }
+        set { SetBool(nameof(IsBGColorOverride), value); }
     }
 
     public Color BGColorOverride
     {
-        get { return GetColor(BGColorOverrideKey); }
-        set { SetColor(BGColorOverrideKey, value); }
+        get { return GetColor(nameof(BGColorOverride)); }
+        set { SetColor(nameof(BGColorOverride), value); }
     }
 
     public bool IsBallColorOverride
     {
-        get { return GetBool(IsBallColorOverrideKey); }
-        set { SetBool(IsBallColorOverrideKey, value); }
+        get { return GetBool(nameof(IsBallColorOverride)); }
+        set { SetBool(nameof(IsBallColorOverride), value); }
     }
 
     public Color BallColorOverride
     {
-        get { return GetColor(BallColorOverrideKey); }
-        set { SetColor(BallColorOverrideKey, value); }
+        get { return GetColor(nameof(BallColorOverride)); }
+        set { SetColor(nameof(BallColorOverride), value); }
     }
 
     public bool IsRoadColorOverride
     {
-        get { return GetBool(IsRoadColorOverrideKey); }
-        set { SetBool(IsRoadColorOverrideKey, value); }
+        get { return GetBool(nameof(IsRoadColorOverride)); }
+        set { SetBool(nameof(IsRoadColorOverride), value); }
     }
 
     public Color RoadColorOverride
     {
-        get { return GetColor(RoadColorOverrideKey); }
-        set { SetColor(RoadColorOverrideKey, value); }
+        get { return GetColor(nameof(RoadColorOverride)); }
+        set { SetColor(nameof(RoadColorOverride), value); }
     }
 
     public bool IsBGTextureOverride
     {
-        get { return GetBool(IsBGTextureOverrideKey); }
-        set { SetBool(IsBGTextureOverrideKey, value); }
+        get { return GetBool(nameof(IsBGTextureOverride)); }
+        set { SetBool(nameof(IsBGTextureOverride), value); }
     }
 
     public string BGTextureOverride
     {
-        get { return PlayerPrefs.GetString(BGTextureOverrideKey, string.Empty); }
-        set { PlayerPrefs.SetString(BGTextureOverrideKey, value ?? string.Empty); }
+        get { return PlayerPrefs.GetString(nameof(BGTextureOverride), string.Empty); }
+        set { PlayerPrefs.SetString(nameof(BGTextureOverride), value ?? string.Empty); }
     }
 
     // Set when a road is finished or a bonus stage levels up; kept in memory only.

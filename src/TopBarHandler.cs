@@ -44,16 +44,11 @@ public class TopBarHandler : MonoBehaviour
     private Coroutine perfectTextRoutine;
     private Coroutine pointsRoutine;
 
-    private float barT;
-
+    // The progress is the fill of the bar (kept within 0..1 by the image).
     public float BarT
     {
-        get { return barT; }
-        set
-        {
-            barT = Mathf.Clamp01(value);
-            barFill.fillAmount = barT;
-        }
+        get { return barFill.fillAmount; }
+        set { barFill.fillAmount = value; }
     }
 
     public void SetScore(int score)
@@ -63,7 +58,7 @@ public class TopBarHandler : MonoBehaviour
 
     public void UpdateScore(int score)
     {
-        scoreText.text = score.ToString();
+        SetScore(score);
     }
 
     // Takes the one-based road number; the next road shows one more.

@@ -110,18 +110,6 @@ public class PlayTests : SceneTest
         Assert.Equal(500f, SJUserDataManager.Instance.Currency);
     }
 
-    private void PlayRoadFourToItsBonusStage()
-    {
-        SJUserDataManager.Instance.RoadLevel = 3;
-        SceneManager.LoadScene("GameScene");
-        Do("tap");
-        PassRings(40, 0);
-        for (var frame = 0; frame < 900 && !GameManager.Instance.IsBonusInProgress; frame++)
-        {
-            Engine.Frame(1f / 60f);
-        }
-    }
-
     private void PassBonusRings(int count, float offset)
     {
         var ball = Find<BallController>();

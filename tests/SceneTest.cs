@@ -41,22 +41,23 @@ public abstract class SceneTest : EngineTest
         return Object.FindObjectOfType<T>();
     }
 
-    /// <summary>The nearest active ring ahead of the ball: x is its centre's side offset on the road (as BallXPos), z its distance.</summary>
+    /// <summary>The nearest active ring ahead of the ball, as the player's show finds it.</summary>
     protected static CirclePoolable NextRing(out Vector3 local)
     {
-        var ball = Find<BallController>();
-        CirclePoolable next = null;
-        local = Vector3.zero;
-        foreach (var ring in Object.FindObjectsOfType<CirclePoolable>())
+        return Program.NextRing(Find<BallController>(), out local);
+    }
+
+    /// <summary>Plays road 4's first segment with perfects up to the start of its bonus stage.</summary>
+    protected void PlayRoadFourToItsBonusStage()
+    {
+        SJUserDataManager.Instance.RoadLevel = 3;
+        SceneManager.LoadScene("GameScene");
+        Do("tap");
+        PassRings(40, 0);
+        for (var frame = 0; frame < 900 && !GameManager.Instance.IsBonusInProgress; frame++)
         {
-            var p = ball.transform.InverseTransformPoint(ring.CircleRingHandler.transform.position);
-            if (p.z > 0 && (next == null || p.z < local.z))
-            {
-                next = ring;
-                local = new Vector3(ring.CircleRingHandler.transform.localPosition.x, p.y, p.z);
-            }
+            Engine.Frame(1f / 60f);
         }
-        return next;
     }
 
     /// <summary>Steers through the next rings, offset sideways from each ring's centre towards the road's middle.</summary>

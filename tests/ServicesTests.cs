@@ -183,14 +183,11 @@ public class ServicesTests : SceneTest
     public void WithNoRewardedAdTheContinueWaits3SecondsAndFailedLoadsBackOff()
     {
         MaxSdk.FailLoads = true;
-        SJUserDataManager.Instance.RoadLevel = 3;
-        SceneManager.LoadScene("GameScene");
-        Do("wait 1", "send AcceptButton OnPointerClick", "tap");
-        var bonus = false;
-        for (var i = 0; i < 300 && (!bonus || GameManager.Instance.IsBonusInProgress); i++)
+        Do("wait 1", "send AcceptButton OnPointerClick");
+        PlayRoadFourToItsBonusStage();
+        for (var i = 0; i < 300 && GameManager.Instance.IsBonusInProgress; i++)
         {
-            bonus |= GameManager.Instance.IsBonusInProgress;
-            if (bonus || NextRing(out _) == null) Run(0.2f); else PassRings(1, 0);
+            Run(0.2f);
         }
         PassRings(1, 2.5f);
         var shown = Do("wait 1", "send ContinueButton OnPointerClick", "show");

@@ -9,28 +9,11 @@ public class Image : MaskableGraphic
         Filled
     }
 
-    [SerializeField] private Sprite m_Sprite;
-    [SerializeField] private Type m_Type = Type.Simple;
-    [SerializeField] private bool m_PreserveAspect;
     [Range(0, 1)] [SerializeField] private float m_FillAmount = 1.0f;
 
-    public Sprite sprite
-    {
-        get { return m_Sprite; }
-        set { m_Sprite = value; }
-    }
-
-    public Type type
-    {
-        get { return m_Type; }
-        set { m_Type = value; }
-    }
-
-    public bool preserveAspect
-    {
-        get { return m_PreserveAspect; }
-        set { m_PreserveAspect = value; }
-    }
+    public Sprite sprite { get; set; }
+    public Type type { get; set; } = Type.Simple;
+    public bool preserveAspect { get; set; }
 
     public float fillAmount
     {

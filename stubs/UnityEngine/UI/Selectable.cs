@@ -36,35 +36,22 @@ public class Selectable : UIBehaviour
         set { targetGraphic = value; }
     }
 
-    // As in Unity: interactable, and no CanvasGroup above it (up to one that ignores its parents)
-    // forbids interaction.
+    // As in Unity: interactable, and no CanvasGroup above it forbids interaction.
     public virtual bool IsInteractable()
     {
         if (!m_Interactable)
         {
             return false;
         }
-        var t = transform;
-        while (t != null)
+        for (var t = transform; t != null; t = t.parent)
         {
-            var groups = t.GetComponents<CanvasGroup>();
-            bool stop = false;
-            foreach (var g in groups)
+            foreach (var g in t.GetComponents<CanvasGroup>())
             {
                 if (g.enabled && !g.interactable)
                 {
                     return false;
                 }
-                if (g.ignoreParentGroups)
-                {
-                    stop = true;
-                }
             }
-            if (stop)
-            {
-                break;
-            }
-            t = t.parent;
         }
         return true;
     }
