@@ -80,11 +80,6 @@ public class DeveloperPanelHandler : RGMonoBehaviour
     private void OnColorPickerChange(Color color)
     {
         tempColor = color;
-
-        // The picker writes each change into the staged colour immediately. Cancel only hides the
-        // picker and keeps whatever was written.
-        colorsToChange[(int)currentColorType] = tempColor;
-        ColorButtons[(int)currentColorType].targetGraphic.color = tempColor;
     }
 
     /// <summary>

@@ -26,9 +26,9 @@ public class FinishPlatformHandler : GarnoNo.RGMonoBehaviour
         timer += GarnoNo.TimeManager.DeltaTime;
         if (!HasPlayerHit)
         {
-            // The platform sweeps from -movementAmount to +movementAmount once every movementTime
-            // seconds. With the defaults, it travels from -20 to 20 in 1 s.
-            float timerValue = Mathf.PingPong(timer / movementTime, 1);
+            // The platform sweeps from -movementAmount to +movementAmount once every
+            // currentMovementTime seconds. With the defaults, it travels from -20 to 20 in 0.9 to 1.1 s.
+            float timerValue = Mathf.PingPong(timer / currentMovementTime, 1);
             var x = GarnoNo.Ease.EaseInOutSine(-movementAmount, movementAmount, timerValue);
             var movementPos = platform.localPosition;
             movementPos.x = x;

@@ -145,11 +145,6 @@ public class GameManager : MonoSingleton<GameManager>
             SJUserDataManager.Instance.RoadLevel =
                 Mathf.Max(0, SJUserDataManager.Instance.LevelOverride - 1);
         }
-
-        // Reads RingsNecessary for currentLevelNumber before Start sets it, so this uses level 0's
-        // ring count; with 10 rings the leap is 0.1 and the first extra step is 0.0125.
-        leapProgressLength = 1f / ringCountPerLevel;
-        lastProgressInLeap = leapProgressLength / 8f;
     }
 
     private void CheckHighScore()
@@ -193,6 +188,9 @@ public class GameManager : MonoSingleton<GameManager>
         // Set after the colours, and the setter also refreshes the top bar road number shown as
         // level + 1.
         CurrentLevelNumber = SJUserDataManager.Instance.RoadLevel;
+
+        leapProgressLength = 1f / ringCountPerLevel;
+        lastProgressInLeap = leapProgressLength / 8f;
 
         CirclePoolable.CurrentNote = 0;
 
@@ -558,9 +556,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     public void HandleColors(float val)
     {
-        // The background starts from a fixed colour instead of the level setup; only an override
-        // changes it.
-        var bgColor = 0xfffdeaffu.ToColor();
+        var bgColor = (Color) ColorHSV.Lerp(fromSetup.BackgroundColor, toSetup.BackgroundColor, val);
         var roadColor = ColorHSV.Lerp(fromSetup.RoadColor, toSetup.RoadColor, val);
         var ballColor = ColorHSV.Lerp(fromSetup.BallColor, toSetup.BallColor, val);
         var topMenuColor = ColorHSV.Lerp(fromSetup.TopBarColor, toSetup.TopBarColor, val);

@@ -56,8 +56,7 @@ public class MarketManager : MonoSingleton<MarketManager>
     }
 
     /// <summary>
-    /// Same order and caching as the ball list, except that Ruby patterns keep their configured
-    /// order instead of being sorted by price.
+    /// Same order and caching as the ball list.
     /// </summary>
     public List<RoadPattern> RoadPatternMarketList
     {
@@ -69,7 +68,7 @@ public class MarketManager : MonoSingleton<MarketManager>
                 var oDefault = roadPatterns.List.FirstOrDefault(o => o.UnlockType == UnlockType.Default);
                 var oBelvotec = roadPatterns.List.FirstOrDefault(o => o.UnlockType == UnlockType.FollowBelvotec);
                 var oGarnoNo = roadPatterns.List.FirstOrDefault(o => o.UnlockType == UnlockType.FollowRuby);
-                var oEarned = roadPatterns.List.Where(o => o.UnlockType == UnlockType.Ruby);
+                var oEarned = roadPatterns.List.Where(o => o.UnlockType == UnlockType.Ruby).OrderBy(o => o.Price);
                 var oVideo = roadPatterns.List.Where(o => o.UnlockType == UnlockType.Video);
                 sortedRoadPatternList.Add(oDefault);
 

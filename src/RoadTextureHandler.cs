@@ -22,10 +22,8 @@ public class RoadTextureHandler : RGMonoBehaviour
 
     void HandleEndRoadEmission()
     {
-        // PingPong over 0.6s with a lerp to 1.5 multiplies at most by 0.6 × 1.5 = 0.9, never the
-        // full 1.5.
         float pingPongTime = Mathf.PingPong(Time.time, .6f);
-        float emissionMultiplier = Mathf.Lerp(0, 1.5f, pingPongTime);
+        float emissionMultiplier = Mathf.Lerp(0, 1.5f, pingPongTime / .6f);
         Color color = endRoadMaterial.color;
         endRoadMaterial.SetColor("_EmissionColor", color * emissionMultiplier);
     }

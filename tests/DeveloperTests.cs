@@ -29,16 +29,17 @@ public class DeveloperTests : SceneTest
         Assert.Contains("ads: banner destroyed", Log);
         Assert.Equal(2500f, SJUserDataManager.Instance.Currency);
 
-        var shown = Apply(false, Pick("BG", "#FF8000").Concat(Pick("Ball", "#00FF00")).Concat(Pick("Road", "#0000FF"))
-            .Concat(new[] { "send LevelOverrideToggle OnPointerClick", "send LevelOverride EndEdit 3" }).ToArray());
+        // The ball's colour is saved without a move and the background's second pick is cancelled.
+        var shown = Apply(false, new[] { "send BallColorToggle OnPointerClick", "send BallColorButton OnPointerClick", "send SaveColorButton OnPointerClick" }
+            .Concat(Pick("BG", "#FF8000")).Concat(Pick("Road", "#0000FF"))
+            .Concat(new[] { "send BGColorButton OnPointerClick", "send ColorPicker PickColor #123456", "send CancelColorButton OnPointerClick",
+                "send LevelOverrideToggle OnPointerClick", "send LevelOverride EndEdit 3" }).ToArray());
         Assert.Contains("RoadText: \"Road 3\"", shown);
-        Assert.Contains("colours bg #FF8000 ball #00FF00 road #0000FF", shown);
+        Assert.Contains("colours bg #FF8000 ball #FFFFFF road #0000FF", shown);
         Assert.DoesNotContain("DeveloperPanel", shown);
 
         shown = Apply(true, "send BGColorToggle OnPointerClick", "send BallColorToggle OnPointerClick", "send RoadColorToggle OnPointerClick", "send LevelOverrideToggle OnPointerClick");
-        Assert.Contains("colours bg #FFFDEA ball", shown);
-        Assert.DoesNotContain("#00FF00", shown);
-        Assert.DoesNotContain("#0000FF", shown);
+        Assert.Contains("colours bg #EBFFE6 ball #53E62E road #CF73E6", shown);
         Assert.False(SJUserDataManager.Instance.IsLevelOverride);
         Assert.Equal(-1, SJUserDataManager.Instance.LevelOverride);
     }
@@ -51,7 +52,7 @@ public class DeveloperTests : SceneTest
         Do("wait 1");
         var shown = Apply(true, "send BGTextureToggle OnPointerClick", "send BGTextureURL EndEdit file:///nothing/here.png");
         Assert.DoesNotContain("Background", shown);
-        Assert.Contains("colours bg #FFFDEA", shown);
+        Assert.Contains("colours bg #E6F7FF", shown);
         Assert.False(SJUserDataManager.Instance.IsBGTextureOverride);
 
         Assert.Contains("\n  Background\n", Apply(true, "send BGTextureToggle OnPointerClick", "send BGTextureURL EndEdit " + new Uri(png).AbsoluteUri));

@@ -101,6 +101,7 @@ public class PlayTests : SceneTest
         Assert.Contains("RoadText: \"Road 2\"", shown);
         Assert.Equal(score, GameManager.Instance.Score);
         Assert.Equal(GameManager.Instance.LevelSettings.Levels[1].BallColor.ToString(), GameManager.Instance.BallColor.ToString());
+        Assert.Equal(GameManager.Instance.LevelSettings.Levels[1].BackgroundColor.ToString(), Object.FindObjectOfType<Camera>().backgroundColor.ToString());
     }
 
     [Fact]

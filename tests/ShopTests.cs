@@ -45,7 +45,7 @@ public class ShopTests : SceneTest
 
         shown = Do("send RoadsTab OnPointerClick", "show");
         Assert.Contains("RoadsTabSelected", shown);
-        Assert.Equal("Selected FollowBelvotec FollowRuby CannotAfford 300 CannotAfford 550 Watch x3 skins ball Ball6 road Road0", Rows(shown));
+        Assert.Equal("Selected FollowBelvotec FollowRuby Buy 150 CannotAfford 300 Watch x3 skins ball Ball6 road Road0", Rows(shown));
         Assert.StartsWith("Unlocked FollowBelvotec Selected", Rows(Do("send FollowRuby OnPointerClick", "wait 0.3", "show")));
         Assert.Contains("BallsTabSelected", Do("send BallsTab OnPointerClick", "show"));
         Assert.Contains("haptic Selection", Do("send BallsMarket ScrollBy 300", "wait 0.1"));

@@ -7,15 +7,6 @@ namespace GarnoNo
 {
     public static class Extensions
     {
-        public static Color ToColor(this uint rgba)
-        {
-            return new Color(
-                ((rgba >> 24) & 0xff) / 255f,
-                ((rgba >> 16) & 0xff) / 255f,
-                ((rgba >> 8) & 0xff) / 255f,
-                (rgba & 0xff) / 255f);
-        }
-
         public static Color ChangeAlpha(this Color color, float alpha)
         {
             return new Color(color.r, color.g, color.b, alpha);

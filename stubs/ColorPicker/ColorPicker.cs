@@ -23,10 +23,6 @@ public class ColorPicker : MonoBehaviour
         get { return new Color(_red, _green, _blue, _alpha); }
         set
         {
-            if (CurrentColor == value)
-            {
-                return;
-            }
             _red = value.r;
             _green = value.g;
             _blue = value.b;
