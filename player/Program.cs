@@ -178,8 +178,9 @@ public static class Program
         {
             return "no ball";
         }
-        var next = NextRing(ball, out var local);
-        string ring = next == null ? "no ring ahead" : string.Format(Inv, "next ring x={0:0.00} at {1:0.0} m", local.x, local.z);
+        var bonus = GameManager.Instance.IsBonusInProgress;
+        var next = bonus ? (Object)NextBonusRing(ball, out var local) : NextRing(ball, out local);
+        string ring = next == null ? "no ring ahead" : string.Format(Inv, "next {0}ring x={1:0.00} at {2:0.0} m", bonus ? "bonus " : "", local.x, local.z);
         return string.Format(Inv, "ball x={0:0.00} {1}\ncolours bg {2} ball {3} road {4}", GameManager.Instance.BallXPos, ring,
             Hex(Object.FindObjectOfType<Camera>().backgroundColor), Hex(ball.BallColor), Hex(GameManager.Instance.Settings.DefaultRoadMaterial.color))
             + "\nskins ball " + Object.FindObjectOfType<BallAnim>().GetComponent<MeshFilter>().sharedMesh?.name + " road " + GameManager.Instance.Settings.DefaultRoadMaterial.mainTexture?.name;
@@ -199,6 +200,23 @@ public static class Program
             {
                 next = c;
                 local = new Vector3(c.CircleRingHandler.transform.localPosition.x, p.y, p.z);
+            }
+        }
+        return next;
+    }
+
+    // The nearest bonus ring ahead whose sphere can still be collected, in the ball's frame.
+    public static LevelUpRingPoolable NextBonusRing(BallController ball, out Vector3 local)
+    {
+        LevelUpRingPoolable next = null;
+        local = Vector3.zero;
+        foreach (var r in Object.FindObjectsOfType<LevelUpRingPoolable>())
+        {
+            var p = ball.transform.InverseTransformPoint(r.transform.position);
+            if (r.IsSphereActive() && p.z > 0 && (next == null || p.z < local.z))
+            {
+                next = r;
+                local = p;
             }
         }
         return next;

@@ -114,12 +114,10 @@ public class PlayTests : SceneTest
     private void PassBonusRings(int count, float offset)
     {
         var ball = Find<BallController>();
-        var rings = Object.FindObjectsOfType<LevelUpRingPoolable>().Where(r => r.IsSphereActive())
-            .OrderBy(r => ball.transform.InverseTransformPoint(r.transform.position).z).Take(count);
-        foreach (var ring in rings)
+        for (var i = 0; i < count; i++)
         {
-            var x = ball.transform.InverseTransformPoint(ring.transform.position).x + offset;
-            Do(FormattableString.Invariant($"drag {(x - GameManager.Instance.BallXPos) / ball.SideForce * Screen.width}"));
+            var ring = Program.NextBonusRing(ball, out var local);
+            Do(FormattableString.Invariant($"drag {(local.x + offset - GameManager.Instance.BallXPos) / ball.SideForce * Screen.width}"));
             while (ring.IsSphereActive() && GameManager.Instance.IsBonusInProgress)
             {
                 Engine.Frame(1f / 60f);
@@ -132,6 +130,7 @@ public class PlayTests : SceneTest
     {
         PlayRoadFourToItsBonusStage();
         Assert.True(GameManager.Instance.IsBonusInProgress);
+        Assert.Matches(@"next bonus ring x=-?\d+\.\d\d at \d+\.\d m", Do("show"));
         PassBonusRings(4, 0);
         Assert.Equal(4f, SJUserDataManager.Instance.Currency);
         PassBonusRings(1, 0);
