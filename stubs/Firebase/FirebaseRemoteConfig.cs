@@ -7,24 +7,14 @@ using UnityEngine;
 
 namespace Firebase.RemoteConfig;
 
-public enum ValueSource
-{
-    StaticValue,
-    RemoteValue,
-    DefaultValue
-}
-
 public struct ConfigValue
 {
     private readonly string value;
 
-    internal ConfigValue(string value, ValueSource source)
+    internal ConfigValue(string value)
     {
         this.value = value;
-        Source = source;
     }
-
-    public ValueSource Source { get; private set; }
 
     public string StringValue => value ?? "";
 
@@ -101,10 +91,10 @@ public static class FirebaseRemoteConfig
         {
             string s;
             if (active.TryGetValue(key, out s))
-                return new ConfigValue(s, ValueSource.RemoteValue);
+                return new ConfigValue(s);
             if (defaults.TryGetValue(key, out s))
-                return new ConfigValue(s, ValueSource.DefaultValue);
-            return new ConfigValue("", ValueSource.StaticValue);
+                return new ConfigValue(s);
+            return new ConfigValue("");
         }
     }
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Social API (no game service here): sign-in succeeds on a later frame; ReportScore keeps the best score per leaderboard.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using GooglePlayGames;
 
 namespace UnityEngine.SocialPlatforms
@@ -63,19 +62,10 @@ namespace UnityEngine.SocialPlatforms
 
         internal static void ShowLeaderboardUI(string board)
         {
-            var boards = board == null ? BestScores.Keys.OrderBy(k => k, StringComparer.Ordinal).ToList() : new List<string> { board };
-            if (boards.Count == 0)
-            {
-                Debug.Log("social: leaderboards: none posted");
-                return;
-            }
-            foreach (var b in boards)
-            {
-                long best;
-                Debug.Log(BestScores.TryGetValue(b, out best)
-                    ? "social: leaderboard " + b + " best " + best
-                    : "social: leaderboard " + b + " no score");
-            }
+            long best;
+            Debug.Log(BestScores.TryGetValue(board, out best)
+                ? "social: leaderboard " + board + " best " + best
+                : "social: leaderboard " + board + " no score");
         }
     }
 }

@@ -22,10 +22,5 @@ public abstract class MaxSdkBase
     {
         public string Label;
         public int Amount;
-
-        public override string ToString()
-        {
-            return "Reward: " + Amount + " " + Label;
-        }
     }
 }

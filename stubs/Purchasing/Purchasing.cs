@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing; no store here): answers on a later frame, none owned, every purchase declined; only a test's own call hands the listener a purchase.
+// Stand-in for Unity IAP (UnityEngine.Purchasing; no store here): answers on a later frame, none owned, every purchase declined.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -141,15 +141,11 @@ public class Product
     public string receipt { get; private set; }
     public bool hasReceipt => !string.IsNullOrEmpty(receipt);
 
-    // Public here (internal in Unity IAP) so that a test can build a product.
-    public Product(ProductDefinition definition, ProductMetadata metadata, string receipt = null,
-        string transactionID = null, bool availableToPurchase = true)
+    internal Product(ProductDefinition definition, ProductMetadata metadata)
     {
         this.definition = definition;
-        this.metadata = metadata ?? new ProductMetadata();
-        this.receipt = receipt;
-        this.transactionID = transactionID;
-        this.availableToPurchase = availableToPurchase;
+        this.metadata = metadata;
+        availableToPurchase = true;
     }
 }
 
@@ -174,12 +170,6 @@ public class ProductCollection
 public class PurchaseEventArgs
 {
     public Product purchasedProduct { get; private set; }
-
-    // Public here (internal in Unity IAP) so that a test can hand a purchase to the listener.
-    public PurchaseEventArgs(Product purchasedProduct)
-    {
-        this.purchasedProduct = purchasedProduct;
-    }
 }
 
 public class ConfigurationBuilder

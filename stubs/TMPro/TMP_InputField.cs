@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's TMP_InputField (TMPro), no engine here: the text the player typed; a change raises onValueChanged, EndEdit raises onEndEdit.
+// Stand-in for TextMesh Pro's TMP_InputField (TMPro), no engine here: the text the player typed; a change raises onValueChanged.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -13,15 +13,8 @@ public class TMP_InputField : Selectable
     {
     }
 
-    [Serializable]
-    public class SubmitEvent : UnityEvent<string>
-    {
-    }
-
     [SerializeField] protected string m_Text = string.Empty;
-    [SerializeField] protected TMP_Text m_TextComponent;
     [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-    [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
     public string text
     {
@@ -35,12 +28,6 @@ public class TMP_InputField : Selectable
         set { m_OnValueChanged = value; }
     }
 
-    public SubmitEvent onEndEdit
-    {
-        get { return m_OnEndEdit ??= new SubmitEvent(); }
-        set { m_OnEndEdit = value; }
-    }
-
     private void SetText(string value, bool sendCallback)
     {
         value ??= string.Empty;
@@ -49,10 +36,6 @@ public class TMP_InputField : Selectable
             return;
         }
         m_Text = value;
-        if (m_TextComponent != null)
-        {
-            m_TextComponent.text = value;
-        }
         if (sendCallback)
         {
             onValueChanged.Invoke(m_Text);
@@ -60,7 +43,7 @@ public class TMP_InputField : Selectable
     }
 
     // Stand-in only (not Unity's): what typing into the field and leaving it does, for the
-    // player's `send`: sets the text (raising onValueChanged) and raises onEndEdit.
+    // player's `send`: sets the text (raising onValueChanged).
     public void EndEdit(string input)
     {
         if (!IsActive() || !IsInteractable())
@@ -68,6 +51,5 @@ public class TMP_InputField : Selectable
             return;
         }
         text = input;
-        onEndEdit.Invoke(m_Text);
     }
 }

@@ -4,11 +4,8 @@ using UnityEngine;
 
 public class BaseTenjin
 {
-    public string apiKey { get; private set; }
-
-    internal BaseTenjin(string apiKey)
+    internal BaseTenjin()
     {
-        this.apiKey = apiKey;
     }
 
     public void Connect()
@@ -50,7 +47,7 @@ namespace Tenjin
             BaseTenjin instance;
             if (!instances.TryGetValue(apiKey ?? "", out instance))
             {
-                instance = new BaseTenjin(apiKey);
+                instance = new BaseTenjin();
                 instances[apiKey ?? ""] = instance;
             }
             return instance;

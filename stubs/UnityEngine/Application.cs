@@ -4,19 +4,8 @@ using System.IO;
 
 namespace UnityEngine;
 
-public enum LogType
-{
-    Error = 0,
-    Log = 3,
-    Exception = 4,
-}
-
 public static class Application
 {
-    public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-    public static event LogCallback logMessageReceived;
-
     public static string version
     {
         get { return "1.0"; }
@@ -35,10 +24,5 @@ public static class Application
     public static void OpenURL(string url)
     {
         Console.WriteLine("open-url " + url);
-    }
-
-    internal static void RaiseLog(string condition, string stackTrace, LogType type)
-    {
-        logMessageReceived?.Invoke(condition, stackTrace, type);
     }
 }

@@ -15,13 +15,13 @@ internal static class Cloner
     // The engine's own bookkeeping lives in these classes; their fields are not copied.
     static readonly HashSet<Type> bookkeeping = new HashSet<Type>
     {
-        typeof(Object), typeof(Component), typeof(Transform), typeof(MonoBehaviour), typeof(GameObject), typeof(ScriptableObject),
+        typeof(Object), typeof(Component), typeof(Transform), typeof(MonoBehaviour), typeof(GameObject),
     };
 
     static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
     static readonly Dictionary<Type, bool> structHasRefs = new Dictionary<Type, bool>();
 
-    internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+    internal static Object Clone(Object original, Transform parent)
     {
         if (original == null)
         {
@@ -33,11 +33,6 @@ internal static class Cloner
             rootGo = comp.gameObject;
         }
         var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-        if (rootGo == null)
-        {
-            return CloneAsset(original, map);
-        }
-
         var pairs = new List<(Component, Component)>();
         var cloneRoot = CreateTree(rootGo, map, pairs);
         cloneRoot.name = rootGo.name + "(Clone)";
@@ -51,20 +46,6 @@ internal static class Cloner
         {
             t.parentRef = parent;
             parent.children.Add(t);
-        }
-        if (position.HasValue)
-        {
-            t.position = position.Value;
-            t.rotation = rotation.Value;
-        }
-        else if (parent != null && worldSpace)
-        {
-            var ot = rootGo.transformRef;
-            t.position = ot.position;
-            t.rotation = ot.rotation;
-            var ps = parent.lossyScale;
-            var ls = ot.lossyScale;
-            t.localScale = new Vector3(ps.x == 0f ? 0f : ls.x / ps.x, ps.y == 0f ? 0f : ls.y / ps.y, ps.z == 0f ? 0f : ls.z / ps.z);
         }
 
         if (cloneRoot.activeInHierarchy)
@@ -108,21 +89,6 @@ internal static class Cloner
             dt.children.Add(cg.transformRef);
         }
         return dst;
-    }
-
-    static Object CloneAsset(Object original, Dictionary<object, object> map)
-    {
-        var clone = (Object)Activator.CreateInstance(original.GetType(), true);
-        map[original] = clone;
-        CopyFields(original, clone, map);
-        clone.name = original.name + "(Clone)";
-        clone.hideFlags = original.hideFlags;
-        if (clone is ScriptableObject)
-        {
-            Messages.CallPlain(clone, "Awake");
-            Messages.CallPlain(clone, "OnEnable");
-        }
-        return clone;
     }
 
     static FieldInfo[] Fields(Type type)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's small engine enums (no engine here): SendMessageOptions, Space, HideFlags, RuntimePlatform, KeyCode.
+// Stand-in for Unity's small engine enums (no engine here): SendMessageOptions, HideFlags, RuntimePlatform, KeyCode.
 using System;
 
 namespace UnityEngine;
@@ -7,12 +7,6 @@ public enum SendMessageOptions
 {
     RequireReceiver = 0,
     DontRequireReceiver = 1,
-}
-
-public enum Space
-{
-    World = 0,
-    Self = 1,
 }
 
 [Flags]

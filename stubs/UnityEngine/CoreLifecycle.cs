@@ -108,7 +108,7 @@ internal static class Messages
         }
         catch (Exception e)
         {
-            Engine.ReportException(e);
+            Debug.LogException(e);
             return null;
         }
     }

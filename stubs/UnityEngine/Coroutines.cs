@@ -19,9 +19,6 @@ public sealed class Coroutine : YieldInstruction
     internal Coroutines.Wait wait;
     internal int waitFrame;
     internal double waitUntil;
-    internal Coroutine waitFor;
-    internal AsyncOperation waitAsync;
-    internal List<Coroutine> waiters;
 
     internal Coroutine()
     {
@@ -36,10 +33,6 @@ public sealed class WaitForSeconds : YieldInstruction
     {
         this.seconds = seconds;
     }
-}
-
-public sealed class WaitForEndOfFrame : YieldInstruction
-{
 }
 
 public abstract class CustomYieldInstruction : IEnumerator
@@ -73,16 +66,6 @@ public sealed class WaitUntil : CustomYieldInstruction
     public override bool keepWaiting
     {
         get { return !predicate(); }
-    }
-}
-
-public sealed class WaitWhile : CustomYieldInstruction
-{
-    readonly Func<bool> predicate;
-
-    public override bool keepWaiting
-    {
-        get { return predicate(); }
     }
 }
 
@@ -120,34 +103,15 @@ public class WaitForSecondsRealtime : CustomYieldInstruction
     }
 }
 
-public class AsyncOperation : YieldInstruction
-{
-    public bool isDone { get; internal set; }
-    public float progress { get; internal set; }
-    public bool allowSceneActivation { get; set; } = true;
-    public event Action<AsyncOperation> completed;
-
-    internal void Complete()
-    {
-        isDone = true;
-        progress = 1f;
-        completed?.Invoke(this);
-    }
-}
-
 internal static class Coroutines
 {
     internal enum Wait
     {
         Frame,
         Seconds,
-        EndOfFrame,
-        Routine,
-        Async,
     }
 
     static readonly List<Coroutine> all = new List<Coroutine>();
-    static bool inEndOfFramePhase;
 
     internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
     {
@@ -179,7 +143,6 @@ internal static class Coroutines
     internal static void Clear()
     {
         all.Clear();
-        inEndOfFramePhase = false;
     }
 
     static bool OwnerAlive(Coroutine co)
@@ -205,7 +168,7 @@ internal static class Coroutines
             }
             catch (Exception e)
             {
-                Engine.ReportException(e);
+                Debug.LogException(e);
                 Finish(co);
                 return;
             }
@@ -234,34 +197,6 @@ internal static class Coroutines
                     co.wait = Wait.Seconds;
                     co.waitUntil = Time.timeD + ws.seconds;
                     return;
-                case WaitForEndOfFrame _:
-                    co.wait = Wait.EndOfFrame;
-                    if (inEndOfFramePhase)
-                    {
-                        co.waitFrame = Time.frameCount + 1;
-                    }
-                    else
-                    {
-                        co.waitFrame = Time.frameCount;
-                    }
-                    return;
-                case Coroutine other:
-                    if (other.done)
-                    {
-                        continue;
-                    }
-                    co.wait = Wait.Routine;
-                    co.waitFor = other;
-                    (other.waiters ??= new List<Coroutine>()).Add(co);
-                    return;
-                case AsyncOperation op:
-                    if (op.isDone)
-                    {
-                        continue;
-                    }
-                    co.wait = Wait.Async;
-                    co.waitAsync = op;
-                    return;
                 case IEnumerator nested:
                     co.stack.Push(nested);
                     continue;
@@ -280,25 +215,11 @@ internal static class Coroutines
         }
         co.done = true;
         co.stack.Clear();
-        if (co.waiters != null)
-        {
-            var waiters = co.waiters;
-            co.waiters = null;
-            foreach (var w in waiters)
-            {
-                if (!w.done && w.wait == Wait.Routine && ReferenceEquals(w.waitFor, co))
-                {
-                    w.waitFor = null;
-                    Advance(w);
-                }
-            }
-        }
     }
 
-    // The coroutine step after Update (endOfFrame = false) and the one at the end of the frame.
-    internal static void Step(bool endOfFrame)
+    // The coroutine step after Update.
+    internal static void Step()
     {
-        inEndOfFramePhase = endOfFrame;
         foreach (var co in all.ToArray())
         {
             if (co.done)
@@ -314,19 +235,10 @@ internal static class Coroutines
             switch (co.wait)
             {
                 case Wait.Frame:
-                    ready = !endOfFrame && Time.frameCount > co.waitFrame;
-                    break;
-                case Wait.Seconds:
-                    ready = !endOfFrame && Time.frameCount > co.waitFrame && Time.Reached(co.waitUntil);
-                    break;
-                case Wait.EndOfFrame:
-                    ready = endOfFrame && Time.frameCount >= co.waitFrame;
-                    break;
-                case Wait.Async:
-                    ready = !endOfFrame && co.waitAsync.isDone;
+                    ready = Time.frameCount > co.waitFrame;
                     break;
                 default:
-                    ready = co.waitFor == null || co.waitFor.done;
+                    ready = Time.frameCount > co.waitFrame && Time.Reached(co.waitUntil);
                     break;
             }
             if (ready)
@@ -335,7 +247,6 @@ internal static class Coroutines
             }
         }
         all.RemoveAll(c => c.done);
-        inEndOfFramePhase = false;
     }
 }
 
@@ -346,15 +257,14 @@ internal static class Invokes
         public MonoBehaviour owner;
         public string name;
         public double due;
-        public float repeat;
         public bool cancelled;
     }
 
     static readonly List<Call> calls = new List<Call>();
 
-    internal static void Add(MonoBehaviour owner, string name, float delay, float repeat)
+    internal static void Add(MonoBehaviour owner, string name, float delay)
     {
-        calls.Add(new Call { owner = owner, name = name, due = Time.timeD + delay, repeat = repeat });
+        calls.Add(new Call { owner = owner, name = name, due = Time.timeD + delay });
     }
 
     internal static void Cancel(MonoBehaviour owner, string name)
@@ -392,14 +302,7 @@ internal static class Invokes
             {
                 continue;
             }
-            if (c.repeat > 0f)
-            {
-                c.due += c.repeat;
-            }
-            else
-            {
-                c.cancelled = true;
-            }
+            c.cancelled = true;
             Messages.Call(c.owner, c.name);
         }
         calls.RemoveAll(c => c.cancelled);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug (no engine here): logs print to the console ("warning: ", "error: " prefixes); drawing does nothing.
+// Stand-in for Unity's Debug (no engine here): logs print to the console ("warning: ", "error: " prefixes).
 using System;
 
 namespace UnityEngine;
@@ -10,20 +10,14 @@ public static class Debug
         return message == null ? "Null" : message.ToString();
     }
 
-    static void Write(string text, LogType type)
-    {
-        Console.WriteLine(text);
-        Application.RaiseLog(text, "", type);
-    }
-
     public static void Log(object message)
     {
-        Write(Text(message), LogType.Log);
+        Console.WriteLine(Text(message));
     }
 
     public static void LogError(object message)
     {
-        Write("error: " + Text(message), LogType.Error);
+        Console.WriteLine("error: " + Text(message));
     }
 
     // As Unity prints it: "Type: message" and the game's stack (the reflection frames of the stand-in left out).
@@ -39,6 +33,6 @@ public static class Debug
                 sb.Append('\n').Append(l);
             }
         }
-        Write(sb.ToString(), LogType.Exception);
+        Console.WriteLine(sb.ToString());
     }
 }

@@ -14,12 +14,6 @@ public static class Engine
     // Raised by Reset so that other stand-ins can clear their static state.
     public static event Action OnReset;
 
-    // Exceptions thrown by game code inside messages, coroutines and Invokes (logged as Unity does; kept for tests).
-    public static readonly List<Exception> Exceptions = new List<Exception>();
-
-    // When true, such exceptions are rethrown instead of only logged.
-    public static bool RethrowExceptions { get; set; }
-
     public static bool InFrame
     {
         get { return inFrame; }
@@ -64,7 +58,7 @@ public static class Engine
                 }
             }
             Invokes.Step();
-            Coroutines.Step(false);
+            Coroutines.Step();
             foreach (var mb in behaviours.ToArray())
             {
                 if (mb.live && mb.started && !mb.isDestroyed)
@@ -72,7 +66,6 @@ public static class Engine
                     Messages.Call(mb, "LateUpdate");
                 }
             }
-            Coroutines.Step(true);
             ProcessDestroys();
             WWW.PollAll();
         }
@@ -138,21 +131,6 @@ public static class Engine
         SceneManagement.SceneManager.ResetState();
         inFrame = false;
         OnReset?.Invoke();
-        Exceptions.Clear();
-    }
-
-    internal static void ReportException(Exception e)
-    {
-        Exceptions.Add(e);
-        if (Exceptions.Count > 1000)
-        {
-            Exceptions.RemoveAt(0);
-        }
-        Debug.LogException(e);
-        if (RethrowExceptions)
-        {
-            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
-        }
     }
 
     internal static void Register(GameObject go)

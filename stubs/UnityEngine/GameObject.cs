@@ -125,14 +125,6 @@ public sealed class GameObject : Object
         {
             return null;
         }
-        if (type == typeof(RectTransform))
-        {
-            if (!(transformRef is RectTransform))
-            {
-                transformRef.ReplaceWith(new RectTransform());
-            }
-            return transformRef;
-        }
         if (typeof(Transform).IsAssignableFrom(type))
         {
             return transformRef;
@@ -190,19 +182,6 @@ public sealed class GameObject : Object
             return;
         }
         Messages.Send(this, methodName, value);
-    }
-
-    public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-    {
-        if (isDestroyed || !activeInHierarchy)
-        {
-            return;
-        }
-        Messages.Send(this, methodName, value);
-        foreach (var child in transformRef.ChildrenSnapshot())
-        {
-            child.gameObjectRef.BroadcastMessage(methodName, value, options);
-        }
     }
 
     internal override void DestroyInternal()

@@ -73,12 +73,6 @@ public class Gradient
             m_AlphaKeys = keys;
         }
     }
-
-    public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-    {
-        this.colorKeys = colorKeys;
-        this.alphaKeys = alphaKeys;
-    }
 }
 
 [Serializable]

@@ -7,8 +7,6 @@ public enum ParticleSystemGradientMode
 {
     Color = 0,
     Gradient = 1,
-    TwoColors = 2,
-    TwoGradients = 3,
     RandomColor = 4,
 }
 
@@ -50,11 +48,6 @@ public sealed class ParticleSystem : Component
             m_Paused = true;
         }
         ForChildren(withChildren, ps => ps.Pause(false));
-    }
-
-    public void Clear(bool withChildren)
-    {
-        ForChildren(withChildren, ps => ps.Clear(false));
     }
 
     private void ForChildren(bool withChildren, Action<ParticleSystem> action)
@@ -113,24 +106,6 @@ public sealed class ParticleSystem : Component
             colorMax = Color.black;
             gradientMin = null;
             gradientMax = gradient;
-        }
-
-        public MinMaxGradient(Color min, Color max)
-        {
-            mode = ParticleSystemGradientMode.TwoColors;
-            colorMin = min;
-            colorMax = max;
-            gradientMin = null;
-            gradientMax = null;
-        }
-
-        public MinMaxGradient(Gradient min, Gradient max)
-        {
-            mode = ParticleSystemGradientMode.TwoGradients;
-            colorMin = Color.black;
-            colorMax = Color.black;
-            gradientMin = min;
-            gradientMax = max;
         }
 
         public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }

@@ -14,7 +14,7 @@ public sealed class Shader : Object
 
 public class Material : Object
 {
-    // Property values by name; a list (not a dictionary) so that Instantiate copies them.
+    // Property values by name.
     [Serializable]
     private struct Property
     {
@@ -29,25 +29,10 @@ public class Material : Object
 
     public Shader shader { get; set; }
 
-    private Material()
-    {
-    }
-
     public Material(Shader shader)
     {
         this.shader = shader;
         name = shader == null ? "" : shader.name;
-    }
-
-    public Material(Material source)
-    {
-        if (ReferenceEquals(source, null))
-        {
-            return;
-        }
-        shader = source.shader;
-        name = source.name;
-        properties = new List<Property>(source.properties);
     }
 
     private int Find(string propertyName)
@@ -141,10 +126,6 @@ public class Texture : Object
 
 public sealed class Texture2D : Texture
 {
-    private Texture2D()
-    {
-    }
-
     public Texture2D(int width, int height)
     {
         widthValue = width;
@@ -241,46 +222,12 @@ public sealed class Mesh : Object
         set { m_Bindposes = (Matrix4x4[])(value ?? new Matrix4x4[0]).Clone(); }
     }
 
-    // The axis-aligned box of the vertices, kept as min and max corners.
-    public Vector3 boundsMin { get; private set; }
-    public Vector3 boundsMax { get; private set; }
-
     public void RecalculateBounds()
     {
-        if (m_Vertices.Length == 0)
-        {
-            boundsMin = Vector3.zero;
-            boundsMax = Vector3.zero;
-            return;
-        }
-        Vector3 min = m_Vertices[0];
-        Vector3 max = m_Vertices[0];
-        foreach (var v in m_Vertices)
-        {
-            min = Vector3.Min(min, v);
-            max = Vector3.Max(max, v);
-        }
-        boundsMin = min;
-        boundsMax = max;
     }
 
-    // Area-weighted face normals summed per vertex (no welding of split vertices), as Unity does.
     public void RecalculateNormals()
     {
-        var normals = new Vector3[m_Vertices.Length];
-        for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-        {
-            int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-            Vector3 n = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-            normals[a] += n;
-            normals[b] += n;
-            normals[c] += n;
-        }
-        for (int i = 0; i < normals.Length; i++)
-        {
-            normals[i] = normals[i].normalized;
-        }
-        m_Normals = normals;
     }
 }
 
@@ -304,7 +251,6 @@ public sealed class MeshFilter : Component
 public class Renderer : Component
 {
     private Material[] m_Materials = new Material[0];
-    [NonSerialized] private bool m_OwnsMaterials;
 
     public bool enabled { get; set; } = true;
     public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
@@ -323,39 +269,7 @@ public class Renderer : Component
                 m_Materials = (Material[])m_Materials.Clone();
             }
             m_Materials[0] = value;
-            m_OwnsMaterials = false;
         }
-    }
-
-    // As in Unity, reading material(s) gives this renderer its own copies of the shared materials.
-    public Material material
-    {
-        get
-        {
-            OwnMaterials();
-            return m_Materials.Length > 0 ? m_Materials[0] : null;
-        }
-        set
-        {
-            sharedMaterial = value;
-            m_OwnsMaterials = true;
-        }
-    }
-
-    private void OwnMaterials()
-    {
-        if (m_OwnsMaterials)
-        {
-            return;
-        }
-        var copies = new Material[m_Materials.Length];
-        for (int i = 0; i < copies.Length; i++)
-        {
-            var m = m_Materials[i];
-            copies[i] = m == null ? null : new Material(m) { name = m.name + " (Instance)" };
-        }
-        m_Materials = copies;
-        m_OwnsMaterials = true;
     }
 }
 
@@ -370,20 +284,10 @@ public class SkinnedMeshRenderer : Renderer
     public Transform rootBone { get; set; }
 }
 
-public enum CameraClearFlags
-{
-    Depth = 3,
-}
-
 public sealed class Camera : Behaviour
 {
     public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
     public float fieldOfView { get; set; } = 60f;
-}
-
-public enum FogMode
-{
-    ExponentialSquared = 3,
 }
 
 public static class RenderSettings
@@ -397,12 +301,8 @@ public static class RenderSettings
     public static Color fogColor { get; set; } = DefaultFogColor;
     public static float fogStartDistance { get; set; }
     public static float fogEndDistance { get; set; } = 300f;
-    public static float fogDensity { get; set; } = 0.01f;
-    public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-    public static Color ambientLight { get; set; } = DefaultAmbient;
 
     private static Color DefaultFogColor { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-    private static Color DefaultAmbient { get { return new Color(0.2f, 0.2f, 0.2f, 1f); } }
 
     private static void ResetState()
     {
@@ -410,9 +310,6 @@ public static class RenderSettings
         fogColor = DefaultFogColor;
         fogStartDistance = 0f;
         fogEndDistance = 300f;
-        fogDensity = 0.01f;
-        fogMode = FogMode.ExponentialSquared;
-        ambientLight = DefaultAmbient;
     }
 }
 

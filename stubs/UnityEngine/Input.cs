@@ -8,7 +8,6 @@ public static class Input
     static Vector3 mouse = Vector3.zero;
     static bool held;
     static bool down;
-    static bool up;
     static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
     public static Vector3 mousePosition
@@ -31,17 +30,13 @@ public static class Input
         return keysDown.Contains(key);
     }
 
-    // Stand-in only: the pointer is at `position` (pixels, origin bottom-left) and held or not; a change makes this frame's down/up.
+    // Stand-in only: the pointer is at `position` (pixels, origin bottom-left) and held or not; a press makes this frame's down.
     public static void SetMouse(Vector3 position, bool isHeld)
     {
         mouse = position;
         if (isHeld && !held)
         {
             down = true;
-        }
-        else if (!isHeld && held)
-        {
-            up = true;
         }
         held = isHeld;
     }
@@ -55,7 +50,6 @@ public static class Input
     internal static void EndFrame()
     {
         down = false;
-        up = false;
         keysDown.Clear();
     }
 

@@ -1,4 +1,4 @@
-// Unity's math types, written here for the stand-in: Color (with HSV conversion) and Color32.
+// Unity's math types, written here for the stand-in: Color (with HSV conversion).
 using System;
 using System.Globalization;
 
@@ -97,23 +97,5 @@ public struct Color : IEquatable<Color>
         return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})",
             r.ToString(format, CultureInfo.InvariantCulture), g.ToString(format, CultureInfo.InvariantCulture),
             b.ToString(format, CultureInfo.InvariantCulture), a.ToString(format, CultureInfo.InvariantCulture));
-    }
-}
-
-[Serializable]
-public struct Color32 : IEquatable<Color32>
-{
-    public byte r;
-    public byte g;
-    public byte b;
-    public byte a;
-
-    public override bool Equals(object other) { return other is Color32 && Equals((Color32)other); }
-    public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
-    public override int GetHashCode() { return (r << 24) | (g << 16) | (b << 8) | a; }
-
-    public override string ToString()
-    {
-        return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 }

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine;
 
 [Serializable]
-public struct Matrix4x4 : IEquatable<Matrix4x4>
+public struct Matrix4x4
 {
     public float m00, m10, m20, m30;
     public float m01, m11, m21, m31;
@@ -70,8 +70,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
 
     public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-    public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-
     public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
     {
         var res = new Matrix4x4();
@@ -93,14 +91,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
             lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w,
             lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w);
     }
-
-    public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-    {
-        return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-            && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-    }
-
-    public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
     public static Matrix4x4 Rotate(Quaternion q)
     {
@@ -181,36 +171,15 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
         det = m[0] * inv[0] + m[1] * inv[4] + m[2] * inv[8] + m[3] * inv[12];
     }
 
-    public override bool Equals(object other) { return other is Matrix4x4 && Equals((Matrix4x4)other); }
-
-    public bool Equals(Matrix4x4 other)
-    {
-        for (int i = 0; i < 16; i++)
-        {
-            if (!this[i].Equals(other[i]))
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-
-    public override int GetHashCode()
-    {
-        return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-    }
-
-    public override string ToString() { return ToString("F5"); }
-
-    public string ToString(string format)
+    public override string ToString()
     {
         var sb = new System.Text.StringBuilder();
         for (int r = 0; r < 4; r++)
         {
             sb.Append(string.Join("\t", new[]
             {
-                this[r, 0].ToString(format, CultureInfo.InvariantCulture), this[r, 1].ToString(format, CultureInfo.InvariantCulture),
-                this[r, 2].ToString(format, CultureInfo.InvariantCulture), this[r, 3].ToString(format, CultureInfo.InvariantCulture)
+                this[r, 0].ToString("F5", CultureInfo.InvariantCulture), this[r, 1].ToString("F5", CultureInfo.InvariantCulture),
+                this[r, 2].ToString("F5", CultureInfo.InvariantCulture), this[r, 3].ToString("F5", CultureInfo.InvariantCulture)
             }));
             sb.Append('\n');
         }

@@ -77,18 +77,6 @@ public struct Quaternion : IEquatable<Quaternion>
         return new Quaternion(-rotation.x / sq, -rotation.y / sq, -rotation.z / sq, rotation.w / sq);
     }
 
-    public static Quaternion AngleAxis(float angle, Vector3 axis)
-    {
-        Vector3 n = axis.normalized;
-        if (n.sqrMagnitude < Mathf.Epsilon)
-        {
-            return identity;
-        }
-        double half = angle * Mathf.Deg2Rad * 0.5;
-        float s = (float)Math.Sin(half);
-        return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-    }
-
     // Unity applies the Euler angles in the order Z, then X, then Y (q = qY * qX * qZ).
     public static Quaternion Euler(float x, float y, float z)
     {
@@ -152,79 +140,6 @@ public struct Quaternion : IEquatable<Quaternion>
         return angle;
     }
 
-    public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-    public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-    {
-        Vector3 zAxis = forward.normalized;
-        if (zAxis.sqrMagnitude < Mathf.Epsilon)
-        {
-            return identity;
-        }
-        Vector3 xAxis = Vector3.Cross(upwards, zAxis);
-        if (xAxis.sqrMagnitude < 1e-12f)
-        {
-            // Forward parallel to up: turn from forward the shortest way.
-            return FromToRotation(Vector3.forward, zAxis);
-        }
-        xAxis = xAxis.normalized;
-        Vector3 yAxis = Vector3.Cross(zAxis, xAxis);
-        return FromBasis(xAxis, yAxis, zAxis);
-    }
-
-    // Quaternion for the rotation matrix whose columns are the given axes.
-    internal static Quaternion FromBasis(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis)
-    {
-        float m00 = xAxis.x, m01 = yAxis.x, m02 = zAxis.x;
-        float m10 = xAxis.y, m11 = yAxis.y, m12 = zAxis.y;
-        float m20 = xAxis.z, m21 = yAxis.z, m22 = zAxis.z;
-        float trace = m00 + m11 + m22;
-        Quaternion q;
-        if (trace > 0f)
-        {
-            float s = (float)Math.Sqrt(trace + 1f) * 2f;
-            q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-        }
-        else if (m00 > m11 && m00 > m22)
-        {
-            float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-            q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-        }
-        else if (m11 > m22)
-        {
-            float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-            q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-        }
-        else
-        {
-            float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-            q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-        }
-        return Normalize(q);
-    }
-
-    public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-    {
-        Vector3 from = fromDirection.normalized;
-        Vector3 to = toDirection.normalized;
-        if (from.sqrMagnitude < Mathf.Epsilon || to.sqrMagnitude < Mathf.Epsilon)
-        {
-            return identity;
-        }
-        float dot = Vector3.Dot(from, to);
-        if (dot < -0.999999f)
-        {
-            Vector3 axis = Vector3.Cross(Vector3.right, from);
-            if (axis.sqrMagnitude < 1e-6f)
-            {
-                axis = Vector3.Cross(Vector3.up, from);
-            }
-            return AngleAxis(180f, axis);
-        }
-        Vector3 c = Vector3.Cross(from, to);
-        return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-    }
-
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
     public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -262,12 +177,10 @@ public struct Quaternion : IEquatable<Quaternion>
     public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 
-    public override string ToString() { return ToString("F5"); }
-
-    public string ToString(string format)
+    public override string ToString()
     {
         return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-            x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-            z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
+            x.ToString("F5", CultureInfo.InvariantCulture), y.ToString("F5", CultureInfo.InvariantCulture),
+            z.ToString("F5", CultureInfo.InvariantCulture), w.ToString("F5", CultureInfo.InvariantCulture));
     }
 }

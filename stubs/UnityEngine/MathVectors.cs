@@ -42,12 +42,10 @@ public struct Vector2 : IEquatable<Vector2>
     public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 
-    public override string ToString() { return ToString("F2"); }
-
-    public string ToString(string format)
+    public override string ToString()
     {
         return string.Format(CultureInfo.InvariantCulture, "({0}, {1})",
-            x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture));
+            x.ToString("F2", CultureInfo.InvariantCulture), y.ToString("F2", CultureInfo.InvariantCulture));
     }
 }
 
@@ -76,17 +74,6 @@ public struct Vector3 : IEquatable<Vector3>
 
     public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
     public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-    public Vector3 normalized { get { return Normalize(this); } }
-
-    public static Vector3 Normalize(Vector3 value)
-    {
-        float mag = value.magnitude;
-        if (mag > kEpsilon)
-        {
-            return value / mag;
-        }
-        return zero;
-    }
 
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
     {
@@ -101,24 +88,10 @@ public struct Vector3 : IEquatable<Vector3>
 
     public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
-    public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
-    {
-        return new Vector3(
-            lhs.y * rhs.z - lhs.z * rhs.y,
-            lhs.z * rhs.x - lhs.x * rhs.z,
-            lhs.x * rhs.y - lhs.y * rhs.x);
-    }
-
-    public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
-
-    public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
-    public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
-
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-    public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
     public static bool operator ==(Vector3 lhs, Vector3 rhs)
     {
@@ -134,13 +107,11 @@ public struct Vector3 : IEquatable<Vector3>
     public bool Equals(Vector3 other) { return x == other.x && y == other.y && z == other.z; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 
-    public override string ToString() { return ToString("F2"); }
-
-    public string ToString(string format)
+    public override string ToString()
     {
         return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})",
-            x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-            z.ToString(format, CultureInfo.InvariantCulture));
+            x.ToString("F2", CultureInfo.InvariantCulture), y.ToString("F2", CultureInfo.InvariantCulture),
+            z.ToString("F2", CultureInfo.InvariantCulture));
     }
 }
 
@@ -183,12 +154,10 @@ public struct Vector4 : IEquatable<Vector4>
     public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 
-    public override string ToString() { return ToString("F2"); }
-
-    public string ToString(string format)
+    public override string ToString()
     {
         return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-            x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-            z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
+            x.ToString("F2", CultureInfo.InvariantCulture), y.ToString("F2", CultureInfo.InvariantCulture),
+            z.ToString("F2", CultureInfo.InvariantCulture), w.ToString("F2", CultureInfo.InvariantCulture));
     }
 }

@@ -36,6 +36,6 @@ public class MonoBehaviour : Behaviour
 
     public void Invoke(string methodName, float time)
     {
-        Invokes.Add(this, methodName, time, -1f);
+        Invokes.Add(this, methodName, time);
     }
 }

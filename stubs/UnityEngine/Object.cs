@@ -72,12 +72,12 @@ public class Object
 
     public static T Instantiate<T>(T original) where T : Object
     {
-        return (T)Cloner.Clone(original, null, false, null, null);
+        return (T)Cloner.Clone(original, null);
     }
 
     public static T Instantiate<T>(T original, Transform parent) where T : Object
     {
-        return (T)Cloner.Clone(original, parent, false, null, null);
+        return (T)Cloner.Clone(original, parent);
     }
 
     public static void Destroy(Object obj)

@@ -150,11 +150,6 @@ public static class PlayerPrefs
         return defaultValue;
     }
 
-    public static bool HasKey(string key)
-    {
-        return Values.ContainsKey(key);
-    }
-
     // Stand-in only (used by Engine.Reset): the next access reads the file again.
     internal static void ForgetLoaded()
     {

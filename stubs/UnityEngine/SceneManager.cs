@@ -5,26 +5,10 @@ using UnityEngine;
 
 namespace UnityEngine.SceneManagement;
 
-public enum LoadSceneMode
-{
-    Single = 0,
-}
-
-public struct Scene
-{
-    public string name { get; internal set; }
-    public int buildIndex { get; internal set; }
-}
-
 public static class SceneManager
 {
     static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
-    static Scene active;
     static int pendingIndex = -1;
-    static AsyncOperation pendingOperation;
-
-    public static event Action<Scene, LoadSceneMode> sceneLoaded;
-    public static event Action<Scene> sceneUnloaded;
 
     // Stand-in only: registers (or replaces) the builder of the scene called `name`.
     public static void Register(string name, Action build)
@@ -78,21 +62,13 @@ public static class SceneManager
         {
             return;
         }
-        var op = pendingOperation;
-        if (op != null && !op.allowSceneActivation)
-        {
-            return;
-        }
         int index = pendingIndex;
         pendingIndex = -1;
-        pendingOperation = null;
         Load(index);
-        op?.Complete();
     }
 
     static void Load(int index)
     {
-        var old = active;
         foreach (var go in Engine.Roots)
         {
             if (!go.dontDestroyOnLoad)
@@ -100,21 +76,12 @@ public static class SceneManager
                 Engine.DestroyNow(go);
             }
         }
-        if (old.name != null)
-        {
-            sceneUnloaded?.Invoke(old);
-        }
-        active = new Scene { name = scenes[index].name, buildIndex = index };
-        Time.LevelLoaded();
         scenes[index].build();
-        sceneLoaded?.Invoke(active, LoadSceneMode.Single);
     }
 
-    // Registrations stay (they are code); the active scene and a pending load are forgotten.
+    // Registrations stay (they are code); a pending load is forgotten.
     internal static void ResetState()
     {
-        active = default(Scene);
         pendingIndex = -1;
-        pendingOperation = null;
     }
 }

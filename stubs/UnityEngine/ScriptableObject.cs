@@ -18,17 +18,4 @@ public class ScriptableObject : Object
         Messages.CallPlain(so, "OnEnable");
         return so;
     }
-
-    public static ScriptableObject CreateInstance(string className)
-    {
-        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-        {
-            var t = asm.GetType(className);
-            if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
-            {
-                return CreateInstance(t);
-            }
-        }
-        return null;
-    }
 }

@@ -23,9 +23,6 @@ public static class Time
         get { return (float)unscaledTimeD; }
     }
     public static int frameCount { get; private set; }
-    public static float fixedDeltaTime { get; set; } = 0.02f;
-
-    static float levelLoadTime;
 
     public static float timeScale
     {
@@ -49,11 +46,6 @@ public static class Time
         frameCount++;
     }
 
-    internal static void LevelLoaded()
-    {
-        levelLoadTime = time;
-    }
-
     // True once `due` (in scaled time) is reached, allowing for float rounding of the frame times.
     internal static bool Reached(double due)
     {
@@ -68,7 +60,5 @@ public static class Time
         timeD = 0;
         unscaledTimeD = 0;
         frameCount = 0;
-        fixedDeltaTime = 0.02f;
-        levelLoadTime = 0f;
     }
 }

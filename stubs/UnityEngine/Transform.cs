@@ -17,24 +17,22 @@ public class Transform : Component, IEnumerable
     {
     }
 
-    public bool hasChanged { get; set; }
-
     public Vector3 localPosition
     {
         get { return localPos; }
-        set { localPos = value; hasChanged = true; }
+        set { localPos = value; }
     }
 
     public Quaternion localRotation
     {
         get { return localRot; }
-        set { localRot = value; hasChanged = true; }
+        set { localRot = value; }
     }
 
     public Vector3 localScale
     {
         get { return localScl; }
-        set { localScl = value; hasChanged = true; }
+        set { localScl = value; }
     }
 
     public Vector3 localEulerAngles
@@ -63,19 +61,16 @@ public class Transform : Component, IEnumerable
     public Vector3 right
     {
         get { return rotation * Vector3.right; }
-        set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
     }
 
     public Vector3 up
     {
         get { return rotation * Vector3.up; }
-        set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
     }
 
     public Vector3 forward
     {
         get { return rotation * Vector3.forward; }
-        set { rotation = Quaternion.LookRotation(value); }
     }
 
     public Matrix4x4 localToWorldMatrix
@@ -114,57 +109,20 @@ public class Transform : Component, IEnumerable
         return rotation * d;
     }
 
-    public Vector3 TransformVector(Vector3 v)
-    {
-        var r = localRot * Vector3.Scale(v, localScl);
-        return parentRef == null ? r : parentRef.TransformVector(r);
-    }
-
-    public Vector3 InverseTransformVector(Vector3 v)
-    {
-        var r = parentRef == null ? v : parentRef.InverseTransformVector(v);
-        return DivideScale(Quaternion.Inverse(localRot) * r, localScl);
-    }
-
     public void Translate(Vector3 translation)
     {
-        Translate(translation, Space.Self);
-    }
-
-    public void Translate(Vector3 translation, Space relativeTo)
-    {
-        if (relativeTo == Space.World)
-        {
-            position += translation;
-        }
-        else
-        {
-            position += TransformDirection(translation);
-        }
+        position += TransformDirection(translation);
     }
 
     public void Translate(float x, float y, float z)
     {
-        Translate(new Vector3(x, y, z), Space.Self);
+        Translate(new Vector3(x, y, z));
     }
 
     public void Rotate(Vector3 eulers)
     {
-        Rotate(eulers, Space.Self);
-    }
-
-    public void Rotate(Vector3 eulers, Space relativeTo)
-    {
         var q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-        if (relativeTo == Space.Self)
-        {
-            localRotation = localRot * q;
-        }
-        else
-        {
-            var r = rotation;
-            rotation = r * (Quaternion.Inverse(r) * q * r);
-        }
+        localRotation = localRot * q;
     }
 
     public Transform parent
@@ -221,7 +179,6 @@ public class Transform : Component, IEnumerable
             localPos = p == null ? wp : p.InverseTransformPoint(wp);
             localScl = p == null ? ws : DivideScale(ws, p.lossyScale);
         }
-        hasChanged = true;
         bool nowActive = go.activeInHierarchy;
         if (wasActive != nowActive)
         {
@@ -283,60 +240,11 @@ public class Transform : Component, IEnumerable
         return new List<Transform>(children);
     }
 
-    // Copies local values and place in the hierarchy into another transform (used when a RectTransform is added).
-    internal void ReplaceWith(Transform t)
-    {
-        t.localPos = localPos;
-        t.localRot = localRot;
-        t.localScl = localScl;
-        t.gameObjectRef = gameObjectRef;
-        t.parentRef = parentRef;
-        if (parentRef != null)
-        {
-            int i = parentRef.children.IndexOf(this);
-            parentRef.children[i] = t;
-        }
-        t.children.AddRange(children);
-        foreach (var c in children)
-        {
-            c.parentRef = t;
-        }
-        children.Clear();
-        parentRef = null;
-        var go = gameObjectRef;
-        int ci = go.components.IndexOf(this);
-        go.components[ci] = t;
-        go.transformRef = t;
-        isDestroyed = true;
-    }
-
     internal void CopyLocalFrom(Transform o)
     {
         localPos = o.localPos;
         localRot = o.localRot;
         localScl = o.localScl;
-    }
-
-    public new T GetComponentInChildren<T>(bool includeInactive)
-    {
-        if (!includeInactive && !gameObjectRef.activeInHierarchy)
-        {
-            return default(T);
-        }
-        var c = gameObjectRef.GetComponent<T>();
-        if (c != null)
-        {
-            return c;
-        }
-        foreach (var child in children)
-        {
-            var r = child.GetComponentInChildren<T>(includeInactive);
-            if (r != null)
-            {
-                return r;
-            }
-        }
-        return default(T);
     }
 
     public new T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -357,12 +265,5 @@ public class Transform : Component, IEnumerable
         {
             child.CollectInChildren(list, includeInactive);
         }
-    }
-}
-
-public class UnityException : Exception
-{
-    public UnityException()
-    {
     }
 }

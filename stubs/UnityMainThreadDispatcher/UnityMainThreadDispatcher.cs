@@ -60,17 +60,6 @@ public class UnityMainThreadDispatcher : MonoBehaviour
         }
     }
 
-    public void Enqueue(Action action)
-    {
-        Enqueue(ActionWrapper(action));
-    }
-
-    private IEnumerator ActionWrapper(Action a)
-    {
-        a();
-        yield return null;
-    }
-
     private void Awake()
     {
         if (_instance == null)

@@ -8,9 +8,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad,
         easeOutQuad,
-        easeInOutQuad,
         easeInSine,
         easeOutSine,
         easeInOutSine,
@@ -22,7 +20,6 @@ public class iTween : MonoBehaviour
     public enum LoopType
     {
         none,
-        loop,
         pingPong
     }
 
@@ -36,7 +33,6 @@ public class iTween : MonoBehaviour
     private float delay;
     private EaseType easeType;
     private LoopType loopType;
-    private bool useRealTime;
 
     private EasingFunction ease;
     private Action apply;
@@ -79,11 +75,7 @@ public class iTween : MonoBehaviour
         }
         args["type"] = "value";
         object from = args["from"];
-        if (from is Vector3)
-        {
-            args["method"] = "vector3";
-        }
-        else if (from is Color)
+        if (from is Color)
         {
             args["method"] = "color";
         }
@@ -93,7 +85,7 @@ public class iTween : MonoBehaviour
         }
         else
         {
-            Debug.LogError("iTween Error: ValueTo() only works with float, Color and Vector3 values here.");
+            Debug.LogError("iTween Error: ValueTo() only works with float and Color values here.");
             return;
         }
         if (from.GetType() != args["to"].GetType())
@@ -124,8 +116,6 @@ public class iTween : MonoBehaviour
         Vector3 original = target.transform.localScale;
         Vector3 from = TargetVector(args, "scale", original);
         args["scale"] = original;
-        args.Remove("x");
-        args.Remove("y");
         args.Remove("z");
         target.transform.localScale = from;
         args["type"] = "scale";
@@ -190,22 +180,9 @@ public class iTween : MonoBehaviour
     {
         if (args.Contains(key))
         {
-            object v = args[key];
-            if (v is Transform t)
-            {
-                return t.localScale;
-            }
-            return (Vector3)v;
+            return (Vector3)args[key];
         }
         Vector3 result = current;
-        if (args.Contains("x"))
-        {
-            result.x = (float)args["x"];
-        }
-        if (args.Contains("y"))
-        {
-            result.y = (float)args["y"];
-        }
         if (args.Contains("z"))
         {
             result.z = (float)args["z"];
@@ -222,7 +199,6 @@ public class iTween : MonoBehaviour
         _name = args.Contains("name") ? (string)args["name"] : null;
         time = args.Contains("time") ? (float)args["time"] : 1f;
         delay = args.Contains("delay") ? (float)args["delay"] : 0f;
-        useRealTime = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
         easeType = args.Contains("easetype") ? ParseEnum(args["easetype"], EaseType.easeOutExpo) : EaseType.easeOutExpo;
         loopType = args.Contains("looptype") ? ParseEnum(args["looptype"], LoopType.none) : LoopType.none;
         ease = EasingFor(easeType);
@@ -242,11 +218,6 @@ public class iTween : MonoBehaviour
         return fallback;
     }
 
-    private float DeltaTime
-    {
-        get { return useRealTime ? Time.unscaledDeltaTime : Time.deltaTime; }
-    }
-
     private void Update()
     {
         if (disposed)
@@ -258,7 +229,7 @@ public class iTween : MonoBehaviour
             // The delay runs in the object's frames; the first frame after it starts the tween.
             if (delayLeft > 0)
             {
-                delayLeft -= DeltaTime;
+                delayLeft -= Time.deltaTime;
                 return;
             }
             TweenStart();
@@ -317,7 +288,7 @@ public class iTween : MonoBehaviour
     {
         apply();
         CallBack("onupdate");
-        runningTime += DeltaTime;
+        runningTime += Time.deltaTime;
         // A ping-pong's way back runs the percentage from 1 down to 0.
         percentage = reverse ? 1 - runningTime / time : runningTime / time;
     }
@@ -344,17 +315,8 @@ public class iTween : MonoBehaviour
 
     private void TweenLoop()
     {
-        if (loopType == LoopType.loop)
-        {
-            percentage = 0;
-            runningTime = 0;
-            apply();
-        }
-        else
-        {
-            reverse = !reverse;
-            runningTime = 0;
-        }
+        reverse = !reverse;
+        runningTime = 0;
         // Each loop waits out the delay again and calls onstart again.
         delayLeft = delay;
         started = false;
@@ -425,10 +387,6 @@ public class iTween : MonoBehaviour
                         colors = new[] { (Color)tweenArguments["from"], (Color)tweenArguments["to"], default(Color) };
                         apply = ApplyColorTargets;
                         break;
-                    case "vector3":
-                        vector3s = new[] { (Vector3)tweenArguments["from"], (Vector3)tweenArguments["to"], Vector3.zero };
-                        apply = ApplyVector3Targets;
-                        break;
                 }
                 break;
             case "scale":
@@ -464,12 +422,6 @@ public class iTween : MonoBehaviour
                 ease(colors[0].a, colors[1].a, percentage));
         }
         tweenArguments["onupdateparams"] = colors[2];
-    }
-
-    private void ApplyVector3Targets()
-    {
-        vector3s[2] = percentage >= 1 ? vector3s[1] : EaseVector(vector3s[0], vector3s[1]);
-        tweenArguments["onupdateparams"] = vector3s[2];
     }
 
     private void ApplyScaleToTargets()
@@ -522,9 +474,7 @@ public class iTween : MonoBehaviour
     {
         switch (t)
         {
-            case EaseType.easeInQuad: return EaseInQuad;
             case EaseType.easeOutQuad: return EaseOutQuad;
-            case EaseType.easeInOutQuad: return EaseInOutQuad;
             case EaseType.easeInSine: return EaseInSine;
             case EaseType.easeOutSine: return EaseOutSine;
             case EaseType.easeInOutSine: return EaseInOutSine;
@@ -539,28 +489,10 @@ public class iTween : MonoBehaviour
         return Mathf.Lerp(start, end, value);
     }
 
-    private static float EaseInQuad(float start, float end, float value)
-    {
-        end -= start;
-        return end * value * value + start;
-    }
-
     private static float EaseOutQuad(float start, float end, float value)
     {
         end -= start;
         return -end * value * (value - 2) + start;
-    }
-
-    private static float EaseInOutQuad(float start, float end, float value)
-    {
-        value /= .5f;
-        end -= start;
-        if (value < 1)
-        {
-            return end * 0.5f * value * value + start;
-        }
-        value--;
-        return -end * 0.5f * (value * (value - 2) - 1) + start;
     }
 
     private static float EaseInSine(float start, float end, float value)

@@ -89,13 +89,3 @@ public class UnityEvent<T0> : UnityEventBase
         }
     }
 }
-
-[Serializable]
-public class UnityEvent<T0, T1> : UnityEventBase
-{
-    // Stand-in only (the editor's UnityEventTools.AddPersistentListener): wiring set up as a scene would have it.
-    public void AddPersistentListener(UnityAction<T0, T1> call)
-    {
-        AddPersistent(call);
-    }
-}
