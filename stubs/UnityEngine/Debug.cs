@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug (no engine here): logs print to the console ("warning: ", "error: " prefixes).
+// Stand-in for Unity's Debug (no engine here): logs print to the console ("error: " prefix for errors).
 using System;
 
 namespace UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour (no engine here): coroutines, Invoke, print; the engine calls its messages by name.
+// Stand-in for Unity's MonoBehaviour (no engine here): coroutines, Invoke; the engine calls its messages by name.
 using System;
 using System.Collections;
 
