@@ -13,33 +13,29 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
         DontDestroyOnLoad(gameObject);
     }
 
-    // A backoff for action; the delay starts at firstDelay seconds and doubles up to maxDelay.
-    public static ExpBackoff CreateExpBackoff(Action action, string name, float firstDelay = 2f,
-        float maxDelay = 64f)
+    // A backoff for action; the delay starts at 2 seconds and doubles up to 64.
+    public static ExpBackoff CreateExpBackoff(Action action, string name)
     {
-        return new ExpBackoff(action, name, firstDelay, maxDelay);
+        return new ExpBackoff(action, name);
     }
 
     public class ExpBackoff
     {
+        private const float FirstDelay = 2f;
+        private const float MaxDelay = 64f;
+
         private readonly Action action;
         private readonly string name;
-        private readonly float firstDelay;
-        private readonly float maxDelay;
+        private float nextDelay = FirstDelay;
 
         private ExponentialBackoff runner;
         private Coroutine pending;
 
-        public ExpBackoff(Action action, string name, float firstDelay, float maxDelay)
+        public ExpBackoff(Action action, string name)
         {
             this.action = action;
             this.name = name;
-            this.firstDelay = firstDelay;
-            this.maxDelay = maxDelay;
-            NextDelay = firstDelay;
         }
-
-        public float NextDelay { get; private set; }
 
         // Runs the action after the current delay and doubles the delay for the next Start, up to
         // the cap. A Start while a run is still waiting does nothing.
@@ -51,8 +47,8 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
                 return;
             }
 
-            var delay = NextDelay;
-            NextDelay = Mathf.Min(NextDelay * 2f, maxDelay);
+            var delay = nextDelay;
+            nextDelay = Mathf.Min(nextDelay * 2f, MaxDelay);
             Debug.Log(string.Format("backoff {0}: retry in {1}s", name, delay));
 
             runner = Instance;
@@ -67,7 +63,7 @@ public class ExponentialBackoff : MonoSingleton<ExponentialBackoff>
             }
 
             pending = null;
-            NextDelay = firstDelay;
+            nextDelay = FirstDelay;
         }
 
         private IEnumerator RunAfter(float delay)

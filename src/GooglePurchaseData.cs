@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.Purchasing;
 
-// The Google Play part of a Unity IAP receipt: the receipt's Payload holds Google's purchase json
-// and its signature. A missing or unreadable receipt leaves the texts empty and every json field
-// null.
+// The Google Play part of a Unity IAP receipt: the receipt's Payload holds Google's purchase json.
+// A missing or unreadable receipt leaves every json field null.
 public class GooglePurchaseData
 {
-    public string inAppPurchaseData = string.Empty;
-
-    public string inAppDataSignature = string.Empty;
-
     public GooglePurchaseJson json = new GooglePurchaseJson();
 
     // The fields of Google's purchase json, each as text (true/false for booleans).
@@ -23,7 +18,6 @@ public class GooglePurchaseData
         public string productId;
         public string purchaseTime;
         public string purchaseState;
-        public string developerPayload;
         public string purchaseToken;
     }
 
@@ -41,10 +35,7 @@ public class GooglePurchaseData
             return;
         }
 
-        inAppPurchaseData = GetText(payloadDic, "json") ?? string.Empty;
-        inAppDataSignature = GetText(payloadDic, "signature") ?? string.Empty;
-
-        var jsonDic = Decode(inAppPurchaseData);
+        var jsonDic = Decode(GetText(payloadDic, "json"));
         if (jsonDic == null)
         {
             return;
@@ -56,7 +47,6 @@ public class GooglePurchaseData
         json.productId = GetText(jsonDic, "productId");
         json.purchaseTime = GetText(jsonDic, "purchaseTime");
         json.purchaseState = GetText(jsonDic, "purchaseState");
-        json.developerPayload = GetText(jsonDic, "developerPayload");
         json.purchaseToken = GetText(jsonDic, "purchaseToken");
     }
 

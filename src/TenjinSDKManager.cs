@@ -1,8 +1,7 @@
 using GarnoNo;
 using UnityEngine;
 
-// Holds the Tenjin SDK instance and connects it at start and on every return to the app. Kept
-// across scene loads.
+// Holds the Tenjin SDK instance and connects it at start. Kept across scene loads.
 public class TenjinSDKManager : MonoSingleton<TenjinSDKManager>
 {
     [SerializeField] private string apiKey = "YOUR_TENJIN_API_KEY";
@@ -15,13 +14,5 @@ public class TenjinSDKManager : MonoSingleton<TenjinSDKManager>
         DontDestroyOnLoad(gameObject);
         BaseTenjin = Tenjin.Tenjin.getInstance(apiKey);
         BaseTenjin.Connect();
-    }
-
-    private void OnApplicationPause(bool pause)
-    {
-        if (!pause)
-        {
-            BaseTenjin.Connect();
-        }
     }
 }

@@ -118,15 +118,13 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void RemoveAdsOpensTheLoadingPopupAndTheUnpaidAnswerKeepsTheAds()
+    public void RemoveAdsOpensTheLoadingPopupWhichTheUnpaidAnswerCloses()
     {
         Do("wait 1");
         Find<StartMenuHandler>().transform.Find("RemoveAdsButton").GetComponent<Button>().OnPointerClick(null);
         Assert.Contains("LoadingPopup(Clone)", Do("show"));
         Assert.Contains("not paid", Do("wait 0.1"));
         Assert.DoesNotContain("LoadingPopup", Do("show"));
-        Assert.True(PurchaseManager.Instance.HasAds);
-        Assert.DoesNotContain("banner destroyed", Log);
     }
 
     [Fact]

@@ -115,11 +115,6 @@ namespace GarnoNo
             return new ColorHSV(hue, saturation, from.v + (to.v - from.v) * t, from.a + (to.a - from.a) * t);
         }
 
-        public override string ToString()
-        {
-            return string.Format("HSVA({0:F3}, {1:F3}, {2:F3}, {3:F3})", h, s, v, a);
-        }
-
         private static float Wrap(float value)
         {
             return value - (float) Math.Floor(value);

@@ -29,21 +29,12 @@ namespace GarnoNo
     }
 
     // Inspector hint for a ReorderableList field: its header and whether elements can be added,
-    // removed and dragged. No effect at run time.
+    // removed and dragged. No effect at run time, so nothing is kept.
     [AttributeUsage(AttributeTargets.Field)]
     public class ReorderableAttribute : Attribute
     {
-        public string Header;
-        public bool Add;
-        public bool Remove;
-        public bool Draggable;
-
         public ReorderableAttribute(string header = null, bool add = true, bool remove = true, bool draggable = true)
         {
-            Header = header;
-            Add = add;
-            Remove = remove;
-            Draggable = draggable;
         }
     }
 }

@@ -21,15 +21,10 @@ namespace GarnoNo.Economy
             set { PlayerPrefs.SetInt(SaveKey, Mathf.Clamp(value, 0, Setup.MaxLevel)); }
         }
 
-        // Brings a saved level that no longer fits the setup (levels were removed) back in range.
+        // Called by the upgrade screen before use; the level is read from PlayerPrefs when asked, so
+        // there is nothing to set up.
         public void Init()
         {
-            if (string.IsNullOrEmpty(Setup.Key))
-                Debug.LogError("UpgradeableItem: the setup has no Key, so its level is saved under a shared key");
-
-            int saved = PlayerPrefs.GetInt(SaveKey, 0);
-            if (saved != CurrentLevel)
-                CurrentLevel = saved;
         }
 
         public bool IsCompleted()

@@ -31,9 +31,9 @@ namespace GarnoNo.Popup
             }
         }
 
-        // Puts the popup last under PopupRoot (over the others) and switches it on, after delay
-        // seconds of real time when delay is above 0 (it is kept off meanwhile). animate: it
-        // pops in, its scale easing from 0.8 to 1 over ShowAnimationTime.
+        // Puts the popup last under PopupRoot (over the others) and switches it on (every caller
+        // passes a delay of 0). animate: it pops in, its scale easing from 0.8 to 1 over
+        // ShowAnimationTime.
         public void Show(PopupBase popup, float delay = 0f, bool animate = true)
         {
             if (popup == null)
@@ -46,27 +46,6 @@ namespace GarnoNo.Popup
             openPopups.Remove(popup);
             openPopups.Add(popup);
 
-            if (delay > 0f)
-            {
-                popup.gameObject.SetActive(false);
-                StartCoroutine(ShowAfter(popup, delay, animate));
-            }
-            else
-            {
-                Open(popup, animate);
-            }
-        }
-
-        private IEnumerator ShowAfter(PopupBase popup, float delay, bool animate)
-        {
-            yield return new WaitForSecondsRealtime(delay);
-            if (popup != null && !popup.IsClosed)
-                Open(popup, animate);
-        }
-
-        private void Open(PopupBase popup, bool animate)
-        {
-            popup.transform.SetAsLastSibling();
             popup.gameObject.SetActive(true);
             if (animate && ShowAnimationTime > 0f)
                 StartCoroutine(PopIn(popup));
