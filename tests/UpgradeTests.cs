@@ -58,6 +58,12 @@ public class UpgradeTests : SceneTest
         Assert.NotEqual(before, magnet.color);
         Tab(2);
         Assert.Equal(new[] { true, false, false }, Notes());
+
+        var upgrades = Find<UpgradeShop>();
+        upgrades.gameObject.SetActive(false);
+        upgrades.AddGems(-200);
+        upgrades.gameObject.SetActive(true);
+        Assert.Equal(new[] { false, false, false }, Notes());
     }
 
     [Fact]

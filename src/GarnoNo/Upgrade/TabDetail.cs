@@ -168,6 +168,7 @@ namespace GarnoNo.Upgrade
       iTween.StopByName(gameObject, "HighlightAnim");
 
       upgradeButton.image.color = UpgradeDetails.Setup.ThemeColor;
+      upgradeWithAdButton.image.color = UpgradeDetails.Setup.ThemeColor;
     }
   }
 }

@@ -102,6 +102,7 @@ namespace GarnoNo.Upgrade
     {
       lastSelectedIndex = PlayerPrefs.GetInt(lastTabKey, 0);
       ChangeTabManually(lastSelectedIndex);
+      CurrencyUpdated();
     }
 
     public void ChangeTabManually(int index)
