@@ -182,17 +182,17 @@ public class BallController : RGMonoBehaviour
 
         // Seeds the path timer with the current bounce phase so the first path frame continues the
         // idle bounce without a jump.
-        float timer = ballAnim.BounceAnimT % 1;
+        float timer = ballAnim.BounceAnimT / MonoSingleton<GameManager>.Instance.Settings.BallJumpAnimSpeed;
 
         GameStarted();
 
         bool isNextSectionDecided = false;
 
-        // A short level has no midpoint decision, so the finish line or bonus choice is made up
-        // front.
+        // A short final level places its finish line up front; a short level that leads to a bonus
+        // stage still gets its rings from the midpoint decision.
         if(MonoSingleton<RoadFactory>.Instance.CurrentLevel.IsShort)
         {
-            isNextSectionDecided = true;
+            isNextSectionDecided = isFinalSegment;
             isFinalSplatInProgress = isFinalSegment;
             if (isFinalSegment)
             {

@@ -48,6 +48,8 @@ public class ContinuePanel : MonoBehaviour
     public void Show(int percentage)
     {
         gameObject.SetActive(true);
+        // Each offer starts unrewarded, with a countdown that can run out.
+        willContinue = isCountdownEnded = false;
         percentageText.text = string.Format("%{0} Completed", percentage);
         canvasGroup.alpha = 1;
         float timeBetweenObjectUiPop = 0.1f;
@@ -196,6 +198,7 @@ public class ContinuePanel : MonoBehaviour
             // Unsubscribing here stops a late load from showing an ad after the player has already
             // been sent on.
             MaxSdkCallbacks.OnRewardedAdLoadedEvent -= OnRewardedLoaded;
+            isAdInProgress = false;
             NoThanksButtonPressed();
         }
     }
@@ -234,6 +237,7 @@ public class ContinuePanel : MonoBehaviour
         else
         {
             ShowLoadingPopup();
+            didShowAd = false;
             StartCoroutine(WaitToShowAds());
             MaxSdkCallbacks.OnRewardedAdLoadedEvent += OnRewardedLoaded;
         }

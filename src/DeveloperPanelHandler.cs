@@ -73,6 +73,7 @@ public class DeveloperPanelHandler : RGMonoBehaviour
             tog.isOn = colorsToOverride[i];
         }
 
+        roadTextureURL = SJUserDataManager.Instance.BGTextureOverride;
         bgTextureToggle.isOn = SJUserDataManager.Instance.IsBGTextureOverride;
         levelOverrideToggle.isOn = SJUserDataManager.Instance.IsLevelOverride;
     }
@@ -230,13 +231,14 @@ public class DeveloperPanelHandler : RGMonoBehaviour
 
                 Texture2D tex = request.texture;
 
-                if (tex != null)
+                if (tex != null && string.IsNullOrEmpty(request.error))
                 {
                     SJUserDataManager.Instance.IsBGTextureOverride = true;
                     // The sprite covers the whole texture and has its pivot at the centre.
                     SJUserDataManager.Instance.DownloadedBGSprite = Sprite.Create(tex, new Rect(Vector2.zero, new Vector2(tex.width, tex.height)), Vector2.one * 0.5f);
                     SJUserDataManager.Instance.IsBGTextureOverrideDownloaded = true;
                 }
+                request.Dispose();
             }
         }
         else

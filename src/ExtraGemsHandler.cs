@@ -71,6 +71,10 @@ public class ExtraGemsHandler : RGMonoBehaviour
         {
             GiveReward();
         }
+        else
+        {
+            RemoveEvents();
+        }
     }
 
     private void OnDisable()

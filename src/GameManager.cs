@@ -241,7 +241,7 @@ public class GameManager : MonoSingleton<GameManager>
             Texture2D tex;
             // A failed download leaves the background image as it was; the sprite is cached so
             // later loads of the scene skip the download.
-            if ((tex = request.texture) != null)
+            if (string.IsNullOrEmpty(request.error) && (tex = request.texture) != null)
             {
                 SJUserDataManager.Instance.IsBGTextureOverride = true;
                 SJUserDataManager.Instance.DownloadedBGSprite =
@@ -251,6 +251,7 @@ public class GameManager : MonoSingleton<GameManager>
                 bgImage.sprite = SJUserDataManager.Instance.DownloadedBGSprite;
                 bgImage.preserveAspect = true;
             }
+            request.Dispose();
         }
     }
 

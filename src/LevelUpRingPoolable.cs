@@ -183,6 +183,7 @@ public class LevelUpRingPoolable : PoolableObject
 	/// </summary>
 	public override void Init()
 	{
+		IsFinalRing = false;
         sphere.gameObject.SetActive(true);
 		rubyMesh.localScale = Vector3.one;
 		ChangeMaterial(defaultMaterial);

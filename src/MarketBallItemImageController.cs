@@ -89,6 +89,7 @@ public class MarketBallItemImageController : RGMonoBehaviour
 
     public void StopAnimation()
     {
+        hasRotateAnimStarted = false;
         iTween.StopByName(gameObject, "GiftRotationTween");
         iTween.StopByName(gameObject, "ScaleAnimation");
         gameObject.transform.rotation = Quaternion.identity;

@@ -393,6 +393,7 @@ public class RoadFactory : MonoSingleton<RoadFactory>
                 return currentBone;
             }
 
+            currentBone = null;
             return null;
         }
     }

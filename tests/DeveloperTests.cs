@@ -56,6 +56,8 @@ public class DeveloperTests : SceneTest
         Assert.False(SJUserDataManager.Instance.IsBGTextureOverride);
 
         Assert.Contains("\n  Background\n", Apply(true, "send BGTextureToggle OnPointerClick", "send BGTextureURL EndEdit " + new Uri(png).AbsoluteUri));
+        Apply(true, Pick("BG", "#FF8000"));
+        Assert.Equal(new Uri(png).AbsoluteUri, SJUserDataManager.Instance.BGTextureOverride);
         Engine.Reset();
         SceneManager.LoadScene("GameScene");
         Do("wait 0.1");

@@ -85,6 +85,10 @@ public class ServicesTests : SceneTest
         }
         Game();
         Assert.Contains("Watch video: +100 gems", Do("show"));
+        MaxSdk.CloseRewardedEarly = true;
+        Do("send ExtraGems OnPointerClick", "wait 3");
+        Assert.Equal(0, SJUserDataManager.Instance.Currency);
+        MaxSdk.CloseRewardedEarly = false;
         var shown = Do("send ExtraGems OnPointerClick", "wait 0.2", "show");
         Assert.Contains("ads: reward paid", shown);
         Assert.Contains("sound RubyGained", shown);
@@ -178,7 +182,7 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void WithNoRewardedAdTheContinueWaits3SecondsAndFailedLoadsBackOff()
+    public void WithNoRewardedAdTheContinueWaits3SecondsEvenAfterALateAdClosedEarlyAndFailedLoadsBackOff()
     {
         MaxSdk.FailLoads = true;
         Do("wait 1", "send AcceptButton OnPointerClick");
@@ -188,7 +192,12 @@ public class ServicesTests : SceneTest
             Run(0.2f);
         }
         PassRings(1, 2.5f);
-        var shown = Do("wait 1", "send ContinueButton OnPointerClick", "show");
+        MaxSdk.FailLoads = false;
+        MaxSdk.CloseRewardedEarly = true;
+        Do("wait 1", "send ContinueButton OnPointerClick");
+        MaxSdk.FailLoads = true;
+        Assert.Contains("ads: rewarded hidden", Do("wait 2.5"));
+        var shown = Do("send ContinueButton OnPointerClick", "show");
         Assert.Contains("LoadingPopup", shown);
         Assert.Contains("ads: rewarded load failed", shown);
         Assert.Contains("EndPanel", Do("wait 3", "show"));

@@ -1,4 +1,4 @@
-// Stand-in for AppLovin MAX's MaxSdkAndroid (no ad network here): answers on a later frame; loads fill unless MaxSdk.FailLoads; consent kept in PlayerPrefs.
+// Stand-in for AppLovin MAX's MaxSdkAndroid (no ad network here): answers on a later frame; loads fill unless MaxSdk.FailLoads; rewarded ads pay unless MaxSdk.CloseRewardedEarly; consent kept in PlayerPrefs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,6 +6,8 @@ public class MaxSdkAndroid : MaxSdkBase
 {
     // Stand-in only: while true, interstitial and rewarded loads fail (no fill). Cleared on Engine.Reset.
     public static bool FailLoads;
+    // Stand-in only: while true, rewarded ads are closed before they pay (the player closes them early). Cleared on Engine.Reset.
+    public static bool CloseRewardedEarly;
 
     private const string ConsentKey = "MaxSdkStandIn.HasUserConsent";
     private const int NoFill = 204;
@@ -25,6 +27,7 @@ public class MaxSdkAndroid : MaxSdkBase
     private static void ResetState()
     {
         FailLoads = false;
+        CloseRewardedEarly = false;
         sdkKey = null;
         isInitialized = false;
         loadedAds.Clear();
@@ -135,8 +138,11 @@ public class MaxSdkAndroid : MaxSdkBase
             }
 
             Debug.Log("ads: rewarded shown");
-            Debug.Log("ads: reward paid");
-            MaxSdkCallbacks.RaiseRewardedReceivedReward(adUnitIdentifier, new Reward { Label = "", Amount = 0 });
+            if (!CloseRewardedEarly)
+            {
+                Debug.Log("ads: reward paid");
+                MaxSdkCallbacks.RaiseRewardedReceivedReward(adUnitIdentifier, new Reward { Label = "", Amount = 0 });
+            }
             Debug.Log("ads: rewarded hidden");
             MaxSdkCallbacks.RaiseRewardedHidden(adUnitIdentifier);
         });

@@ -76,6 +76,16 @@ public class WWW : CustomYieldInstruction, IDisposable
         finished = true;
     }
 
+    // Null when the download succeeded, else what went wrong.
+    public string error
+    {
+        get
+        {
+            Take(true);
+            return err;
+        }
+    }
+
     public bool isDone
     {
         get
