@@ -36,7 +36,7 @@ public class BallAnim : RGMonoBehaviour
     [SerializeField, Space(10f)]
     private BallController ball;
 
-    private bool hasSpawned = false;
+    private bool hasBounced = false;
 
     public bool IsDead { get { return ball.IsDead; } }
 
@@ -92,20 +92,20 @@ public class BallAnim : RGMonoBehaviour
         transform.localScale = scale * 3;
 
         // The bounce fires once per cycle while BounceAnimT is in the window from 0.06 to 0.14.
-        // hasSpawned stops it firing again on later frames in that window, and leaving the window
+        // hasBounced stops it firing again on later frames in that window, and leaving the window
         // re-arms it.
         if (Mathf.Abs(BounceAnimT - 0.1f) < 0.04f)
         {
-            if (!hasSpawned)
+            if (!hasBounced)
             {
                 OnBallBounce();
                 RubyHapticManager.Haptic(HapticTypes.LightImpact, false);
-                hasSpawned = true;
+                hasBounced = true;
             }
         }
         else
         {
-            hasSpawned = false;
+            hasBounced = false;
         }
     }
 

@@ -78,12 +78,12 @@ public class BallController : RGMonoBehaviour
     /// </summary>
     private float levelFinishTime(int totalBones)
     {
-        return (float)totalBones / (float)BonesPerSecond;
+        return (float)totalBones / BonesPerSecond;
     }
 
     public float levelUpFinishTime(int totalNodes)
     {
-        return (float)totalNodes / (float)MonoSingleton<GameManager>.Instance.Settings.LevelUpNodesPerSecond;
+        return (float)totalNodes / MonoSingleton<GameManager>.Instance.Settings.LevelUpNodesPerSecond;
     }
 
     bool isFinalSplatInProgress = false;
@@ -708,11 +708,11 @@ public class BallController : RGMonoBehaviour
         var ballDropMain = ballDropParticle.main;
         // The drop gradient spans the ball hue shifted by ±hueDistortionRate, wrapped into 0..1.
         // RandomColor mode picks a single colour from it for each particle.
-        ColorHSV backS = new ColorHSV(BallColor);
+        ColorHSV hueShiftedUp = new ColorHSV(BallColor);
         float hueDistortionRate = MonoSingleton<GameManager>.Instance.Settings.BallSplashDropHueDistortionRate;
-        backS.h = Mathf.Repeat(backS.h + hueDistortionRate,1);
-        ColorHSV backSNeg = new ColorHSV(BallColor);
-        backSNeg.h = Mathf.Repeat(backSNeg.h - hueDistortionRate, 1);
+        hueShiftedUp.h = Mathf.Repeat(hueShiftedUp.h + hueDistortionRate,1);
+        ColorHSV hueShiftedDown = new ColorHSV(BallColor);
+        hueShiftedDown.h = Mathf.Repeat(hueShiftedDown.h - hueDistortionRate, 1);
         var grad = new ParticleSystem.MinMaxGradient(new Gradient()
         {
             alphaKeys = new GradientAlphaKey[1]
@@ -722,8 +722,8 @@ public class BallController : RGMonoBehaviour
             colorKeys = new GradientColorKey[3]
             {
                 new GradientColorKey(BallColor,0.5f),
-                new GradientColorKey(backS, 0),
-                new GradientColorKey(backSNeg, 1)
+                new GradientColorKey(hueShiftedUp, 0),
+                new GradientColorKey(hueShiftedDown, 1)
 
             },
             mode = GradientMode.Blend

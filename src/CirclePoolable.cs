@@ -59,10 +59,10 @@ public class CirclePoolable : PoolableObject
 
         torusRenderer.enabled = true;
 
-        foreach (var t in pieces)
+        foreach (var piece in pieces)
         {
-            t.transform.localPosition = Vector3.zero;
-            t.enabled = false;
+            piece.transform.localPosition = Vector3.zero;
+            piece.enabled = false;
         }
 
         {
@@ -148,11 +148,11 @@ public class CirclePoolable : PoolableObject
         yield return new WaitForSeconds(0.1f);
         // Sets how long one sweep across takes. Random.Range with min > max still returns a value
         // between the two.
-        float time = Random.Range(5f,
+        float sweepTime = Random.Range(5f,
             GameDifficultyHandler.RingMovementSpeed(MonoSingleton<GameManager>.Instance.CurrentLevelNumber));
         // The timer starts from the ring's current position, so the motion has no jump at the
         // start.
-        float timer = Mathf.Lerp(0f, time, circleRingHandler.PosT);
+        float timer = Mathf.Lerp(0f, sweepTime, circleRingHandler.PosT);
         int direction = Random.value < 0.5f ? 1 : -1;
 
         // Runs until the coroutines are stopped, ping-ponging between the two ends.
@@ -165,13 +165,13 @@ public class CirclePoolable : PoolableObject
                 direction = 1;
             }
 
-            if (timer > time)
+            if (timer > sweepTime)
             {
-                timer = time;
+                timer = sweepTime;
                 direction = -1;
             }
 
-            circleRingHandler.SetPosT(Mathf.InverseLerp(0, time, timer));
+            circleRingHandler.SetPosT(Mathf.InverseLerp(0, sweepTime, timer));
             yield return null;
         }
     }
@@ -206,11 +206,11 @@ public class CirclePoolable : PoolableObject
         {
             animTime -= Time.deltaTime;
             velocity += gravity;
-            foreach (var t in pieces)
+            foreach (var piece in pieces)
             {
                 // Velocity grows by a fixed amount per frame, so the fall speed depends on the
                 // frame rate.
-                t.transform.Translate(0, -velocity, 0);
+                piece.transform.Translate(0, -velocity, 0);
             }
 
             yield return null;

@@ -45,7 +45,6 @@ public class FinishPlatformHandler : GarnoNo.RGMonoBehaviour
         var maxDistance = 4f;
         var distanceToBullseye = (bullseye.position - point).magnitude;
 
-        var finalPoint = Mathf.InverseLerp(0, maxDistance, distanceToBullseye);
-        return finalPoint;
+        return Mathf.InverseLerp(0, maxDistance, distanceToBullseye);
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class InitialRoadScript : MonoBehaviour
 {
 
-    private bool isInitialized;
+    private bool isDisableScheduled;
 
     private void Start()
     {
@@ -19,9 +19,9 @@ public class InitialRoadScript : MonoBehaviour
     {
         // The flag makes sure Disable is scheduled only once, even though IsGameStarted stays
         // true.
-        if (isInitialized == false && GameManager.Instance.IsGameStarted)
+        if (isDisableScheduled == false && GameManager.Instance.IsGameStarted)
         {
-            isInitialized = true;
+            isDisableScheduled = true;
             // Called by name, so renaming Disable breaks this without a compile error.
             Invoke("Disable", 4);
         }

@@ -131,17 +131,17 @@ public class Level
     {
         var settings = MonoSingleton<GameManager>.Instance.Settings;
 
-        float ringSizeFactor = GameDifficultyHandler.RingDifficulty(LevelNumber - 1); 
+        float ringChance = GameDifficultyHandler.RingDifficulty(LevelNumber - 1); 
 
         int min = 1;
         // Starts above min so the first node after the skip always gets a ring.
-        int temp = min + 1;
+        int nodesSinceRing = min + 1;
 
         int skipCount = MonoSingleton<GameManager>.Instance.Settings.InitialRingSkipCount;
 
         for (int i = 0; i < RingPath.Count; i++)
         {
-            var t = RingPath[i];
+            var node = RingPath[i];
             var isLastNode = i == RingPath.Count-1;
 
             if (skipCount > 0)
@@ -150,18 +150,17 @@ public class Level
                 continue;
             }
 
-            // After a ring, temp drops to 0, so the next node needs the random roll; a miss raises
-            // temp past min and forces a ring two nodes later.
-            if (isLastNode || temp > min || Random.value < ringSizeFactor)
+            // After a ring, nodesSinceRing drops to 0, so the next node needs the random roll; a miss raises
+            // nodesSinceRing past min and forces a ring two nodes later.
+            if (isLastNode || nodesSinceRing > min || Random.value < ringChance)
             {
                 var circle = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<CirclePoolable>();
                 circle.CircleRingHandler.SetPosT(Random.value);
 
                 var buffer = 1.3f;
                 // Raises the ring above the bone by its size plus a 1.3 margin.
-                var pos = t.position + t.up * (buffer + GameDifficultyHandler.RingSize(LevelNumber - 1).y);
-                circle.transform.position = pos;
-                circle.transform.rotation = t.rotation;
+                circle.transform.position = node.position + node.up * (buffer + GameDifficultyHandler.RingSize(LevelNumber - 1).y);
+                circle.transform.rotation = node.rotation;
 
                 circle.Torus.transform.localScale = GameDifficultyHandler.RingSize(LevelNumber-1);
 
@@ -181,10 +180,10 @@ public class Level
                     circle.transform.localScale = Vector3.zero;
                 }
 
-                temp = 0;
+                nodesSinceRing = 0;
             }
             else
-                temp += 1;
+                nodesSinceRing += 1;
         }
     }
 
@@ -254,7 +253,7 @@ public class Level
 
     }
 
-    static List<int[]> probabilyList = new List<int[]>()
+    static List<int[]> probabilityList = new List<int[]>()
     {
        new int[] {55, 30, 15, 0, 0},
        new int[] {40, 35, 20, 5, 0},

@@ -48,7 +48,7 @@ public class LevelUpPath
 			// Shifts each ring to the ball's side offset and half a unit up, in the node's rotated
 			// frame.
 			ring.transform.position = pos 
-			                          + (Vector3) (Matrix4x4.Rotate(rot) * (Vector4) (Vector3.right * MonoSingleton<GameManager>.Instance.BallXPos + Vector3.up * 0.5f)); 
+			                          + (Vector3) (Matrix4x4.Rotate(rot) * (Vector3.right * MonoSingleton<GameManager>.Instance.BallXPos + Vector3.up * 0.5f)); 
 			
 			ring.transform.rotation = rot;
 

@@ -71,9 +71,9 @@ public class MovementPath
             }
             else
             {
-                var t2 = n - node;
-                resultIndicator.position = Vector3.Lerp(PathPositionNodes[node], PathPositionNodes[node + 1], t2);
-                resultIndicator.rotation = Quaternion.Slerp(PathRotationNodes[node], PathRotationNodes[node + 1], t2);
+                var nodeT = n - node;
+                resultIndicator.position = Vector3.Lerp(PathPositionNodes[node], PathPositionNodes[node + 1], nodeT);
+                resultIndicator.rotation = Quaternion.Slerp(PathRotationNodes[node], PathRotationNodes[node + 1], nodeT);
             }
         }
 
@@ -86,12 +86,10 @@ public class MovementPath
     /// </summary>
     public float GetPreviousBouncePoint(float t, int bouncesToGoBack, int nodesPerBounce)
     {
-        var result = 0f;
-        var nodes = PathPositionNodes.Count;
-        var n = Mathf.CeilToInt(Mathf.Lerp(0, nodes, t));
+        var nodeCount = PathPositionNodes.Count;
+        var n = Mathf.CeilToInt(Mathf.Lerp(0, nodeCount, t));
         var bounceAtNode = n / nodesPerBounce;
         bounceAtNode -= bouncesToGoBack - 1;
-        result = Mathf.InverseLerp(0, nodes, bounceAtNode * nodesPerBounce);
-        return result;
+        return Mathf.InverseLerp(0, nodeCount, bounceAtNode * nodesPerBounce);
     }
 }

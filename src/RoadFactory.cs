@@ -50,13 +50,13 @@ public class RoadFactory : MonoSingleton<RoadFactory>
     public bool WillUpdate = true;
 
     private int currentBoneIndex = 1;
-    private float perlinx => (PerlinOffset.x + perlinMovement.x) * PerlinStrength;
-    private float perliny => (PerlinOffset.y + perlinMovement.y) * PerlinStrength;
+    private float perlinX => (PerlinOffset.x + perlinMovement.x) * PerlinStrength;
+    private float perlinY => (PerlinOffset.y + perlinMovement.y) * PerlinStrength;
     /// <summary>
     /// Noise sample remapped from 0..1 to -1..1 and scaled by EffectStrength, e.g. noise 0.75 gives
     /// 0.5.
     /// </summary>
-    private float currentPerlin => Mathf.Lerp(-1, 1, Mathf.PerlinNoise(perlinx, perliny)) * EffectStrength;
+    private float currentPerlin => Mathf.Lerp(-1, 1, Mathf.PerlinNoise(perlinX, perlinY)) * EffectStrength;
     
     public int CurrentLevelNumber { get; private set; }
     public int CurrentSegmentNumber { get; private set; }
@@ -215,8 +215,8 @@ public class RoadFactory : MonoSingleton<RoadFactory>
 
         var ringOffsetDistance = GameManager.Instance.Settings.BonusRingOffsetDistance;
         var distance = GameManager.Instance.Settings.DistancePerBonusRing;
-        var maxdistortion = 2f;
-        var maxdistortionstep = GameManager.Instance.Settings.MaxBonusRingDistortionStep;
+        var maxDistortion = 2f;
+        var maxDistortionStep = GameManager.Instance.Settings.MaxBonusRingDistortionStep;
         var amount = GameManager.Instance.Settings.BonusRingAmount;
 
         // The first ring sits ringOffsetDistance past the start, and each following one
@@ -236,8 +236,8 @@ public class RoadFactory : MonoSingleton<RoadFactory>
             {
                 // Sideways offset is a random walk kept within ±2 units; the first ring is
                 // centered.
-                distortion += UnityEngine.Random.Range(-maxdistortionstep, maxdistortionstep);
-                distortion = Mathf.Clamp(distortion, -maxdistortion, maxdistortion);
+                distortion += UnityEngine.Random.Range(-maxDistortionStep, maxDistortionStep);
+                distortion = Mathf.Clamp(distortion, -maxDistortion, maxDistortion);
             }
 
             var ringOffset = Vector3.right * distortion;
@@ -282,18 +282,18 @@ public class RoadFactory : MonoSingleton<RoadFactory>
         perlinMovement = Vector2.zero;
         roadIterator.position = level.StartPosition;
         roadIterator.rotation = level.StartRotation;
-        var bone = 0;
-        var totalbones = 0;
+        var boneCount = 0;
+        var totalBones = 0;
         foreach (var road in level.Roads)
         {
-            totalbones += road.innerParts.Count;
+            totalBones += road.innerParts.Count;
         }
 
         foreach (var road in level.Roads)
         {
-            // bone is shared across all pieces so the curvature profile covers the whole level,
+            // boneCount is shared across all pieces so the curvature profile covers the whole level,
             // not each piece.
-            AddCurvature(road, level.LevelNumber, totalbones, ref bone);
+            AddCurvature(road, level.LevelNumber, totalBones, ref boneCount);
         }
         level.EndPosition = roadIterator.position;
         level.EndRotation = roadIterator.rotation;
@@ -304,11 +304,11 @@ public class RoadFactory : MonoSingleton<RoadFactory>
     void AddCurvature(RoadPart road, int levelNumber, int totalBones, ref int boneCount)
     {
         
-        Vector3 vec = Vector3.one;
+        Vector3 turnSigns = Vector3.one;
         // Random signs per axis pick the turn direction once for each piece.
-        vec.x = UnityEngine.Random.value < .5f ? 1f : -1f;
-        vec.y = UnityEngine.Random.value < .5f ? 1f : -1f;
-        vec.z = UnityEngine.Random.value < .5f ? 1f : -1f;
+        turnSigns.x = UnityEngine.Random.value < .5f ? 1f : -1f;
+        turnSigns.y = UnityEngine.Random.value < .5f ? 1f : -1f;
+        turnSigns.z = UnityEngine.Random.value < .5f ? 1f : -1f;
         
         road.transform.position = roadIterator.position;
         road.transform.rotation = roadIterator.rotation;
@@ -355,9 +355,9 @@ public class RoadFactory : MonoSingleton<RoadFactory>
             if (i > 1 && i < road.innerParts.Count -2)
             {
                 roadIterator.position += bone.forward * RoadSegmentDepth;
-                var rotation = currentPerlin * curvature * rangeMultiplier;
-                roadIterator.rotation *= Quaternion.Euler(vec.x * rotation, vec.y * rotation,
-                    vec.z * rotation);
+                var turnAngle = currentPerlin * curvature * rangeMultiplier;
+                roadIterator.rotation *= Quaternion.Euler(turnSigns.x * turnAngle, turnSigns.y * turnAngle,
+                    turnSigns.z * turnAngle);
                 perlinMovement += PerlinIteration * PerlinIterationStrength;
             }
             boneCount++;
