@@ -22,9 +22,9 @@ public class AdsManager : MonoSingleton<AdsManager>
     private double lastGameplayStartTime = 0;
     private double lastRewardedShownTime = 0;
     private bool isFirstBoot;
-    private int deathCount;
+    private int endedGameplayCount;
     
-    private ExponentialBackoff.ExpBackoff backOff;
+    private ExponentialBackoff.ExpBackoff interstitialBackOff;
     private ExponentialBackoff.ExpBackoff rewardedBackOff;
 
     private bool isAnalyticsInitialized = false;
@@ -63,7 +63,7 @@ public class AdsManager : MonoSingleton<AdsManager>
         AddAdUnitsToStateMaps(_interstitialAdUnits);
         AddAdUnitsToStateMaps(_rewardedVideoAdUnits);
 
-        backOff = ExponentialBackoff.CreateExpBackoff(LoadInters, "InterstitialAd");
+        interstitialBackOff = ExponentialBackoff.CreateExpBackoff(LoadInters, "InterstitialAd");
         rewardedBackOff = ExponentialBackoff.CreateExpBackoff(LoadRewarded, "RewardedAd");
     }
 
@@ -133,19 +133,19 @@ public class AdsManager : MonoSingleton<AdsManager>
         MaxSdk.LoadRewardedAd(_rewardedVideoAdUnits.First());
     }
 
-    private void MaxSdkCallbacks_OnInterstitialLoadFailedEvent(string arg1, int arg2)
+    private void MaxSdkCallbacks_OnInterstitialLoadFailedEvent(string adUnitId, int errorCode)
     {
         // Failed loads retry with exponential backoff; a successful load resets it.
-        backOff.Start();
+        interstitialBackOff.Start();
     }
 
     private void IntersLoaded(string adUnit)
     {
         adUnitToLoadedMapping[adUnit] = true;
-        backOff.Reset();
+        interstitialBackOff.Reset();
     }
 
-    private void MaxSdkCallbacks_OnRewardedAdLoadFailedEvent(string arg1, int arg2)
+    private void MaxSdkCallbacks_OnRewardedAdLoadFailedEvent(string adUnitId, int errorCode)
     {
         rewardedBackOff.Start();
     }
@@ -289,7 +289,7 @@ public class AdsManager : MonoSingleton<AdsManager>
             // the normal interval.
             if (isFirstBoot)
             {
-                if (totalDiffFromLastShow >= 10000 || deathCount >= 2)
+                if (totalDiffFromLastShow >= 10000 || endedGameplayCount >= 2)
                 {
                     return true;
                 }
@@ -297,10 +297,10 @@ public class AdsManager : MonoSingleton<AdsManager>
 
             // The interval defaults to 25 seconds if remote config can't supply one; e.g. 25
             // becomes 25000 ms.
-            var adKey = 25f;
-            try { adKey = MonoSingleton<FirebaseManager>.Instance.GetAdsInterval(); } catch { }
+            var adIntervalSeconds = 25f;
+            try { adIntervalSeconds = MonoSingleton<FirebaseManager>.Instance.GetAdsInterval(); } catch { }
 
-            if (totalDiffFromLastShow >= (adKey * 1000))
+            if (totalDiffFromLastShow >= (adIntervalSeconds * 1000))
             {
                 return true;
             }
@@ -321,7 +321,7 @@ public class AdsManager : MonoSingleton<AdsManager>
 
         if (isFirstBoot)
         {
-            deathCount++;
+            endedGameplayCount++;
         }
     }
 
@@ -338,10 +338,10 @@ public class AdsManager : MonoSingleton<AdsManager>
     public bool CanShowRewarded()
     {
         // When no rewarded ad is loaded, a load is started and false is returned.
-        var result = adUnitToLoadedMapping[_rewardedVideoAdUnits.First()];
-        if (!result)
+        var isLoaded = adUnitToLoadedMapping[_rewardedVideoAdUnits.First()];
+        if (!isLoaded)
             MaxSdk.LoadRewardedAd(_rewardedVideoAdUnits.First());
-        return result;
+        return isLoaded;
     }
 
     public void DestroyBanner()
@@ -362,9 +362,9 @@ public class AdsManager : MonoSingleton<AdsManager>
                 // With nothing saved, the default is now, so the first resume counts zero elapsed
                 // seconds.
                 var offGameTimestampString = PlayerPrefs.GetString(TimestampKey, DateTime.UtcNow.ToFileTimeUtc().ToString());
-                long lOffGameTimestamp = Convert.ToInt64(offGameTimestampString);
+                long offGameFileTime = Convert.ToInt64(offGameTimestampString);
                 isOffGameTimestampLoaded = true;
-                _offGameTimestamp = DateTime.FromFileTimeUtc(lOffGameTimestamp);
+                _offGameTimestamp = DateTime.FromFileTimeUtc(offGameFileTime);
             }
 
             return _offGameTimestamp;
@@ -381,12 +381,10 @@ public class AdsManager : MonoSingleton<AdsManager>
         {
             DateTime offGameTimestampCache = offGameTimestamp;
             DateTime onGameTimestamp = DateTime.UtcNow;
-            TimeSpan tsElapsed = onGameTimestamp.Subtract(offGameTimestampCache);
-            double dSecs = tsElapsed.TotalSeconds;
+            TimeSpan elapsed = onGameTimestamp.Subtract(offGameTimestampCache);
+            double elapsedSeconds = elapsed.TotalSeconds;
             // Clock changes that would give a negative span are clamped to zero.
-            int iSecs = dSecs > 0 ? (int)dSecs : 0;
-
-            return iSecs;
+            return elapsedSeconds > 0 ? (int)elapsedSeconds : 0;
         }
     }
 

@@ -52,11 +52,11 @@ public class ContinuePanel : MonoBehaviour
         willContinue = isCountdownEnded = false;
         percentageText.text = string.Format("%{0} Completed", percentage);
         canvasGroup.alpha = 1;
-        float timeBetweenObjectUiPop = 0.1f;
+        float popDuration = 0.1f;
         foreach (AnimatedTransformDetails detail in uiElements)
         {
             // Every element gets the same 0.1 s pop, and its own Delay staggers them.
-            PopElementIn(detail.Transform.gameObject, timeBetweenObjectUiPop, detail.Delay);
+            PopElementIn(detail.Transform.gameObject, popDuration, detail.Delay);
         }
         // The No Thanks text fades in only after a 2 s delay, so the player sees the continue
         // offer first.
@@ -150,7 +150,7 @@ public class ContinuePanel : MonoBehaviour
         isAdInProgress = false;
     }
 
-    private void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward label)
+    private void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward)
     {
         Debug.Log("ALEX Reward RECEIVED");
         willContinue = true;
@@ -243,7 +243,7 @@ public class ContinuePanel : MonoBehaviour
         }
     }
 
-    private void OnRewardedLoaded(string obj)
+    private void OnRewardedLoaded(string adUnitId)
     {
         AdsManager.Instance.ShowRewarded();
 

@@ -27,9 +27,9 @@ public class DeveloperPanelHandler : RGMonoBehaviour
     [SerializeField] private TMP_InputField levelOverrideField;
 
     private int groupKey;
-    private Color tempColor;
+    private Color pickedColor;
     private bool bgTextureOverride;
-    private string roadTextureURL;
+    private string bgTextureURL;
     private bool isLevelOverride;
     private int levelOverride;
     private bool isApplySettingsInProgress;
@@ -68,19 +68,17 @@ public class DeveloperPanelHandler : RGMonoBehaviour
         // Toggles must not have more entries than colorsToOverride, which has three.
         for (int i = 0; i < Toggles.Length; i++)
         {
-            Toggle tog = Toggles[i];
-
-            tog.isOn = colorsToOverride[i];
+            Toggles[i].isOn = colorsToOverride[i];
         }
 
-        roadTextureURL = SJUserDataManager.Instance.BGTextureOverride;
+        bgTextureURL = SJUserDataManager.Instance.BGTextureOverride;
         bgTextureToggle.isOn = SJUserDataManager.Instance.IsBGTextureOverride;
         levelOverrideToggle.isOn = SJUserDataManager.Instance.IsLevelOverride;
     }
 
     private void OnColorPickerChange(Color color)
     {
-        tempColor = color;
+        pickedColor = color;
     }
 
     /// <summary>
@@ -103,57 +101,54 @@ public class DeveloperPanelHandler : RGMonoBehaviour
         Debug.Log("Product: " + option);
     }
 
-    public void OnRoadTextureURLChange(string option)
+    public void OnRoadTextureURLChange(string url)
     {
-        if (!string.IsNullOrEmpty(option))
+        if (!string.IsNullOrEmpty(url))
         {
-            roadTextureURL = option;
+            bgTextureURL = url;
             // A new URL marks the texture as not downloaded until Apply fetches it.
             SJUserDataManager.Instance.IsBGTextureOverrideDownloaded = false;
         }
         else
         {
-            roadTextureURL = null;
+            bgTextureURL = null;
         }
     }
 
-    public void OnRoadTextureOverrideChange(bool option)
+    public void OnRoadTextureOverrideChange(bool isOn)
     {
-        bgTextureOverride = option;
-        bgTextureURLGroup.SetActive(option);
+        bgTextureOverride = isOn;
+        bgTextureURLGroup.SetActive(isOn);
     }
 
-    public void OnBGColorToggle(bool option)
+    public void OnBGColorToggle(bool isOn)
     {
-        int colorIndex = 0;
-        OnColorToggle(option, colorIndex);
+        OnColorToggle(isOn, (int)ColorChangeType.BGColor);
     }
 
-    public void OnBallColorToggle(bool option)
+    public void OnBallColorToggle(bool isOn)
     {
-        int colorIndex = 1;
-        OnColorToggle(option, colorIndex);
+        OnColorToggle(isOn, (int)ColorChangeType.BallColor);
     }
 
-    public void OnRoadColorToggle(bool option)
+    public void OnRoadColorToggle(bool isOn)
     {
-        int colorIndex = 2;
-        OnColorToggle(option, colorIndex);
+        OnColorToggle(isOn, (int)ColorChangeType.RoadColor);
     }
 
-    public void OnLevelOverrideToggle(bool option)
+    public void OnLevelOverrideToggle(bool isOn)
     {
-        isLevelOverride = option;
+        isLevelOverride = isOn;
 
         // Turning the override off writes -1 to the saved value at once. Turning it on keeps the
         // stored level.
-        SJUserDataManager.Instance.LevelOverride = option ? SJUserDataManager.Instance.LevelOverride : -1;
+        SJUserDataManager.Instance.LevelOverride = isOn ? SJUserDataManager.Instance.LevelOverride : -1;
 
         // The field is empty when the override is off or no level is stored, which is shown by a
         // negative value.
-        levelOverrideField.text = !option ? string.Empty : (SJUserDataManager.Instance.LevelOverride >= 0) ? SJUserDataManager.Instance.LevelOverride.ToString() : string.Empty;
+        levelOverrideField.text = !isOn ? string.Empty : (SJUserDataManager.Instance.LevelOverride >= 0) ? SJUserDataManager.Instance.LevelOverride.ToString() : string.Empty;
 
-        levelOverrideField.interactable = option;
+        levelOverrideField.interactable = isOn;
 
         levelOverride = SJUserDataManager.Instance.LevelOverride;
     }
@@ -172,23 +167,23 @@ public class DeveloperPanelHandler : RGMonoBehaviour
         }
     }
 
-    private void OnColorToggle(bool option, int index)
+    private void OnColorToggle(bool isOn, int index)
     {
         Button btn = ColorButtons[index];
         Color col = colorsToChange[index];
 
-        colorsToOverride[index] = option;
+        colorsToOverride[index] = isOn;
         // A disabled colour shows as white but keeps its staged value, so switching it back on
         // restores that colour.
-        btn.targetGraphic.color = option ? col : Color.white;
-        btn.interactable = option;
+        btn.targetGraphic.color = isOn ? col : Color.white;
+        btn.interactable = isOn;
     }
 
     //Overide Color
     public void OnColorPickerSaveTap()
     {
-        colorsToChange[(int)currentColorType] = tempColor;
-        ColorButtons[(int)currentColorType].targetGraphic.color = tempColor;
+        colorsToChange[(int)currentColorType] = pickedColor;
+        ColorButtons[(int)currentColorType].targetGraphic.color = pickedColor;
 
         ColorPicker.gameObject.SetActive(false);
     }
@@ -224,9 +219,9 @@ public class DeveloperPanelHandler : RGMonoBehaviour
         {
             // If the URL is empty or the download gives no texture, IsBGTextureOverride keeps its
             // previous value.
-            if (!string.IsNullOrEmpty(roadTextureURL))
+            if (!string.IsNullOrEmpty(bgTextureURL))
             {
-                WWW request = new WWW(roadTextureURL);
+                WWW request = new WWW(bgTextureURL);
                 yield return request;
 
                 Texture2D tex = request.texture;
@@ -249,7 +244,7 @@ public class DeveloperPanelHandler : RGMonoBehaviour
         SJUserDataManager.Instance.IsBGColorOverride = colorsToOverride[(int)ColorChangeType.BGColor];
         SJUserDataManager.Instance.BGColorOverride = colorsToChange[(int)ColorChangeType.BGColor];
 
-        SJUserDataManager.Instance.BGTextureOverride = roadTextureURL;
+        SJUserDataManager.Instance.BGTextureOverride = bgTextureURL;
 
         SJUserDataManager.Instance.IsBallColorOverride = colorsToOverride[(int)ColorChangeType.BallColor];
         SJUserDataManager.Instance.BallColorOverride = colorsToChange[(int)ColorChangeType.BallColor];

@@ -32,7 +32,7 @@ public class ExtraGemsHandler : RGMonoBehaviour
         hasListenersAttached = true;
     }
 
-    private void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward label)
+    private void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward)
     {
         watched = true;
     }
@@ -121,7 +121,7 @@ public class ExtraGemsHandler : RGMonoBehaviour
         plusHundredVisual.SetActive(true);
         iTween.ScaleFrom(plusHundredVisual, iTween.Hash("scale", Vector3.zero, "time", 0.3f));
 
-        var plusHundredVisualCG = plusHundredVisual.GetComponent<CanvasGroup>();
+        var plusHundredCanvasGroup = plusHundredVisual.GetComponent<CanvasGroup>();
         float plusHundredAnimTime = 1.5f;
         float ascendSpeed = 0.03f;
         float fadeSpeed = 0.075f;
@@ -136,7 +136,7 @@ public class ExtraGemsHandler : RGMonoBehaviour
             plusHundredVisual.transform.Translate(0, ascendSpeed, 0);
             if (currentTime > plusHundredAnimTime / 2f)
             {
-                plusHundredVisualCG.alpha -= fadeSpeed;
+                plusHundredCanvasGroup.alpha -= fadeSpeed;
             }
 
             // Swings between 0° and -10° and back every second.

@@ -20,7 +20,7 @@ public class GameDifficultyHandler : MonoSingleton<GameDifficultyHandler>
     {
         // Each entry is a value scaled by 100 and floored, so 0.255 becomes 25; index i maps to
         // Obstacle i.
-        var returnValue = new int[]
+        return new int[]
         {
             Mathf.FloorToInt(Instance.GetDifficulty(DifficultyTypes.Obstacle0).GetValue(currentLevel) * 100),
             Mathf.FloorToInt(Instance.GetDifficulty(DifficultyTypes.Obstacle1).GetValue(currentLevel) * 100),
@@ -28,7 +28,6 @@ public class GameDifficultyHandler : MonoSingleton<GameDifficultyHandler>
             Mathf.FloorToInt(Instance.GetDifficulty(DifficultyTypes.Obstacle3).GetValue(currentLevel) * 100),
             Mathf.FloorToInt(Instance.GetDifficulty(DifficultyTypes.Obstacle4).GetValue(currentLevel) * 100),
         };
-        return returnValue;
     }
 
     public static float RingMovementSpeed(int currentLevel)
@@ -59,15 +58,15 @@ public class GameDifficultyHandler : MonoSingleton<GameDifficultyHandler>
 
     private BaseDifficultyScript GetDifficulty(DifficultyTypes type)
     {
-        BaseDifficultyScript returnValue = null;
+        BaseDifficultyScript difficulty = null;
         // Indexes the list by the enum value, so the Inspector order must match DifficultyTypes; a
         // missing entry returns null and the caller's GetValue throws.
         if ((int) type < difficulties.List.Count)
         {
-            returnValue = difficulties[(int) type];
+            difficulty = difficulties[(int) type];
         }
 
-        return returnValue;
+        return difficulty;
     }
 
     /// <summary>
@@ -84,8 +83,7 @@ public class GameDifficultyHandler : MonoSingleton<GameDifficultyHandler>
         {
             // Uses level + 1, so level 30 gives t = 1/25 and size 1.48, and level 54 gives t = 1
             // and size 1, matching the value used from 55.
-            var tmp = currentLevel + 1;
-            var t = Mathf.InverseLerp(30, 55, tmp);
+            var t = Mathf.InverseLerp(30, 55, currentLevel + 1);
 
             var size = Mathf.Lerp(1.5f, 1f, t);
 

@@ -115,8 +115,7 @@ public class GameManager : MonoSingleton<GameManager>
     {
         get
         {
-            var t = Mathf.InverseLerp(0, 5, CurrentLevelNumber);
-            return t;
+            return Mathf.InverseLerp(0, 5, CurrentLevelNumber);
         }
     }
 
@@ -214,7 +213,7 @@ public class GameManager : MonoSingleton<GameManager>
         {
             if (!SJUserDataManager.Instance.IsBGTextureOverrideDownloaded)
             {
-                StartCoroutine(RoadTextureDownloadRoutine());
+                StartCoroutine(BGTextureDownloadRoutine());
             }
             else
             {
@@ -229,13 +228,13 @@ public class GameManager : MonoSingleton<GameManager>
         }
     }
 
-    private IEnumerator RoadTextureDownloadRoutine()
+    private IEnumerator BGTextureDownloadRoutine()
     {
-        var roadTextureURL = SJUserDataManager.Instance.BGTextureOverride;
+        var bgTextureURL = SJUserDataManager.Instance.BGTextureOverride;
 
-        if (!string.IsNullOrEmpty(roadTextureURL))
+        if (!string.IsNullOrEmpty(bgTextureURL))
         {
-            var request = new WWW(roadTextureURL);
+            var request = new WWW(bgTextureURL);
             yield return request;
 
             Texture2D tex;
@@ -257,14 +256,12 @@ public class GameManager : MonoSingleton<GameManager>
 
     public void UpdateBall()
     {
-        var type = MonoSingleton<MarketManager>.Instance.CurrentBall;
-        ball.UpdateBallMesh(type.Mesh);
+        ball.UpdateBallMesh(MonoSingleton<MarketManager>.Instance.CurrentBall.Mesh);
     }
 
     public void UpdateRoad()
     {
-        var type = MonoSingleton<MarketManager>.Instance.CurrentRoad;
-        roadTextureHandler.SetRoadPattern(type);
+        roadTextureHandler.SetRoadPattern(MonoSingleton<MarketManager>.Instance.CurrentRoad);
     }
 
 
@@ -380,11 +377,11 @@ public class GameManager : MonoSingleton<GameManager>
         // The game counter is raised before the interstitial check so the ads and review logic see
         // this game counted.
         ++GameCount;
-        var showAds = MonoSingleton<AdsManager>.Instance.TryShowInterstitial();
+        var hasShownInterstitial = MonoSingleton<AdsManager>.Instance.TryShowInterstitial();
         IsGameOver = true;
 
         // The review prompt only shows when no interstitial was shown, so the two never stack.
-        if (!showAds)
+        if (!hasShownInterstitial)
         {
             ReviewManager.CheckAndShowReviewNag(ratingPopupTemplate, "https://itunes.apple.com/app/id0000000000");
         }
@@ -454,33 +451,32 @@ public class GameManager : MonoSingleton<GameManager>
 
     private LevelUpPath GetLevelUpPath()
     {
-        var returnValue = new LevelUpPath();
+        var levelUpPath = new LevelUpPath();
         Level currentLevel = MonoSingleton<RoadFactory>.Instance.CurrentLevel;
         var path = new List<Vector3>();
         var rotations = new List<Quaternion>();
 
-        var nodeCnt = 40;
+        var nodeCount = 40;
 
-        for (var i = 0; i < nodeCnt; i++)
+        for (var i = 0; i < nodeCount; i++)
         {
             // t runs from 0 to 1 inclusive across the 40 nodes.
-            var t = (float) i / (float) (nodeCnt - 1);
+            var t = (float) i / (nodeCount - 1);
             var pos = Vector3.Lerp(currentLevel.MovementPath[currentLevel.MovementPath.Count - 1].position,
                 currentLevel.NextLevelStartPosition, t);
             // Adds an arc up to 10 units along the end rotation's up axis, zero at both ends and
             // peaking at t = 0.5; the constant converts degrees to radians.
-            pos += (Vector3) (currentLevel.EndPosRotation * (Vector3.up * 10f * Mathf.Sin(Mathf.Lerp(0, 180, t) * 0.01745329222f)));
+            pos += (Vector3) (currentLevel.EndPosRotation * (Vector3.up * 10f * Mathf.Sin(Mathf.Lerp(0, 180, t) * Mathf.Deg2Rad)));
             path.Add(pos);
 
-            var rot = currentLevel.EndRotation;
-            rotations.Add(rot);
+            rotations.Add(currentLevel.EndRotation);
         }
 
-        returnValue.Path.PathPositionNodes = path;
-        returnValue.Path.PathRotationNodes = rotations;
-        returnValue.GenerateRings();
+        levelUpPath.Path.PathPositionNodes = path;
+        levelUpPath.Path.PathRotationNodes = rotations;
+        levelUpPath.GenerateRings();
 
-        return returnValue;
+        return levelUpPath;
     }
 
 
@@ -517,19 +513,19 @@ public class GameManager : MonoSingleton<GameManager>
     {
         // Ring progress fills the bar only to 1 minus one leap, keeping the last leap for the
         // finish.
-        var count = (float) collectedRingCount / (float) ringCountPerLevel;
-        var returnValue = 0f;
-        if (count < 1)
+        var ringProgress = (float) collectedRingCount / ringCountPerLevel;
+        var progress = 0f;
+        if (ringProgress < 1)
         {
-            returnValue = Mathf.Lerp(0, 1 - leapProgressLength, count);
+            progress = Mathf.Lerp(0, 1 - leapProgressLength, ringProgress);
         }
         else
         {
-            returnValue = 1 - leapProgressLength + lastProgressInLeap;
-            lastProgressInLeap += (1 - returnValue) / 8;
+            progress = 1 - leapProgressLength + lastProgressInLeap;
+            lastProgressInLeap += (1 - progress) / 8;
         }
 
-        return returnValue;
+        return progress;
     }
 
     public void IncreaseScore(int score)
@@ -562,14 +558,14 @@ public class GameManager : MonoSingleton<GameManager>
         var ballColor = ColorHSV.Lerp(fromSetup.BallColor, toSetup.BallColor, val);
         var topMenuColor = ColorHSV.Lerp(fromSetup.TopBarColor, toSetup.TopBarColor, val);
         // The bullseye keeps the from colour during a blend unless the road colour is overridden.
-        var realRoadColor = (Color) fromSetup.RoadColor;
+        var realRoadColor = fromSetup.RoadColor;
 
         var feverColor = new ColorHSV(Settings.FeverBG);
 
 
         if (SJUserDataManager.Instance.IsBGColorOverride)
         {
-            bgColor = (Color) new ColorHSV(SJUserDataManager.Instance.BGColorOverride);
+            bgColor = new ColorHSV(SJUserDataManager.Instance.BGColorOverride);
         }
 
         if (SJUserDataManager.Instance.IsBallColorOverride)
@@ -580,7 +576,7 @@ public class GameManager : MonoSingleton<GameManager>
         if (SJUserDataManager.Instance.IsRoadColorOverride)
         {
             roadColor = new ColorHSV(SJUserDataManager.Instance.RoadColorOverride);
-            realRoadColor = (Color) roadColor;
+            realRoadColor = roadColor;
         }
 
         bgCamera.backgroundColor = bgColor;

@@ -53,12 +53,12 @@ public class GameServicesManager : MonoSingleton<GameServicesManager>
     /// <summary>
     /// Scores reported before or without a successful sign-in are dropped, not queued.
     /// </summary>
-    public void PostScoreOnLeaderBoard(int myScore)
+    public void PostScoreOnLeaderBoard(int score)
     {
         if (IsLoginSuccessful)
         {
             Debug.Log("REPORT SCORE");
-            Social.ReportScore(myScore, leaderboardId, null);
+            Social.ReportScore(score, leaderboardId, null);
         }
     }
 
