@@ -274,7 +274,7 @@ public class BallMarketItem : PoolableObject
         RemoveEvents();
     }
 
-    void OnRewardedVideoReceivedRewardEvent(string arg1, MaxSdkBase.Reward arg2)
+    void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward)
     {
         // The count is stored in PlayerPrefs through BallType, so progress toward a video unlock
         // carries over between sessions.

@@ -18,7 +18,7 @@ public class MarketBallItemImageController : RGMonoBehaviour
     
     float t = 0.5f;
 
-    private int way = 1;
+    private int direction = 1;
     
     /// <summary>
     /// Resets the swing to its midpoint, clears running tweens, then scales up to 1.08 after a 1.3
@@ -45,7 +45,7 @@ public class MarketBallItemImageController : RGMonoBehaviour
     {
         if (hasRotateAnimStarted)
         {
-            t += Time.deltaTime * speed * way;
+            t += Time.deltaTime * speed * direction;
 
             var z = Mathf.Lerp(-angle, angle, t);
             transform.localRotation = Quaternion.Euler(0f, 0f, z);
@@ -54,12 +54,12 @@ public class MarketBallItemImageController : RGMonoBehaviour
             {
                 t = 1f;
                 repeatCount++;
-                way *= -1;
+                direction *= -1;
             }
             else if (t <= 0f)
             {
                 t = 0f;
-                way *= -1;
+                direction *= -1;
             }
 
             // Stops only after t has reached 1 more than repeatLimit times and is back within 0.1

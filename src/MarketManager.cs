@@ -214,8 +214,8 @@ public class MarketManager : MonoSingleton<MarketManager>
     /// </summary>
     public bool CanAffordAnything()
     {
-        var oBall = BallTypeMarketList.Any(o => o.IsUnlocked == false && o.UnlockType == UnlockType.Ruby && o.CanAfford);
-        var oRoad = RoadPatternMarketList.Any(o => o.IsUnlocked == false && o.UnlockType == UnlockType.Ruby && o.CanAfford);
-        return oBall || oRoad;
+        var canAffordBall = BallTypeMarketList.Any(o => o.IsUnlocked == false && o.UnlockType == UnlockType.Ruby && o.CanAfford);
+        var canAffordRoad = RoadPatternMarketList.Any(o => o.IsUnlocked == false && o.UnlockType == UnlockType.Ruby && o.CanAfford);
+        return canAffordBall || canAffordRoad;
     }
 }

@@ -71,9 +71,9 @@ public class PopupMarket : PopupBase
         UpdateCurrency(SJUserDataManager.Instance.Currency);
         ballMarketItems = new List<BallMarketItem>();
 
-        var market = MarketManager.Instance.BallTypeMarketList;
+        var balls = MarketManager.Instance.BallTypeMarketList;
 
-        foreach (var ball in market)
+        foreach (var ball in balls)
         {
             var item = ObjectPooler.Instance.GetPooledObject<BallMarketItem>();
             item.Market = this;
@@ -86,9 +86,9 @@ public class PopupMarket : PopupBase
 
         roadMarketItems = new List<RoadMarketItem>();
 
-        var market2 = MarketManager.Instance.RoadPatternMarketList;
+        var roads = MarketManager.Instance.RoadPatternMarketList;
 
-        foreach (var road in market2)
+        foreach (var road in roads)
         {
             var item = ObjectPooler.Instance.GetPooledObject<RoadMarketItem>();
             item.Market = this;
@@ -104,14 +104,14 @@ public class PopupMarket : PopupBase
 
     public void RefreshMarket()
     {
-        foreach (var i in ballMarketItems)
+        foreach (var item in ballMarketItems)
         {
-            i.RefreshUI();
+            item.RefreshUI();
         }
 
-        foreach (var i in roadMarketItems)
+        foreach (var item in roadMarketItems)
         {
-            i.RefreshUI();
+            item.RefreshUI();
         }
     }
 

@@ -144,15 +144,15 @@ public class RoadMarketItem : PoolableObject
 
     public void OnBuyClick()
     {
-        var t = Instantiate(confirmationTemplate);
-        t.Icon = details.MarketIcon;
-        t.Price = details.Price;
+        var confirmation = Instantiate(confirmationTemplate);
+        confirmation.Icon = details.MarketIcon;
+        confirmation.Price = details.Price;
         // Purchase happens only through the confirmation popup's callback, never directly from the
         // tap.
-        t.OnConfirm += OnBuy;
+        confirmation.OnConfirm += OnBuy;
 
-        PopupManager.Instance.Show(t);
-        t.Init();
+        PopupManager.Instance.Show(confirmation);
+        confirmation.Init();
     }
 
     public void OnBuy()
@@ -253,7 +253,7 @@ public class RoadMarketItem : PoolableObject
         RemoveEvents();
     }
 
-    void OnRewardedVideoReceivedRewardEvent(string arg1, MaxSdkBase.Reward arg2)
+    void OnRewardedVideoReceivedRewardEvent(string adUnitId, MaxSdkBase.Reward reward)
     {
         // Increments and persists the watch count before comparing, so the last required video
         // unlocks immediately.

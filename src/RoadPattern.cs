@@ -65,7 +65,7 @@ public class RoadPattern : ScriptableObject
 
     public bool CanAfford
     {
-        get { return Price <= Mathf.RoundToInt((float)SJUserDataManager.Instance.Currency);}
+        get { return Price <= Mathf.RoundToInt(SJUserDataManager.Instance.Currency);}
     }
     
     /// <summary>

@@ -12,9 +12,9 @@ public class ScreenSizeHandler : RGMonoBehaviour
         // trims 145 each side.
         if (sizeDelta.y > 1334)
         {
-            float y = sizeDelta.y - 1334;
-            rectTransform.offsetMax = new Vector2(0, -(y / 2));
-            rectTransform.offsetMin = new Vector2(0, y / 2);
+            float excess = sizeDelta.y - 1334;
+            rectTransform.offsetMax = new Vector2(0, -(excess / 2));
+            rectTransform.offsetMin = new Vector2(0, excess / 2);
         }
     }
 }
