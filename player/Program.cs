@@ -49,17 +49,17 @@ public static class Program
         }
     }
 
-    static void Run(string[] w)
+    static void Run(string[] words)
     {
         var center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-        switch (w[0])
+        switch (words[0])
         {
             case "tap":
                 Mouse(center, true);
                 Mouse(center, false);
                 break;
             case "drag":
-                float dx = float.Parse(w[1], Inv);
+                float dx = float.Parse(words[1], Inv);
                 for (int i = 0; i <= 6; i++)
                 {
                     Mouse(center + new Vector3(dx * i / 6, 0, 0), true);
@@ -67,17 +67,17 @@ public static class Program
                 Mouse(center + new Vector3(dx, 0, 0), false);
                 break;
             case "key":
-                Input.PressKey(Enum.Parse<KeyCode>(w[1], true));
+                Input.PressKey(Enum.Parse<KeyCode>(words[1], true));
                 Engine.Frame(Dt);
                 break;
             case "wait":
-                for (int i = (int)Math.Round(double.Parse(w[1], Inv) * 60); i > 0; i--)
+                for (int i = (int)Math.Round(double.Parse(words[1], Inv) * 60); i > 0; i--)
                 {
                     Engine.Frame(Dt);
                 }
                 break;
             case "send":
-                Send(w[1], w[2], w.Length > 3 ? w[3] : null);
+                Send(words[1], words[2], words.Length > 3 ? words[3] : null);
                 break;
             case "show":
                 foreach (var root in Engine.Roots)
@@ -87,7 +87,7 @@ public static class Program
                 Console.WriteLine(BallLine());
                 break;
             default:
-                Console.WriteLine("player error: unknown command: " + w[0]);
+                Console.WriteLine("player error: unknown command: " + words[0]);
                 break;
         }
     }

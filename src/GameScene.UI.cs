@@ -244,12 +244,12 @@ public static partial class GameScene
     static T MarketItem<T>(string name) where T : PoolableObject
     {
         var item = UI(name, null, typeof(Image), typeof(T)).GetComponent<T>();
-        var ballItem = typeof(T) == typeof(BallMarketItem);
+        var isBallItem = typeof(T) == typeof(BallMarketItem);
         var icon = MakeImage("Icon", item.transform);
-        Set(item, ballItem ? "ballIcon" : "roadIcon", icon);
+        Set(item, isBallItem ? "ballIcon" : "roadIcon", icon);
         Set(item, "disableFilter", MakeImage("DisableFilter", item.transform));
         Set(item, "selectedObj", MakeImage("Selected", item.transform).gameObject);
-        if (!ballItem)
+        if (!isBallItem)
         {
             Set(item, "selectedIcon", MakeImage("SelectedIcon", item.transform).gameObject);
         }
@@ -267,7 +267,7 @@ public static partial class GameScene
         var group = UI("RubyGroup", item.transform, typeof(CanvasGroup));
         Set(item, "rubyGroup", group.GetComponent<CanvasGroup>());
         Set(item, "rubyAmountText", Text("Price", group.transform, "0"));
-        if (ballItem)
+        if (isBallItem)
         {
             Set(item, "giftSprite", sprite);
             Set(item, "imageHandler", icon.gameObject.AddComponent<MarketBallItemImageController>());

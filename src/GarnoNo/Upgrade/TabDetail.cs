@@ -41,8 +41,6 @@ namespace GarnoNo.Upgrade
       // shows 30.
       typeDescText.text = String.Format(upgradeDetails.Setup.Description, upgradeDetails.CurrentLevel * 10);
 
-      var price = upgradeDetails.GetCurrentPrice();
-
       // A completed upgrade shows "-" instead of a price and "MAX" instead of the next level
       // number.
       feeText.text = String.Format("{0}",
